@@ -1,0 +1,7 @@
+namespace Zenvodor.XQuest2Base.Online.Entity
+{
+	public class RateLevelResult : BaseResult
+	{
+		
+	}
+}

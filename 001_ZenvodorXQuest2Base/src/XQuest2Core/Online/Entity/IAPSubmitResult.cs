@@ -1,0 +1,9 @@
+namespace Zenvodor.XQuest2Base.Online.Entity
+{
+    public class IAPSubmitResult : BaseResult
+    {
+        public IAPSubmitResult() : base()
+        {
+        }
+    }
+}

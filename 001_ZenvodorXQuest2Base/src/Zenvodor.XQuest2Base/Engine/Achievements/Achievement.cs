@@ -1,0 +1,38 @@
+using System.Xml.Serialization;
+
+namespace Zenvodor.XQuest2Base.Engine.Achievements
+{
+    public  class Achievement
+    {
+        public string Code { get; set; }
+
+        [XmlIgnore]
+        public string Title { get; set; }
+
+        [XmlIgnore]
+        public string Description { get; set; }
+
+        public Achievement() { }
+
+        public Achievement(string code)
+        {
+            this.Code = code;
+            Init();
+        }
+
+        public void Init()
+        {
+            this.Title = AchievementHelper.GetAchievementTitle(this.Code);
+            this.Description = AchievementHelper.GetAchievementDescription(this.Code);
+        }
+
+        public override bool Equals(object obj)
+        {
+            if (obj != null && obj is Achievement)
+            {
+                return ((Achievement)obj).Code == this.Code;
+            }
+            return false;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Zenvodor.Common.Common.Online.Entity
+{
+    public class RequestCouponResult : BaseResult
+    {
+        public string CouponCode;
+    }
+}

@@ -1,0 +1,6 @@
+namespace Zenvodor.Common.Common.Online.Entity
+{
+    public class RestoreCouponResult : BaseResult
+    {
+    }
+}

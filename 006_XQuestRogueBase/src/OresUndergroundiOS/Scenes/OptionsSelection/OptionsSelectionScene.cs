@@ -1,0 +1,28 @@
+using Cocos2D;
+
+using Cards=Zenvodor.XQuestRogueBase.Entities.Cards;
+using C=Zenvodor.XQuestRogueBase.Config;
+using Zenvodor.XQuestRogueBase.Common;
+using Zenvodor.XQuestRogueBase.Entities;
+using S=Zenvodor.XQuestRogueBase.Settings;
+using Zenvodor.XQuestRogueBase.Scenes.Common;
+
+namespace Zenvodor.XQuestRogueBase.Scenes.OptionsSelection
+{
+	public class OptionsSelectionScene:BaseScene
+	{
+		public OptionsSelectionScene () : base(new OptionsSelectionLayer())
+		{
+		}
+		
+		public override bool BackButtonPressed () {
+			try {
+				if(this.ChildrenCount>0)
+					return ((OptionsSelectionLayer)this.Children[0]).BackButtonPressed();
+			} catch {
+			}
+			
+			return false;
+		}
+	}
+}
