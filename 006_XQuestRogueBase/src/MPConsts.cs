@@ -7,7 +7,7 @@ namespace Zenvodor.XQuestRogueBase.Online
     {
         #region addresses
 
-        public const string SERVER_ADDRESS = "http://questservice.example/";
+        public static readonly string SERVER_ADDRESS = System.Environment.GetEnvironmentVariable("ZENVODOR_SERVER_ADDRESS") ?? "http://questservice.example/";
 
         public const string PAGE_LOGIN = "gamelogin.php";
         public const string PAGE_UPDATE_PLAYER = "updateplayer.php";

@@ -2,10 +2,8 @@ using Cocos2D;
 using Zenvodor.XQuest2Base.Engine;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Zenvodor.XQuest2Base.Scenes.MainMenu;
 using Zenvodor.XQuest2Base.Common;
 using Zenvodor.XQuest2Base.Scenes.Common;
-using Zenvodor.XQuest2Base.Scenes.Preload;
 using Zenvodor.XQuest2Base.Scenes.Loading;
 using Zenvodor.Common.Services;
 

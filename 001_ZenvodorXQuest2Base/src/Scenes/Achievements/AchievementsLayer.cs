@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using Cocos2D;
 
 using Zenvodor.XQuest2Base.Common;
-using Zenvodor.XQuest2Base.Services.Gamer;
-using Zenvodor.XQuest2Base.Services;
 using Zenvodor.XQuest2Base.Scenes.Panels;
 using Zenvodor.XQuest2Base.Engine.Achievements;
 using Zenvodor.XQuest2Base.Scenes.Controls;

@@ -3,12 +3,10 @@ using System;
 using Cocos2D;
 
 using Zenvodor.XQuest2Base.Common;
-using Zenvodor.XQuest2Base.Controls;
 
 using Zenvodor.XQuest2Base.Scenes.Controls;
 using Zenvodor.XQuest2Base.Engine.Achievements;
 using Zenvodor.Common.Cocos2d.Controls;
-using Zenvodor.XQuest2Base.Scenes.Maps;
 using Zenvodor.Common.Cocos2d;
 
 namespace Zenvodor.XQuest2Base.Scenes.Panels

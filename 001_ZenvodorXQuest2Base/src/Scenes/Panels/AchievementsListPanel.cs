@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Cocos2D;
 
 using Zenvodor.XQuest2Base.Common;
-using Zenvodor.XQuest2Base.Controls;
 
 using Zenvodor.XQuest2Base.Scenes.Controls;
 using Zenvodor.XQuest2Base.Engine.Achievements;

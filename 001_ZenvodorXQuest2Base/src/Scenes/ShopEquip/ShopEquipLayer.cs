@@ -209,8 +209,8 @@ namespace Zenvodor.XQuest2Base.Scenes.ShopEquip
 		void listPanel_ItemTapped(GameCardEquipment item, int idx)
 		{
 			detailsPanel.SetCurrentItem(item, isSellingEquipment ?
-				EquipmentDetailsPanel.EquipmentDetailsModes.MarketSell :
-				EquipmentDetailsPanel.EquipmentDetailsModes.MarketPurchase, false);
+				EquipmentDetailsPanel.EquipmentDetailsModes.SellShopItem :
+				EquipmentDetailsPanel.EquipmentDetailsModes.BuyShopItem, false);
 		}
 
 		void detailsPanel_ActionTapped(GameCardEquipment item, EquipmentDetailsPanel.EquipmentDetailsModes detailMode)

@@ -153,8 +153,8 @@ namespace Zenvodor.XQuest2Base.Scenes.ShopSpells
 		void listPanel_ItemTapped(GameCardSpell item, int idx)
 		{
 			detailsPanel.SetCurrentItem(item, (isSellingSpell ?
-				SpellDetailsPanel.SpellDetailsModes.MarketSell :
-				SpellDetailsPanel.SpellDetailsModes.MarketPurchase), false);
+				SpellDetailsPanel.SpellDetailsModes.SellShopItem :
+				SpellDetailsPanel.SpellDetailsModes.BuyShopItem), false);
 		}
 
 		void detailsPanel_ActionTapped(GameCardSpell item, SpellDetailsPanel.SpellDetailsModes detailMode)

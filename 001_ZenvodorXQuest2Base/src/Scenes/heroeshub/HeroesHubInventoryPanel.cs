@@ -3,14 +3,12 @@ using System.Collections.Generic;
 
 using Cocos2D;
 using Zenvodor.Common.Cocos2d.Controls;
-using Zenvodor.Common.Services.Audio;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input.Touch;
 
 using Zenvodor.XQuest2Base.Common;
 using Zenvodor.XQuest2Base.Scenes.Game.Chars;
 using Zenvodor.XQuest2Base.Domain.Cards;
-using Zenvodor.XQuest2Base.Domain.Chars;
 using Zenvodor.XQuest2Base.Engine;
 using Zenvodor.XQuest2Base.Scenes.Panels;
 

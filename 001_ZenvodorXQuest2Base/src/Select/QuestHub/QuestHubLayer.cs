@@ -3,9 +3,7 @@ using System.Linq;
 using Cocos2D;
 using Zenvodor.Common.Cocos2d.Controls;
 using Zenvodor.XQuest2Base.Common;
-using Zenvodor.XQuest2Base.Domain.Hero;
 using Zenvodor.XQuest2Base.Domain.Quest;
-using Zenvodor.XQuest2Base.Domain.Slot;
 using Zenvodor.XQuest2Base.Engine;
 using Zenvodor.XQuest2Base.Res.Strings;
 using Zenvodor.XQuest2Base.Scenes.City;
@@ -17,7 +15,6 @@ using Zenvodor.XQuest2Base.Scenes.Map;
 using Zenvodor.XQuest2Base.Scenes.Panels;
 using Zenvodor.XQuest2Base.Scenes.ShopEquip;
 using Zenvodor.XQuest2Base.Scenes.ShopSpells;
-using Zenvodor.XQuest2Base.Scenes.StarPage;
 
 namespace Zenvodor.XQuest2Base.Scenes.QuestHub
 {
@@ -117,7 +114,7 @@ namespace Zenvodor.XQuest2Base.Scenes.QuestHub
 
             // Labels
 
-            EditorLevelTranslatedData levelTd = levelInfo.GetCurrentTranslatedData();
+            EditorQuestTranslatedData levelTd = levelInfo.GetCurrentTranslatedData();
             string levelTitle = "???"; if (levelTd != null && !string.IsNullOrWhiteSpace(levelTd.Title)) levelTitle = levelTd.Title;
             string levelDesc = "???"; if (levelTd != null && !string.IsNullOrWhiteSpace(levelTd.Description)) levelDesc = levelTd.Description;
             if (XQContext.Slot.CurrentQuestStatus.Quest.QuestInfo.LevelsFileNames != null)

@@ -7,7 +7,7 @@ namespace Zenvodor.XQuest2Base.Online
 {
     public class MPStorageHelper
     {
-        private const string QUEST_FOLDER = "dlquests";
+        public const string QUEST_FOLDER = "dlquests";
         private const string QUEST_LIST_FILENAME = "dlquestlist";
         public const string FILE_NAME_SEPARATOR = "_";
         private const string QUEST_FILE_NAME_PREFIX = "DL";
@@ -62,7 +62,7 @@ namespace Zenvodor.XQuest2Base.Online
         private static void SaveQuest(DownloadedQuest level, byte[] levelContents)
         {
             DeleteQuestFile(level);
-            byte[] data = ObjectSerializer<DownloadedQuest>.XmlSerialize(level);
+            byte[] data = levelContents;
             StorageEngine.WriteFile(QUEST_FOLDER, level.LevelFileName, data);
         }
 

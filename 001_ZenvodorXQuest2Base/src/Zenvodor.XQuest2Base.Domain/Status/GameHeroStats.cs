@@ -1,5 +1,4 @@
 using Zenvodor.XQuest2Base.Common;
-using Zenvodor.XQuest2Base.Domain.Managers;
 using Zenvodor.XQuest2Base.Domain.Status;
 using System.Collections.Generic;
 using Zenvodor.XQuest2Base.Scenes.Game.Chars;

@@ -667,7 +667,7 @@ namespace Zenvodor.XQuest2Base.Engine
 		{
 			StringBuilder desc = new StringBuilder();
 			foreach (XQConsts.DiceColors dice in dices) {
-				bool flag = dice == XQConsts.DiceColors.All;
+				bool flag = dice == XQConsts.DiceColors.Yellow;
 				if (flag) {
 					desc.Append("1 " + XCardsRes.dieTypeA + ",");
 				}

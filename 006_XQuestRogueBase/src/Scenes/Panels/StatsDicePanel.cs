@@ -5,7 +5,6 @@ using Cocos2D;
 using Zenvodor.Common.Cocos2d.Controls;
 using Zenvodor.XQuestRogueBase.Common;
 using Zenvodor.XQuestRogueBase.Domain.Cards;
-using Zenvodor.XQuestRogueBase.Domain.Chars;
 using Zenvodor.XQuestRogueBase.Engine;
 
 namespace Zenvodor.XQuestRogueBase.Scenes.Panels

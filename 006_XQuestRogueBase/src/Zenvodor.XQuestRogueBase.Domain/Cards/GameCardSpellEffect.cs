@@ -1,7 +1,7 @@
 namespace Zenvodor.XQuestRogueBase.Domain.Cards
 {
     using System.Collections.Generic;
-    using Common.XQConsts;
+    using static Zenvodor.XQuestRogueBase.Common.XQConsts;
     using Newtonsoft.Json;
 
     public class GameCardSpellEffect

@@ -2,7 +2,6 @@ namespace Zenvodor.XQuest2Base.Scenes.QuestResult {
     using Res = Zenvodor.XQuest2Base.Res.Strings;
     using Cocos2D;
     using Zenvodor.Common.Cocos2d.Controls;
-    using Zenvodor.Common.Cocos2d.Messages;
     using Zenvodor.Common.Services.Logging;
     using Zenvodor.XQuest2Base.Common;
     using Zenvodor.XQuest2Base.Domain.Quest;
@@ -195,12 +194,12 @@ namespace Zenvodor.XQuest2Base.Scenes.QuestResult {
                     string questName = this.completedQuest.FileName;
                     if (questName == "Q032_Backtotheabyss") {
                         EndGameScene scene = new EndGameScene();
-                        this.NavigateTo(scene);
+                        this.NavigateTo(scene, false);
                     } else {
                         XQContext.IsInterstitialRequested = true;
                         XQContext.IsInterstitialEndQuest = true;
 
-                        if (this.completedQuest.QuestType != QuestType.Story) {
+                        if (this.completedQuest.QuestType != XQConsts.QuestTypes.Primary) {
                             string locationid = this.completedQuest.LocationId;
                             QuestSystemLocation location = null;
                             if (!string.IsNullOrEmpty(locationid)) {
@@ -213,11 +212,11 @@ namespace Zenvodor.XQuest2Base.Scenes.QuestResult {
                                 // Show city with side quests
                                 XQContext.TmpQuestLocation = location;
                                 CityScene scene = new CityScene();
-                                this.NavigateTo(scene);
+                                this.NavigateTo(scene, false);
                             } else {
                                 // Show map scene
                                 MapScene scene = new MapScene();
-                                this.NavigateTo(scene);
+                                this.NavigateTo(scene, false);
                             }
                         } else {
                             // Story quest
@@ -231,7 +230,7 @@ namespace Zenvodor.XQuest2Base.Scenes.QuestResult {
 
                             // Show map scene
                             MapScene scene = new MapScene();
-                            this.NavigateTo(scene);
+                            this.NavigateTo(scene, false);
                         }
                     }
                 } else {

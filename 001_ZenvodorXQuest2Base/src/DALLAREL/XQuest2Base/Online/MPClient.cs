@@ -70,7 +70,7 @@ namespace Zenvodor.XQuest2Base.Online
 
 		private string GetBaseUrl (string page, bool includePlayerId)
 		{
-			string url = "https://aquest2ws.example/" + page;
+			string url = MPConsts.SERVER_ADDRESS + page;
 
 			url += "?" + MPConsts.STD_PARAM_DEVICEID + "=" + MPContext.DeviceId;
 			url += "&" + MPConsts.STD_PARAM_DEVICE_TYPE + "=" + MPContext.OsVersion;
@@ -286,7 +286,7 @@ namespace Zenvodor.XQuest2Base.Online
 		{
 			if (CheckAQACompleted != null && !webClient.IsBusy) {
 
-				string url = "https://aquest2ws.example/";
+				string url = MPConsts.SERVER_ADDRESS;
 				url += MPConsts.PAGE_CHECK_AQA;
 
 				url += "?x=" + DateTime.Now.Ticks.ToString ();

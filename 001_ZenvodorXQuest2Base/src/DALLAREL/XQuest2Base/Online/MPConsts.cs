@@ -2,7 +2,7 @@ namespace Zenvodor.XQuest2Base.Online
 {
 	public class MPConsts
 	{
-		public const string SERVER_ADDRESS = "https://aquest2ws.example/";
+		public static readonly string SERVER_ADDRESS = System.Environment.GetEnvironmentVariable ("ZENVODOR_SERVER_ADDRESS") ?? "https://aquest2ws.example/";
 
 		public const string PAGE_LOGIN = "gamelogin.php";
 		public const string PAGE_UPDATE_PLAYER = "updateplayer.php";

@@ -1,6 +1,5 @@
 using Cocos2D;
 using Zenvodor.XQuest2Base.Scenes.Common;
-using Zenvodor.XQuest2Base.Audio;
 
 namespace Zenvodor.XQuest2Base.Scenes.Info
 {

@@ -6,26 +6,13 @@ using Cocos2D;
 using Zenvodor.Common.Cocos2d.Controls;
 using Zenvodor.Common.Common;
 using Zenvodor.Common.Services.Game;
-using Zenvodor.XQuest2Base.Adapters.Saving;
-using Zenvodor.XQuest2Base.Adapters.Store;
-using Zenvodor.XQuest2Base.Audio;
 using Zenvodor.XQuest2Base.Common;
-using Zenvodor.XQuest2Base.Common.XQConsts;
+using static Zenvodor.XQuest2Base.Common.XQConsts;
 using Zenvodor.XQuest2Base.Engine.Achievements;
-using Zenvodor.XQuest2Base.Graphics;
 using Zenvodor.XQuest2Base.Domain;
 using Zenvodor.XQuest2Base.Domain.Cards;
-using Zenvodor.XQuest2Base.Domain.Player;
 using Zenvodor.XQuest2Base.Scenes.Common;
 using Zenvodor.XQuest2Base.Scenes.Controls;
-using Zenvodor.XQuest2Base.Scenes.MainMenu;
-using Zenvodor.XQuest2Base.Scenes.Chars;
-using Zenvodor.XQuest2Base.Scenes.Battle;
-using Zenvodor.XQuest2Base.Scenes.Quest;
-using Zenvodor.XQuest2Base.Adapters.InAppPurchases;
-using Zenvodor.XQuest2Base.Scenes.Runes;
-using Zenvodor.XQuest2Base.Scenes.Store;
-using Zenvodor.XQuest2Base.Scenes.Quest.Common;
 using Zenvodor.XQuest2Base.Res.Strings;
 
 namespace Zenvodor.XQuest2Base.Scenes.TowerHub

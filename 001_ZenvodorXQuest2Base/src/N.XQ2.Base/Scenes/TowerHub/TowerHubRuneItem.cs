@@ -4,8 +4,6 @@ using Cocos2D;
 
 using Zenvodor.XQuest2Base.Common;
 using Zenvodor.XQuest2Base.Domain.Cards;
-using Zenvodor.XQuest2Base.Adapters.Saving;
-using Zenvodor.XQuest2Base.Graphics;
 
 namespace Zenvodor.XQuest2Base.Scenes.TowerHub
 {

@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 
 using Cocos2D;
 
-using Zenvodor.XQuest2Base.Audio;
 using Zenvodor.XQuest2Base.Scenes.Common;
 
 using Zenvodor.XQuest2Base.Common;

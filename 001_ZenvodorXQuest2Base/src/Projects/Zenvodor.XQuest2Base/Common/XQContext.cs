@@ -7,7 +7,6 @@ using System.Linq;
 using System.Threading;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Media;
-using Zenvodor.XQuest2Base.Common.Consts;
 using Zenvodor.XQuest2Base.Common.IFaces;
 using Zenvodor.XQuest2Base.Domain;
 using Zenvodor.XQuest2Base.Domain.Cards;
@@ -23,7 +22,6 @@ using Zenvodor.XQuest2Base.Online;
 using Zenvodor.Common.Services.PhoneService;
 using Zenvodor.Common.Services.Store;
 using Zenvodor.Common.Services.Game;
-using Zenvodor.Common.Cocos2d.Audio;
 
 #endregion
 
@@ -426,7 +424,7 @@ namespace Zenvodor.XQuest2Base.Common
             if (IsLastDungeonInQuest())
             {
                 levelQuestXP = LevelHelper.GetBonusXPPerQuestCompleted(
-                    levelDifficulty: levelDifficulty,
+                    lastLevelDifficulty: levelDifficulty,
                     isPrimaryQuest: (Slot.CurrentQuestStatus.Quest.QuestType == XQConsts.QuestTypes.Primary)
                     );
             }
@@ -522,7 +520,7 @@ namespace Zenvodor.XQuest2Base.Common
             if (IsLastDungeonInQuest())
             {
                 levelQuestGold = LevelHelper.GetBonusGoldPerQuestCompleted(
-                    levelDifficulty: levelDifficulty,
+                    lastLevelDifficulty: levelDifficulty,
                     isPrimaryQuest: (Slot.CurrentQuestStatus.Quest.QuestType == XQConsts.QuestTypes.Primary)
                     );
             }

@@ -1,6 +1,5 @@
 using Cocos2D;
 using Zenvodor.XQuest2Base.Common;
-using Zenvodor.XQuest2Base.FontController;
 using System;
 
 namespace Zenvodor.XQuest2Base.Scenes.Game.Panels

@@ -3,7 +3,6 @@ using System;
 using Cocos2D;
 
 using Zenvodor.XQuest2Base.Common;
-using Zenvodor.XQuest2Base.Controls;
 
 using Zenvodor.XQuest2Base.Scenes.Controls;
 

@@ -381,7 +381,7 @@ namespace Zenvodor.XQuest2Base.Engine
         }
         public static bool IsItemAddedToInventory(XQConsts.ItemCardTypes itemType)
         {
-            if (itemType == XQConsts.ItemCardTypes.none
+            if (itemType == XQConsts.ItemCardTypes.EmptyChest
                 || itemType == XQConsts.ItemCardTypes.GoldChest
                 || itemType == XQConsts.ItemCardTypes.GoldPurse
                 || itemType == XQConsts.ItemCardTypes.SpawnMonster

@@ -13,7 +13,6 @@ using Zenvodor.XQuest2Base.Scenes.Controls;
 using Zenvodor.XQuest2Base.Res.Strings;
 using Microsoft.Xna.Framework;
 
-using Zenvodor.XQuest2Base.Sounds;
 
 namespace Zenvodor.XQuest2Base.Scenes.Panels
 {

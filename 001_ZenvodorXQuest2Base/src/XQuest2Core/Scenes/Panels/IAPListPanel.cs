@@ -11,8 +11,6 @@ using Zenvodor.XQuest2Base.Common;
 using Zenvodor.XQuest2Base.Res.Strings;
 using Microsoft.Xna.Framework;
 
-using Zenvodor.XQuest2Base.Communication;
-using Zenvodor.XQuest2Base.Hud;
 
 
 

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Zenvodor.Common.Data;
 using Zenvodor.XQuest2Base.Common;
-using Zenvodor.XQuest2Base.Domain.Heroes;
-using Zenvodor.XQuest2Base.Domain.Mapping;
 using Zenvodor.XQuest2Base.Res.Strings;
 using C = Zenvodor.XQuest2Base.Common.XQConsts;
 

@@ -2,14 +2,9 @@ using Zenvodor.XQuest2Base.Scenes.Game.Chars;
 using System;
 using System.Collections.Generic;
 using Zenvodor.XQuest2Base.Common;
-using Zenvodor.XQuest2Base.Context;
 using Zenvodor.Common;
 using Zenvodor.XQuest2Base.Domain.Status;
 using Zenvodor.XQuest2Base.Domain.Cards;
-using Zenvodor.Services;
-using Zenvodor.XQuest2Base.Engine.Utils;
-using Zenvodor.XQuest2Base.Engine.Consts;
-using Zenvodor.XQuest2Base.Domain.Rules;
 
 namespace Zenvodor.XQuest2Base.Engine.Achievements {
     public class AchievementContext {
@@ -357,7 +352,7 @@ namespace Zenvodor.XQuest2Base.Engine.Achievements {
                     (!questStatus.QuestSystemFileName.StartsWith("Q001_IntroQuest")))
                 {
                     //Primary quest
-                    if (questStatus.Quest.QuestType == XQConsts.QuestTypes.Main)
+                    if (questStatus.Quest.QuestType == XQConsts.QuestTypes.Primary)
                     {
                         if (gameMode == 1)
                         {

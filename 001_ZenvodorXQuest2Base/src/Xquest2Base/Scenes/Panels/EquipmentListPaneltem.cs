@@ -37,7 +37,7 @@ namespace Zenvodor.XQuest2Base.Scenes.Panels
 
 
 
-		public EquipmentListPaneltem(GameCardEquipment item, CCSize itemSize, int idx, bool isSelected, bool isGrayed)
+		public EquipmentListPaneltem(GameCard item, CCSize itemSize, int idx, bool isSelected, bool isGrayed)
 		{
 			ItemIndex = idx;
 			CreateContents(item, itemSize, idx, isGrayed);
@@ -54,7 +54,7 @@ namespace Zenvodor.XQuest2Base.Scenes.Panels
 
 
 		static int bgItemIdx = 0;
-		void CreateContents(GameCardEquipment item, CCSize itemSize, int idx, bool isGrayed)
+		void CreateContents(GameCard item, CCSize itemSize, int idx, bool isGrayed)
 		{
 			ContentSize = itemSize;
 			float xOffs = 0;

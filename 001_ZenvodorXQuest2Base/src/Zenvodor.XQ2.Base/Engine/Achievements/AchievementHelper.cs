@@ -4,13 +4,10 @@ using System.Linq;
 using Microsoft.Xna.Framework.GamerServices;
 using Zenvodor.Common.Services.Game;
 using Zenvodor.Common.Common;
-using Zenvodor.XQuest2Base.Adapters.Achievements;
 using Zenvodor.XQuest2Base.Common;
-using Zenvodor.XQuest2Base.Graphics;
 using Zenvodor.XQuest2Base.Domain.Cards;
-using Zenvodor.XQuest2Base.Adapters.Saving;
 using Zenvodor.XQuest2Base.Res.Strings;
-using Zenvodor.XQuest2Base.Common.XQConsts;
+using static Zenvodor.XQuest2Base.Common.XQConsts;
 
 namespace Zenvodor.XQuest2Base.Engine.Achievements
 {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Zenvodor.XQuest2Base.Common.XQConsts;
+using static Zenvodor.XQuest2Base.Common.XQConsts;
 
 namespace Zenvodor.XQuest2Base.Engine.Achievements
 {

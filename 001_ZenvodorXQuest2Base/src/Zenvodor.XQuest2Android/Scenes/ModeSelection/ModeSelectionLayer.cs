@@ -14,8 +14,6 @@ using Zenvodor.Common.Cocos2d.Controls;
 using Zenvodor.XQuest2Base.Engine.Achievements;
 using Zenvodor.XQuest2Base.Scenes.Intro;
 using Zenvodor.Common.Cocos2d.Common;
-using Zenvodor.XQuest2Base.Common.Settings;
-using Zenvodor.Common.Utils;
 using Zenvodor.XQuest2Base.Res.Strings;
 
 

@@ -1,7 +1,6 @@
 using Zenvodor.Common.Cocos2d.Controls;
 using Cocos2D;
 using Zenvodor.XQuest2Base.Common;
-using Zenvodor.Common.Cocos2d.Animation;
 
 namespace Zenvodor.XQuest2Base.Scenes.Controls
 {

@@ -7,23 +7,19 @@ using Microsoft.Xna.Framework.Audio;
 using System.Text;
 using Zenvodor.XQuest2Base.Scenes.Common;
 using Zenvodor.XQuest2Base.Common;
-using Zenvodor.XQuest2Base.Misc;
 using Zenvodor.XQuest2Base.Scenes.Controls;
 using Zenvodor.XQuest2Base.Scenes.Panels;
 using Zenvodor.XQuest2Base.Scenes.Game.Chars;
-using Zenvodor.XQuest2Base.Scenes.Quest;
 using Zenvodor.XQuest2Base.Scenes.QuestHub;
 using Zenvodor.XQuest2Base.Res;
 using Zenvodor.XQuest2Base.Res.Strings;
 using Zenvodor.Common.Cocos2d.Controls;
 using Zenvodor.XQuest2Base.Scenes.Map;
-using Zenvodor.XQuest2Base.Common.Effects;
 using Zenvodor.XQuest2Base.Scenes.Game.Items;
 using Zenvodor.XQuest2Base.Scenes.City;
 using Zenvodor.XQuest2Base.Engine;
 using Zenvodor.XQuest2Base.Domain.Quest;
 using Zenvodor.XQuest2Base.Online;
-using Zenvodor.XQuest2Base.Scenes.Common.PlayersScreen;
 using Microsoft.Xna.Framework;
 
 namespace Zenvodor.XQuest2Base.Scenes.TeamSelection

@@ -8,9 +8,6 @@ using Zenvodor.XQuest2Base.Res.Strings;
 using Zenvodor.XQuest2Base.Common;
 using Zenvodor.XQuest2Base.Scenes.Common;
 using Zenvodor.XQuest2Base.Scenes.Controls;
-using Zenvodor.XQuest2Base.Scenes.Store.Controls;
-using Zenvodor.XQuest2Base.Scenes.Common.Controls;
-using Zenvodor.XQuest2Base.Scenes.Game.Controls;
 using Microsoft.Xna.Framework.GamerServices;
 
 namespace Zenvodor.XQuest2Base.Scenes.Panels

@@ -30,5 +30,16 @@ namespace Zenvodor.Common.Services.Game
                 return pi.VersionCode.ToString();
             }
         }
+
+        public static string ApplicationDisplayVersion
+        {
+            get
+            {
+                var pm = AndroidContext.ctx.PackageManager;
+                var pi = pm.GetPackageInfo(AndroidContext.ctx.PackageName, 0);
+
+                return pi.VersionName;
+            }
+        }
     }
 }

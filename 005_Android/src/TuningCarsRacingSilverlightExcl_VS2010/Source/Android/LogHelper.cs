@@ -25,6 +25,17 @@ namespace Zenvodor.Common.Services.Logging
             catch (Exception)
             {
             }
+        }
+
+        public static void LogEvent(string category, string action, string label, long value)
+        {
+            try
+            {
+                AnalyticsTracker.TrackEvent(category, action, label, value);
+            }
+            catch (Exception)
+            {
+            }
         }    
     }
 }

@@ -3,7 +3,6 @@ using System;
 
 using System.IO;
 using Android.Content;
-using Android.Graphics;
 using Android.Net;
 using Android.Preferences;
 
@@ -28,6 +27,20 @@ namespace Zenvodor.Common.Services.Game
             var rateUrl = new Intent(Intent.ActionView,
                                             Android.Net.Uri.Parse(url));
             AndroidContext.ctx.StartActivity(rateUrl);
+        }
+
+        public static void LaunchFacebook(string url, string pageId)
+        {
+            try
+            {
+                // The Facebook app, when installed, opens the page itself
+                AndroidContext.ctx.PackageManager.GetPackageInfo("com.facebook.katana", 0);
+                OpenUrL("fb://page/" + pageId);
+            }
+            catch (Exception)
+            {
+                OpenUrL(url);
+            }
         }
 
         public static void SendEmail(string subject, string to)

@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using Cocos2D;
 using Zenvodor.Common.Cocos2d.Controls;
-using Zenvodor.XQuestRogueBase.Actions;
 using Zenvodor.XQuestRogueBase.Common;
 using Zenvodor.XQuestRogueBase.Domain;
 using Zenvodor.XQuestRogueBase.Scenes.Common;
 using Zenvodor.XQuestRogueBase.Res.Strings;
 using Zenvodor.XQuestRogueBase.Scenes.Controls;
-using Zenvodor.XQuestRogueBase.Scenes.Dialogs;
 using Zenvodor.XQuestRogueBase.Scenes.Panels;
 
 namespace Zenvodor.XQuestRogueBase.Scenes.Help

@@ -1,8 +1,6 @@
 using Cocos2D;
-using Zenvodor.Common.Cocos2d.Screens;
 using Zenvodor.XQuestRogueBase.Common;
 using Zenvodor.XQuestRogueBase.Scenes.Common;
-using Zenvodor.XQuestRogueBase.Scenes.Menus;
 
 namespace Zenvodor.XQuestRogueBase.Scenes.Help
 {

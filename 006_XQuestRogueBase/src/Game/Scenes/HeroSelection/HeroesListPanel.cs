@@ -4,16 +4,11 @@ using Cocos2D;
 using Zenvodor.Common.Cocos2d.Controls;
 using Zenvodor.Common.Services;
 using Zenvodor.XQuestRogueBase.Scenes.Controls;
-using Zenvodor.XQuestRogueBase.Scenes.Execution;
 using Zenvodor.XQuestRogueBase.Common;
-using Zenvodor.XQuestRogueBase.Domain.Events;
 using Zenvodor.XQuestRogueBase.Engine;
-using Zenvodor.XQuestRogueBase.Scenes.Dialogs;
-using Zenvodor.XQuestRogueBase.Scenes.Supportive;
 using Zenvodor.XQuestRogueBase.Res.Strings;
 using Zenvodor.XQuestRogueBase.Scenes.Game.Chars;
 using Zenvodor.XQuestRogueBase.Scenes.Panels;
-using Zenvodor.XQuestRogueBase.Data;
 
 namespace Zenvodor.XQuestRogueBase.Scenes.HeroSelection
 {

@@ -3,8 +3,6 @@ using A=System;
 
 using Cocos2D;
 
-using Cards=Zenvodor.XQuestRogueBase.Entities.Cards;
-using C=Zenvodor.XQuestRogueBase.Config;
 using Zenvodor.XQuestRogueBase.Res.Strings;
 using Zenvodor.Common.Cocos2d.Controls;
 using Zenvodor.XQuestRogueBase.Common;

@@ -2,17 +2,11 @@ using System;
 
 using Cocos2D;
 
-using Cards=Zenvodor.XQuestRogueBase.Entities.Cards;
-using C=Zenvodor.XQuestRogueBase.Config;
-using RS=Zenvodor.Common.ResourceService;
-using RSE=Zenvodor.Common.ResourceService.Entities;
 using Zenvodor.XQuestRogueBase.Res.Strings;
 using Zenvodor.Common.Common;
 using Zenvodor.Common.Cocos2d.Controls;
-using Zenvodor.Common.Common.Entities;
 using Zenvodor.Common.Services.Logging;
 using Zenvodor.XQuestRogueBase.Common;
-using Zenvodor.XQuestRogueBase.Entities.Resource;
 using Zenvodor.XQuestRogueBase.Scenes.Common;
 using Zenvodor.XQuestRogueBase.Scenes.Controls;
 using Zenvodor.XQuestRogueBase.Scenes.HeroSelection;

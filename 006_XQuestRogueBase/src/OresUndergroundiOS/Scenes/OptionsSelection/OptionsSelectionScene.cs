@@ -1,10 +1,6 @@
 using Cocos2D;
 
-using Cards=Zenvodor.XQuestRogueBase.Entities.Cards;
-using C=Zenvodor.XQuestRogueBase.Config;
 using Zenvodor.XQuestRogueBase.Common;
-using Zenvodor.XQuestRogueBase.Entities;
-using S=Zenvodor.XQuestRogueBase.Settings;
 using Zenvodor.XQuestRogueBase.Scenes.Common;
 
 namespace Zenvodor.XQuestRogueBase.Scenes.OptionsSelection

@@ -1,10 +1,5 @@
 using Cocos2D;
 using Microsoft.Xna.Framework;
-using Zenvodor.Common.Const;
-using Zenvodor.Common.Logger;
-using Zenvodor.Common.Base;
-using Zenvodor.Common.CocosBuilderInterface;
-using Zenvodor.Common.XQuestShared;
 using Microsoft.Xna.Framework.Audio;
 using Zenvodor.XQuestRogueBase.Scenes.Common;
 using Zenvodor.XQuestRogueBase.Scenes.Common;

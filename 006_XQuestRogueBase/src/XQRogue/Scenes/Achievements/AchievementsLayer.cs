@@ -13,7 +13,6 @@ using Zenvodor.XQuestRogueBase.Res.Strings;
 using Zenvodor.XQuestRogueBase.Scenes.Common;
 using Zenvodor.XQuestRogueBase.Scenes.Controls;
 using Zenvodor.XQuestRogueBase.Scenes.Panels;
-using Zenvodor.XQuestRogueBase.Scenes.Common.Controls;
 
 namespace Zenvodor.XQuestRogueBase.Scenes.Achievements
 {

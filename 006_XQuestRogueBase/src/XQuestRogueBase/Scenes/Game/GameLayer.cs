@@ -1034,7 +1034,7 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game
         {
             // NOTA: Si se necesitara hacer algún cálculo final de dinero/puntos etc... se haría aquí, antes de mostrar el panel de resultados
             resultDlg = new GameResultDialog(
-                    isPrimaryDungeon ? GameResultDialog.GameResultDialogModes.PrimaryDungeon : GameResultDialog.GameResultDialogModes.IntegratedDungeon);
+                    isPrimaryDungeon ? GameResultDialog.GameResultDialogModes.PrimaryDungeon : GameResultDialog.GameResultDialogModes.SideDungeon);
             resultDlg.InitDialog(75, 85);
             resultDlg.DialogClosed += new Action<bool>(resultDlg_DialogClosed);
             AddChild(resultDlg, 90015);
@@ -1049,7 +1049,7 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game
         {
             try
             {
-                if (resultDlg.DialogMode != GameResultDialog.GameResultDialogModes.IntegratedDungeon)
+                if (resultDlg.DialogMode != GameResultDialog.GameResultDialogModes.SideDungeon)
                 {
                     if (resultDlg.GameDialogResult == GameResultDialog.GameResultDialogResults.BackToOutdoor)
                     {
@@ -2140,7 +2140,7 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game
                 // Solo los heroes pueden comprar armas
                 if (SelectedHero.IsHero)
                 {
-                    shopDlg = new GameShopDialog((Hero)SelectedHero, isSpellsMerchant ? GameShopDialog.GameShopModes.Spells : GameShopDialog.GameShopModes.Items);
+                    shopDlg = new GameShopDialog((Hero)SelectedHero, isSpellsMerchant ? GameShopDialog.GameShopModes.Spells : GameShopDialog.GameShopModes.Equipment);
                     if (shopDlg.CheckItemsForHero())
                     {
                         shopDlg.DialogClosed += new Action<bool>(shopDlg_DialogClosed);

@@ -2,13 +2,10 @@ using System;
 using System.Linq;
 using Cocos2D;
 using Zenvodor.XQuestRogueBase.Common;
-using Zenvodor.XQuestRogueBase.Common.Drawing;
 using Zenvodor.XQuestRogueBase.Engine;
-using Zenvodor.XQuestRogueBase.Engine.Logic.Audio;
 using Zenvodor.XQuestRogueBase.Res.Strings;
 using Zenvodor.XQuestRogueBase.Scenes.Controls;
 using Zenvodor.XQuestRogueBase.Scenes.Game.Chars;
-using Zenvodor.XQuestRogueBase.Scenes.Game.Levels;
 using Zenvodor.XQuestRogueBase.Scenes.Game.Panels;
 using Zenvodor.Common.Cocos2d.Controls;
 

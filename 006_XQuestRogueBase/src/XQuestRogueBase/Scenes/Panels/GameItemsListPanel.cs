@@ -1,6 +1,5 @@
 using System;
 using Cocos2D;
-using Zenvodor.XQuestRogueBase.Bll.Factories;
 using Zenvodor.XQuestRogueBase.Domain.Cards;
 using Zenvodor.XQuestRogueBase.Scenes.Controls;
 using Zenvodor.XQuestRogueBase.Scenes.Game.Chars;

@@ -10,7 +10,6 @@ using Zenvodor.XQuestRogueBase.Common;
 using Zenvodor.XQuestRogueBase.Scenes.Game.Chars;
 using Zenvodor.XQuestRogueBase.Res.Strings;
 using Zenvodor.XQuestRogueBase.Engine;
-using Zenvodor.XQuestRogueBase.Common.Controls;
 using Zenvodor.Common;
 using Zenvodor.XQuestRogueBase.Scenes.Controls;
 

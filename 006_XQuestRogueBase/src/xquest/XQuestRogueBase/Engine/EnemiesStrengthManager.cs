@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using Zenvodor.XQuestRogueBase.Common;
-using Zenvodor.XQuestRogueBase.Engine.TMX;
 using Zenvodor.XQuestRogueBase.Scenes.Game.Items;
 using Zenvodor.XQuestRogueBase.Scenes.Game.Chars;
 using Zenvodor.XQuestRogueBase.Domain.Cards;

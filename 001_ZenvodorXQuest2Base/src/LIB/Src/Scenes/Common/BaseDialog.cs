@@ -3,7 +3,6 @@ using CocosDenshion;
 using Cocos2D;
 using Zenvodor.Common.Services.Analytics;
 using Microsoft.Xna.Framework.Input.Touch;
-using Cocos2DXNA;
 using Zenvodor.XQuest2Base.Scenes.Controls;
 using Zenvodor.XQuest2Base.Common;
 using Zenvodor.Common.Services;

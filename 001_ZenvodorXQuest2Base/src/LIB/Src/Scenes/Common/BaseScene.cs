@@ -2,7 +2,6 @@ using System;
 using Cocos2D;
 using Zenvodor.Common.Services.Analytics;
 using Microsoft.Xna.Framework;
-using Cocos2DXNA;
 
 namespace Zenvodor.XQuest2Base.Scenes.Common
 {

@@ -4,7 +4,6 @@ using Cocos2D;
 using CocosDenshion;
 using Microsoft.Xna.Framework.Input.Touch;
 using Microsoft.Xna.Framework;
-using Cocos2DXNA;
 using Zenvodor.XQuest2Base.Scenes.Controls;
 using Zenvodor.XQuest2Base.Common;
 

@@ -247,7 +247,7 @@ namespace Zenvodor.XQuest2Base.Scenes.Game.Panels
 				float py = itemSize.Height * 0.09f;
 
 				var stDice = new StatsDicePanel(x, y, px, py, false, false, "+", diceType,
-					diceColors
+					diceColors, null
 					);
 			
 				stDice.AnchorPoint = new CCPoint(1f, 0f);
@@ -386,7 +386,7 @@ namespace Zenvodor.XQuest2Base.Scenes.Game.Panels
 
 				var stDice = new StatsDicePanel(x, y, px, py, false, false,
 					isMagic?"+":null, diceType,
-					diceColors
+					diceColors, null
 				);
 
 				stDice.AnchorPoint = new CCPoint(1f, 0f);

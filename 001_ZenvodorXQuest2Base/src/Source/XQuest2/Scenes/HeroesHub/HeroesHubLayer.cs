@@ -7,7 +7,6 @@ using Zenvodor.Common.Services.Game;
 using Zenvodor.XQuest2Base.Common;
 using Zenvodor.XQuest2Base.Domain.Status;
 using Zenvodor.XQuest2Base.Engine;
-using Zenvodor.XQuest2Base.Resources;
 using Zenvodor.XQuest2Base.Scenes.Common;
 using Zenvodor.XQuest2Base.Scenes.Game.Chars;
 using Zenvodor.XQuest2Base.Scenes.IAP;

@@ -4,8 +4,6 @@ using Zenvodor.XQuest2Base.Domain.Cards;
 using Zenvodor.XQuest2Base.Common;
 using Zenvodor.XQuest2Base.Domain.Quest;
 using Zenvodor.XQuest2Base.Engine;
-using Zenvodor.XQuest2Base.Engine.Scale;
-using Zenvodor.XQuest2Base.Common.Parameters;
 using Zenvodor.XQuest2Base.Scenes.Game.Chars;
 
 namespace Zenvodor.XQuest2Base.Domain.Status

@@ -6,8 +6,6 @@ using Zenvodor.XQuest2Base.Common;
 using Zenvodor.XQuest2Base.Domain.Quest;
 using Zenvodor.XQuest2Base.Domain.QuestSystem;
 using Zenvodor.XQuest2Base.Engine;
-using Zenvodor.XQuest2Base.Engine.Scale;
-using Zenvodor.XQuest2Base.Common.Parameters;
 using Zenvodor.XQuest2Base.Scenes.Game.Chars;
 using Zenvodor.XQuest2Base.Online;
 

@@ -1,8 +1,6 @@
 using System;
 using Zenvodor.XQuest2Base.Common;
-using Zenvodor.XQuest2Base.Domain.Accounts;
 using Zenvodor.Common.Common;
-using Zenvodor.Common.Core;
 using Zenvodor.XQuest2Base.Scenes.Game.Chars;
 using Cocos2D;
 using Zenvodor.XQuest2Base.Domain.Cards;

@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using Zenvodor.Common.Common;
-using Zenvodor.XQuest2Base.Common.Localization;
 using Zenvodor.XQuest2Base.Domain.Cards;
 using Zenvodor.XQuest2Base.Domain.QuestSystem;
 using Zenvodor.XQuest2Base.Domain.Status;

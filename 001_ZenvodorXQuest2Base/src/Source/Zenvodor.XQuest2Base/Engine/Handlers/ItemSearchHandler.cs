@@ -1,5 +1,4 @@
 using Zenvodor.XQuest2Base.Common;
-using Zenvodor.XQuest2Base.Common.Parameters;
 using Zenvodor.XQuest2Base.Domain.Cards;
 using Zenvodor.XQuest2Base.Domain.Quest;
 using Zenvodor.XQuest2Base.Scenes.Game.Chars;

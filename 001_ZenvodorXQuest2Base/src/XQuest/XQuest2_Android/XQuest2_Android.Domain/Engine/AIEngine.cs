@@ -4,7 +4,6 @@ using Zenvodor.XQuest2Base.Domain.Cards;
 using Zenvodor.XQuest2Base.Scenes.Game.Chars;
 using Zenvodor.XQuest2Base.Scenes.Game.Items;
 using Zenvodor.XQuest2Base.Common;
-using Zenvodor.XQuest2Base.Engine.Events;
 using Zenvodor.XQuest2Base.Engine.Handlers;
 
 namespace Zenvodor.XQuest2Base.Engine

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Zenvodor.XQuest2Base.Common;
 using Zenvodor.XQuest2Base.Engine;
-using Zenvodor.XQuest2Base.Services;
 
 namespace Zenvodor.XQuest2Base.Domain.Cards
 {

@@ -1,18 +1,13 @@
 using Cocos2D;
 using Microsoft.Xna.Framework.Media;
 using Zenvodor.XQuest2Base.Common;
-using Zenvodor.XQuest2Base.Common.Audio;
-using Zenvodor.XQuest2Base.Data.Models;
 using Zenvodor.XQuest2Base.Domain.Cards;
 using Zenvodor.XQuest2Base.Domain.Status;
-using Zenvodor.XQuest2Base.Engine.Screen;
 using Zenvodor.XQuest2Base.Res.Strings;
-using Zenvodor.XQuest2Base.Scenes.Chars;
 using Zenvodor.XQuest2Base.Scenes.Common;
 using Zenvodor.XQuest2Base.Scenes.Controls;
 using Zenvodor.XQuest2Base.Scenes.Game.Chars;
 using Zenvodor.XQuest2Base.Scenes.Game.Panels;
-using Zenvodor.XQuest2Base.Scenes.Menu;
 using Zenvodor.XQuest2Base.Scenes.Panels;
 using System;
 

@@ -1,20 +1,15 @@
 using System;
 using System.Linq;
-using Zenvodor.XQuest2Base.Enum;
-using Zenvodor.XQuest2Base.Data;
 using Zenvodor.XQuest2Base.Res.Strings;
 using Zenvodor.Common.Cocos2d.Controls;
-using Zenvodor.Common.Cocos2d.Messages;
 using Zenvodor.Common.Cocos2d;
 using Zenvodor.XQuest2Base.Common;
 using Zenvodor.XQuest2Base.Domain.Status;
-using Zenvodor.XQuest2Base.System.GamerServices;
 using Zenvodor.XQuest2Base.Scenes.Common;
 using Zenvodor.XQuest2Base.Engine;
 using Cocos2D;
 using Zenvodor.XQuest2Base.Domain.QuestSystem;
 using Zenvodor.XQuest2Base.Scenes.Controls;
-using Zenvodor.XQuest2Base.Scenes.Dungeon;
 using Zenvodor.XQuest2Base.Scenes.QuestHub;
 using Zenvodor.XQuest2Base.Scenes.City;
 using Zenvodor.XQuest2Base.Scenes.Map;
@@ -399,7 +394,7 @@ namespace Zenvodor.XQuest2Base.Scenes.MainSlots
                 CCLabelBMFont ccGameMode = new CCLabelBMFontFit(GetGameModeDesc(saveSlot.GameMode), "fonts/std-main-font-export.fnt", wTitle, hTitle);
                 ccGameMode.AnchorPoint = new CCPoint(0.5f, 1);
                 ccGameMode.Position = new CCPoint(xTitle, yTitle);
-                if (saveSlot.GameMode == (int)Enum.GameMode.HardcoreMode)
+                if (saveSlot.GameMode == XQConsts.GameModes.ModeHardcore)
                 {
                     ccGameMode.Color = new CCColor3B(120, 5, 5);
                 }
@@ -488,7 +483,7 @@ namespace Zenvodor.XQuest2Base.Scenes.MainSlots
 
         private string GetGameModeDesc(int gameMode)
         {
-            if (gameMode == (int)Enum.GameMode.HardcoreMode)
+            if (gameMode == XQConsts.GameModes.ModeHardcore)
             {
                 return XRes.modeHardcore;
             }

@@ -6,7 +6,6 @@ using Cocos2D;
 using Zenvodor.Common.Cocos2d;
 using Zenvodor.XQuest2Base.Common;
 using Zenvodor.XQuest2Base.Domain.Cards;
-using Zenvodor.XQuest2Base.Domain.Chars;
 using Zenvodor.XQuest2Base.Engine;
 using Zenvodor.Common.Cocos2d.Controls;
 using Microsoft.Xna.Framework.Input.Touch;

@@ -3,17 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using Cocos2D;
 using Zenvodor.XQuest2Base.Common;
-using Zenvodor.XQuest2Base.Common.XQConsts;
+using static Zenvodor.XQuest2Base.Common.XQConsts;
 using Zenvodor.XQuest2Base.Domain.Cards;
 using Zenvodor.XQuest2Base.Engine;
 using Zenvodor.XQuest2Base.Scenes.Common;
 using Zenvodor.XQuest2Base.Scenes.Controls;
 using Zenvodor.XQuest2Base.Scenes.Game.Chars;
-using Zenvodor.XQuest2Base.Common.Adapter;
-using Zenvodor.Common.Cocos2d.Adapter;
-using Zenvodor.Common.Services.Support;
 using Zenvodor.XQuest2Base.Res.Strings;
-using Zenvodor.Common.Cocos2d.Support;
 using Zenvodor.Common.Cocos2d.Controls;
 using Zenvodor.XQuest2Base.Engine.Achievements;
 
@@ -218,8 +214,8 @@ namespace Zenvodor.XQuest2Base.Scenes.Game.Panels
                                                             DiceTypes.Attack,
                                                             this.attackDices,
                                                             this.attackDiceResults,
-                                                            hasSpecial: AttackSpecialEffect != null,
-                                                            specialRes: AttackSpecialResult);
+                                                            hasSpecialDie: AttackSpecialEffect != null,
+                                                            specialResult: AttackSpecialResult);
             this.attackDicePanel.AnchorPoint = new CCPoint(0.5f, 0.5f);
             this.attackDicePanel.Scale = Math.Min(atkDicePanelWidth / this.attackDicePanel.ContentSize.Width,
                                                 atkDicePanelHeight / this.attackDicePanel.ContentSize.Height);
@@ -320,8 +316,8 @@ namespace Zenvodor.XQuest2Base.Scenes.Game.Panels
                                                                 DiceTypes.Defense,
                                                                 this.defenseDices,
                                                                 this.defenseDiceResults,
-                                                                hasSpecial: DefenseSpecialEffect != null,
-                                                                specialRes: DefenseSpecialResult);
+                                                                hasSpecialDie: DefenseSpecialEffect != null,
+                                                                specialResult: DefenseSpecialResult);
             this.defenseDicePanel.AnchorPoint = new CCPoint(0.5f, 0.5f);
             this.defenseDicePanel.Scale = Math.Min(atkDicePanelWidth / defenseDicePanel.ContentSize.Width, atkDicePanelHeight / defenseDicePanel.ContentSize.Height);
             DialogPanel.AddChild(defenseDicePanel, 5);

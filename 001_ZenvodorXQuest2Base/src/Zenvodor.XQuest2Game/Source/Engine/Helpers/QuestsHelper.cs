@@ -134,9 +134,8 @@ namespace Zenvodor.XQuest2Base.Engine
             if (!list[idx].IsCompleted)
                 list[idx].IsCurrent = true;
 
-            if (XQContext.IsProductPurchased(XQConsts.ProductIds.PurchaseSubscription_11) ||
-                XQContext.IsProductPurchased(XQConsts.ProductIds.Purchase_LocationPack1) ||
-                XQContext.IsProductPurchased(XQConsts.ProductIds.Purchase_UltimatePack))
+            if (XQContext.IsProductPurchased(XQConsts.StoreProducts.LocationPack1) ||
+                XQContext.IsProductPurchased(XQConsts.StoreProducts.UltimatePack1))
             {
                 foreach (var item in list)
                 {

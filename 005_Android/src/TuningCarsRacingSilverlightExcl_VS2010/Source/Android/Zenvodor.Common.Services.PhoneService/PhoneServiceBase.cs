@@ -1,5 +1,4 @@
 using System.IO;
-using Android.Runtime;
 
 namespace Zenvodor.Common.Services.PhoneService
 {

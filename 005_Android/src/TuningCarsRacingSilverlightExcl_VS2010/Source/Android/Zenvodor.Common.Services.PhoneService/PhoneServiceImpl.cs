@@ -1,5 +1,4 @@
 using Android.Content;
-using Android.Graphics;
 using Android.Net;
 using Android.OS;
 using Android.Provider;

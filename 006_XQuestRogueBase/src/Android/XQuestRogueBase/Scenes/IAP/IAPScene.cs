@@ -2,7 +2,6 @@ using Cocos2D;
 using Zenvodor.Common.Cocos2d.Controls;
 using Zenvodor.XQuestRogueBase.Common;
 using Zenvodor.XQuestRogueBase.Res.Strings;
-using Zenvodor.XQuestRogueBase.Res.Bin;
 using Zenvodor.XQuestRogueBase.Scenes.Common;
 
 namespace Zenvodor.XQuestRogueBase.Scenes.IAP

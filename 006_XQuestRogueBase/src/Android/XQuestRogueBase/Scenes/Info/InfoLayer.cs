@@ -4,7 +4,6 @@ using Cocos2D;
 using Zenvodor.XQuestRogueBase.Scenes.Common;
 using Zenvodor.XQuestRogueBase.Common;
 using Zenvodor.XQuestRogueBase.Res.Strings;
-using Zenvodor.XQuestRogueBase.Res.Bin;
 using Zenvodor.XQuestRogueBase.Scenes.Game;
 using Zenvodor.XQuestRogueBase.Scenes.Controls;
 using Zenvodor.Common.Services.Game;

@@ -7,22 +7,14 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
-using Microsoft.Xna.Framework.Net;
 
 using Cocos2D;
 using Zenvodor.Common.Cocos2d;
-using Zenvodor.Common.Services.Ad;
-using Zenvodor.Common.Services.Analytic;
-using Zenvodor.Common.Services.Auth;
-using Zenvodor.Common.Services.CloudSaving;
 using Zenvodor.Common.Services.Logging;
-using Zenvodor.Common.Services.Notification;
-using Zenvodor.Common.Services.Payment;
 using Zenvodor.XQuestRogueBase.Common;
 using Zenvodor.XQuestRogueBase.Res.Strings;
 using Zenvodor.XQuestRogueBase.Scenes.Common;
 using Zenvodor.XQuestRogueBase.Scenes.Controls;
-using Zenvodor.XQuestRogueBase.Scenes.GameScreens;
 
 namespace Zenvodor.XQuestRogueBase.Scenes.Main
 {

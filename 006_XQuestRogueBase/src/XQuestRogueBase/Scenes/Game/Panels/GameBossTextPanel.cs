@@ -13,7 +13,6 @@ using Zenvodor.XQuestRogueBase.Common;
 using Zenvodor.XQuestRogueBase.Res.Strings;
 using Zenvodor.XQuestRogueBase.Engine;
 using Zenvodor.XQuestRogueBase.Scenes.Game.Chars;
-using Zenvodor.XQuestRogueBase.Scenes.Game.Levels;
 using Zenvodor.XQuestRogueBase.Scenes.Game.Items;
 using Zenvodor.XQuestRogueBase.Scenes.Controls;
 using Zenvodor.Common.Cocos2d.Controls;

@@ -11,13 +11,10 @@ using Cocos2D;
 
 using Zenvodor.XQuestRogueBase.Common;
 using Zenvodor.XQuestRogueBase.Res.Strings;
-using Zenvodor.XQuestRogueBase.Engine.Logic.Audio;
 using Zenvodor.XQuestRogueBase.Scenes.Controls;
 using Zenvodor.Common.Cocos2d.Controls;
 using Zenvodor.XQuestRogueBase.Scenes.Game.Chars;
-using Zenvodor.XQuestRogueBase.Scenes.Game.Levels;
 using Zenvodor.XQuestRogueBase.Scenes.Panels;
-using Zenvodor.XQuestRogueBase.Common.Drawing;
 using Zenvodor.XQuestRogueBase.Engine;
 using Zenvodor.XQuestRogueBase.Scenes.Common;
 using Zenvodor.XQuestRogueBase.Scenes.Game.Items;

@@ -1,6 +1,4 @@
 using Cocos2D;
-using Zenvodor.XQuestRogueBase.Bll.Factories;
-using Zenvodor.XQuestRogueBase.Bll.Logic;
 using Zenvodor.XQuestRogueBase.Domain.Cards;
 using Zenvodor.XQuestRogueBase.Scenes.Common;
 using Zenvodor.XQuestRogueBase.Scenes.Controls;

@@ -3,16 +3,12 @@ using Zenvodor.Common.Cocos2d.Controls;
 using Zenvodor.XQuestRogueBase.Common;
 using Zenvodor.XQuestRogueBase.Domain;
 using Zenvodor.XQuestRogueBase.Domain.Cards;
-using Zenvodor.XQuestRogueBase.Domain.Entities;
-using Zenvodor.XQuestRogueBase.Domain.Gems;
 using Zenvodor.XQuestRogueBase.Engine;
 using Zenvodor.XQuestRogueBase.Res.Strings;
 using Zenvodor.XQuestRogueBase.Scenes.Common;
 using Zenvodor.XQuestRogueBase.Scenes.Controls;
 using Zenvodor.XQuestRogueBase.Scenes.Game.Chars;
-using Zenvodor.XQuestRogueBase.Scenes.Helpers;
 using Zenvodor.XQuestRogueBase.Scenes.Panels;
-using Zenvodor.XQuestRogueBase.Scenes.Res;
 using System;
 using System.Collections.Generic;
 

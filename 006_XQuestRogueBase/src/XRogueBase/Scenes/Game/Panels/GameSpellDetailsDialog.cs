@@ -6,7 +6,6 @@ using Zenvodor.XQuestRogueBase.Res.Strings;
 using Zenvodor.XQuestRogueBase.Scenes.Common;
 using Zenvodor.XQuestRogueBase.Scenes.Controls;
 using Zenvodor.XQuestRogueBase.Scenes.Panels;
-using Zenvodor.XQuestRogueBase.Scenes.Res;
 
 namespace Zenvodor.XQuestRogueBase.Scenes.Game.Panels
 {

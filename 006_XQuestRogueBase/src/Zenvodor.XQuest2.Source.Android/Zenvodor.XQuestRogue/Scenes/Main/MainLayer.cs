@@ -506,7 +506,7 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Main
             {
                 try
                 {
-                    Zenvodor.Common.Services.Game.PhoneHelper.OpenMarketplace("com.zenvodor.xquest2");
+                    Zenvodor.Common.Services.Game.PhoneHelper.OpenMarketplace("com.zenvodor.xquestrogue");
                 }
                 catch (Exception ex)
                 {

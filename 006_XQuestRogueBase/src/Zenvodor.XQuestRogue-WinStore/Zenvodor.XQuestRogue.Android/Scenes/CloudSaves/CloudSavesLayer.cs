@@ -4,11 +4,9 @@ using Microsoft.Xna.Framework.Graphics;
 using Zenvodor.Common.Cocos2d;
 using Zenvodor.Common.Cocos2d.Controls;
 using Zenvodor.XQuestRogueBase.Common;
-using Zenvodor.XQuestRogueBase.Domain.Savings;
 using Zenvodor.XQuestRogueBase.Domain.Status;
 using Zenvodor.XQuestRogueBase.Scenes.Common;
 using Zenvodor.XQuestRogueBase.Scenes.Controls;
-using Zenvodor.XQuestRogueBase.Scenes.SaveAndContinue;
 using Zenvodor.XQuestRogueBase.Res.Strings;
 
 namespace Zenvodor.XQuestRogueBase.Scenes.CloudSaves

@@ -1,7 +1,5 @@
 using Cocos2D;
 using Zenvodor.XQuestRogueBase.Scenes.Common;
-using Zenvodor.XQuestRogueBase.Scenes.Credits;
-using Zenvodor.XQuestRogueBase.Scenes.Maps;
 
 namespace Zenvodor.XQuestRogueBase.Scenes.CloudSaves
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using Cocos2D;
 using Zenvodor.Common.Cocos2d.Controls;
 using Zenvodor.XQuestRogueBase.Common;
-using Zenvodor.XQuestRogueBase.Enumerations;
 using Zenvodor.XQuestRogueBase.Res.Strings;
 using Zenvodor.XQuestRogueBase.Scenes.Controls;
 

@@ -2,7 +2,6 @@ using System;
 using Cocos2D;
 using Zenvodor.XQuestRogueBase.Common;
 using Microsoft.Xna.Framework;
-using Zenvodor.XQuestRogueBase.Scenes.BaseControls;
 using Zenvodor.XQuestRogueBase.Scenes.Game.Chars;
 using Zenvodor.XQuestRogueBase.Scenes.Common;
 using Zenvodor.Common.Services.Store;
@@ -95,7 +94,7 @@ namespace Zenvodor.XQuestRogueBase.Scenes.HeroSelection
             float x = 0;
             float y = -s.Width * 0.02f;
 
-            this.heroesListPanel = new HeroesListPanel(width, height, y, x, true);
+            this.heroesListPanel = new HeroesListPanel(width, height, x, y, true);
             this.heroesListPanel.HeroTapped += new HeroesListPanel.HeroTappedDelegate(heroesListPanel_HeroTapped);
 
             this.AddChild(this.heroesListPanel, 0);

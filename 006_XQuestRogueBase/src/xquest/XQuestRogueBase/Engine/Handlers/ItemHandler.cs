@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using Zenvodor.XQuestRogueBase.Common;
 using Zenvodor.XQuestRogueBase.Engine.Achievements;
-using Zenvodor.XQuestRogueBase.Engine.TMX;
 using Zenvodor.XQuestRogueBase.Scenes.Game.Chars;
 using Zenvodor.XQuestRogueBase.Scenes.Game.Items;
 using Zenvodor.XQuestRogueBase.Domain.Cards;

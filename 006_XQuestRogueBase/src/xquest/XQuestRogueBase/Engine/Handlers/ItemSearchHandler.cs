@@ -1,9 +1,7 @@
 using Microsoft.Xna.Framework;
 using Zenvodor.XQuestRogueBase.Common;
 using Zenvodor.XQuestRogueBase.Domain.Cards;
-using Zenvodor.XQuestRogueBase.Domain.Game;
 using Zenvodor.XQuestRogueBase.Engine.Achievements;
-using Zenvodor.XQuestRogueBase.Engine.TMX;
 using Zenvodor.XQuestRogueBase.Scenes.Game;
 using Zenvodor.XQuestRogueBase.Scenes.Game.Chars;
 using Zenvodor.XQuestRogueBase.Scenes.Game.Items;

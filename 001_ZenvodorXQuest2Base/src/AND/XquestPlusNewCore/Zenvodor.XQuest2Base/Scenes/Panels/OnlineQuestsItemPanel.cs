@@ -6,7 +6,6 @@ using Zenvodor.XQuest2Base.Domain;
 using Zenvodor.Common.Common;
 using Zenvodor.Common.Services;
 using Zenvodor.XQuest2Base.Res.Strings;
-using Zenvodor.XQuest2Base.Scenes.SaveGame;
 using Zenvodor.Common;
 using Zenvodor.Common.Cocos2d.Controls;
 using Zenvodor.XQuest2Base.Domain.Quest;

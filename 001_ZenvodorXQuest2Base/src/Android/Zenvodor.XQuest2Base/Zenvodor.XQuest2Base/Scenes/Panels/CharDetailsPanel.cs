@@ -3,7 +3,6 @@ using System;
 using Cocos2D;
 using Zenvodor.Common.Cocos2d.Controls;
 using Zenvodor.XQuest2Base.Common;
-using Zenvodor.XQuest2Base.Localization;
 using Zenvodor.XQuest2Base.Engine;
 using Zenvodor.XQuest2Base.Domain.Cards;
 using Zenvodor.XQuest2Base.Res.Strings;

@@ -827,7 +827,7 @@ namespace Zenvodor.XQuest2Base.Scenes.Game
             try
             {
                 resultDlg = new GameResultDialog(
-                    (Status == XQConsts.GameStatuses.GameComplete ? GameResultDialog.GameResultDialogModes.Completed : GameResultDialog.GameResultDialogModes.Failed),
+                    (Status == XQConsts.GameStatuses.GameComplete ? GameResultDialog.GameResultDialogModes.LevelComplete : GameResultDialog.GameResultDialogModes.GameOver),
                     isNewGame);
                 resultDlg.InitDialog(70, 94);
                 resultDlg.DialogClosed += new Action<bool>(resultDlg_DialogClosed);
@@ -1172,7 +1172,7 @@ namespace Zenvodor.XQuest2Base.Scenes.Game
         {
             if (levelCharacter.IsHero || levelCharacter.IsHeroCreature)
             {
-                if (IsPlayerTurn() && levelCharacter.Status == LevelCharacter.CharStatuses.Enabled)
+                if (IsPlayerTurn() && levelCharacter.Status == LevelCharacter.CharStatuses.Normal)
                 {
                     // Deselects selected heroes
                     level.UnselectAllCharacters(true, false);
@@ -1492,7 +1492,7 @@ namespace Zenvodor.XQuest2Base.Scenes.Game
             bool showDialog = true;
 
             // Check if the card should be added to inventory, considering the max allowed
-            if (searchResult.FoundCardType != XQConsts.ItemCardTypes.NO_CARD)
+            if (searchResult.FoundCardType != XQConsts.ItemCardTypes.EmptyChest)
             {
                 if (foundItem.IsRune())
                 {
@@ -1609,7 +1609,7 @@ namespace Zenvodor.XQuest2Base.Scenes.Game
                         new CCCallFunc(ContinueCpuTurn)));
                 else if (Status == XQConsts.GameStatuses.PlayerTurn)
                 {
-                    if (playerDead && SelectedHero != null && SelectedHero.Status == LevelCharacter.CharStatuses.Enabled)
+                    if (playerDead && SelectedHero != null && SelectedHero.Status == LevelCharacter.CharStatuses.Normal)
                         level.HighlightPlayerActions(SelectedHero);
                 }
             }
@@ -1650,13 +1650,13 @@ namespace Zenvodor.XQuest2Base.Scenes.Game
                     SelectedHero.SetHasAttacked(true);
                     UpdateEnabledActions();
 
-                    if (disarmTrapDlg.DisarmResult == XQConsts.DisarmDiceResult.Success
+                    if (disarmTrapDlg.DisarmResult == XQConsts.DisarmDiceResult.Disarm
                         || disarmTrapDlg.DisarmResult == XQConsts.DisarmDiceResult.Explode)
                     {
                         // Remove the trap in both cases (the trap was "used")
                         level.RemoveTrap(disarmTrapDlg.TrapItem);
 
-                        if (disarmTrapDlg.DisarmResult == XQConsts.DisarmDiceResult.Success)
+                        if (disarmTrapDlg.DisarmResult == XQConsts.DisarmDiceResult.Disarm)
                         {
                             // Reward player
                             SelectedHero.IncreasePlayerGold(null, LevelHelper.GetGoldPerDisarmTrap(level.DifficultyLevel, false));
@@ -1754,7 +1754,7 @@ namespace Zenvodor.XQuest2Base.Scenes.Game
                         new CCCallFunc(ContinueCpuTurn)));
                 else if (Status == XQConsts.GameStatuses.PlayerTurn)
                 {
-                    if (playerDead && SelectedHero != null && SelectedHero.Status == LevelCharacter.CharStatuses.Enabled)
+                    if (playerDead && SelectedHero != null && SelectedHero.Status == LevelCharacter.CharStatuses.Normal)
                     {
                         level.HighlightPlayerActions(SelectedHero);
                     }

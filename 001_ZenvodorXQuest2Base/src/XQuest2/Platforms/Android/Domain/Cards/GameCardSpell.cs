@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using Cocos2D;
 using Zenvodor.XQuest2Base.Common;
-using Zenvodor.Common.Helpers;
 using Zenvodor.XQuest2Base.Engine;
 using Zenvodor.XQuest2Base.Scenes.Game.Chars;
 using Zenvodor.XQuest2Base.Res.Strings;

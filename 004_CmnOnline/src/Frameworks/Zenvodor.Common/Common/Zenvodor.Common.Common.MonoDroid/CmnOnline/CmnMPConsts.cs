@@ -3,7 +3,7 @@ namespace Zenvodor.Common.Common.Online
     public class CmnMPConsts
     {
         ////Common webservice params
-        public const string SERVER_ADDRESS = "http://api.example/";
+        public static readonly string SERVER_ADDRESS = System.Environment.GetEnvironmentVariable("ZENVODOR_SERVER_ADDRESS") ?? "http://api.example/";
 
         public const string PAGE_REQ_COUPONS = "reqcoupons.php";
         public const string PAGE_REDEEM_COUPONS = "redeemcoupons.php";

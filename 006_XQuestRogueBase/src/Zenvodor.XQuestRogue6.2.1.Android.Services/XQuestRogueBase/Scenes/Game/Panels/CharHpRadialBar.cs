@@ -1,10 +1,7 @@
 using Cocos2D;
-using Zenvodor.Common.TAG.Controls;
 using Zenvodor.Common.Cocos2d.Controls;
 using Microsoft.Xna.Framework;
-using Zenvodor.Common.Cocos2d.Control;
 using Zenvodor.XQuestRogueBase.Common;
-using Zenvodor.Common.TAG.Sprites;
 
 namespace Zenvodor.XQuestRogueBase.Scenes.Game.Panels
 {

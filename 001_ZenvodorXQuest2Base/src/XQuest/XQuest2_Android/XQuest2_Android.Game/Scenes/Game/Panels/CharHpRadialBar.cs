@@ -1,7 +1,6 @@
 using System;
 using Cocos2D;
 using Zenvodor.XQuest2Base.Common;
-using Zenvodor.Common.Cocos2d.Sprites;
 
 namespace Zenvodor.XQuest2Base.Scenes.Game.Panels
 {

@@ -1,7 +1,6 @@
 using Cocos2D;
 using Zenvodor.XQuest2Base.Common;
 using Zenvodor.Common.Cocos2d.Controls;
-using Zenvodor.Common.Cocos2d.Utils;
 using Zenvodor.XQuest2Base.Res.Strings;
 
 namespace Zenvodor.XQuest2Base.Scenes.Game.Panels

@@ -201,6 +201,12 @@ namespace Zenvodor.XQuest2Base.Res.Strings {
             }
         }
         
+        public static string endGameText {
+            get {
+                return ResourceManager.GetString("endGameText", resourceCulture);
+            }
+        }
+        
         public static string endGameTitle {
             get {
                 return ResourceManager.GetString("endGameTitle", resourceCulture);

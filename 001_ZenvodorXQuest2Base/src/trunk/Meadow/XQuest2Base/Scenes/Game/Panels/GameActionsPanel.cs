@@ -417,7 +417,7 @@ namespace Zenvodor.XQuest2Base.Scenes.Game.Panels
 			return _isPlayerTurn
 				&& SelectedHero != null
 				&& SelectedHero.IsHero	// Only hero characters use inventory
-				&& SelectedHero.Status == Enums.CharStatuses.Normal // Active char
+				&& SelectedHero.Status == LevelCharacter.CharStatuses.Normal // Active char
 				&& SelectedHero.IsUseItemAllowed()
 				&& SelectedHero.HasUsableItems();
 		}
@@ -427,7 +427,7 @@ namespace Zenvodor.XQuest2Base.Scenes.Game.Panels
 			return _isPlayerTurn
 				&& SelectedHero != null
 				&& SelectedHero.IsHero // Only hero characters cast spells
-				&& SelectedHero.Status == Enums.CharStatuses.Normal // Active char
+				&& SelectedHero.Status == LevelCharacter.CharStatuses.Normal // Active char
 				&& SelectedHero.HasAttackOrSearchActions()
 				&& SelectedHero.HasCastableSpells();
 		}
@@ -437,7 +437,7 @@ namespace Zenvodor.XQuest2Base.Scenes.Game.Panels
 			return _isPlayerTurn
 				&& SelectedHero != null
 				&& SelectedHero.IsHero // Only hero characters can search
-				&& SelectedHero.Status == Enums.CharStatuses.Normal // Active char
+				&& SelectedHero.Status == LevelCharacter.CharStatuses.Normal // Active char
 				&& XQGameContext.Lvl.IsSearchSecretsOrTreasuresAllowed(SelectedHero)
 				&& SelectedHero.HasAttackOrSearchActions();
 		}

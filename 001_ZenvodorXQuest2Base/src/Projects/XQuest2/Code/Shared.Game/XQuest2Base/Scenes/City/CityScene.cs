@@ -5,10 +5,8 @@ using Zenvodor.XQuest2Base.Common;
 using Zenvodor.XQuest2Base.Scenes.Common;
 using Zenvodor.XQuest2Base.Scenes.Panels;
 using Zenvodor.XQuest2Base.Scenes.Controls;
-using Zenvodor.XQuest2Base.Storage;
 using Zenvodor.XQuest2Base.Domain.Cards;
 using Zenvodor.XQuest2Base.Scenes.Game;
-using Zenvodor.XQuest2Base.Scenes.Game.Battle;
 
 using CocosDenshion;
 

@@ -5,26 +5,13 @@ using Zenvodor.XQuest2Base.Common;
 using Zenvodor.XQuest2Base.Scenes.Common;
 using Zenvodor.XQuest2Base.Scenes.Controls;
 using Zenvodor.XQuest2Base.Engine;
-using Zenvodor.XQuest2Base.Effects;
 using Zenvodor.Common.Cocos2d;
 using Zenvodor.Common.Cocos2d.Controls;
-using Zenvodor.Common.Cocos2d.Effects;
 using Zenvodor.XQuest2Base.Domain.Quest;
 using Zenvodor.XQuest2Base.Domain.QuestSystem;
-using Zenvodor.Common.Domain.BattleSystem;
-using Zenvodor.Common.Domain.CardsConstants;
 using Zenvodor.XQuest2Base.Scenes.Game;
-using Zenvodor.XQuest2Base.Scenes.Game.Battle;
-using Zenvodor.XQuest2Base.Scenes.Game.Battle.ClientServer;
 using Zenvodor.XQuest2Base.Scenes.Game.Chars;
-using Zenvodor.XQuest2Base.Scenes.Game.Towers;
-using Zenvodor.Common.Domain.DamageSystem;
 using Zenvodor.XQuest2Base.Domain.Cards;
-using Zenvodor.XQuest2Base.Domain.Cards.Effects;
-using Zenvodor.XQuest2Base.Domain.Cards.Attacks;
-using Zenvodor.XQuest2Base.Domain.Battle;
-using Zenvodor.XQuest2Base.Domain.Battle.ClientServer;
-using Zenvodor.XQuest2Base.Scenes.Game.Items.Armors;
 using Zenvodor.XQuest2Base.Res.Strings;
 
 using CocosDenshion;
@@ -67,7 +54,7 @@ namespace Zenvodor.XQuest2Base.Scenes.Panels
                 questTitle = "???";
             }
 
-			if (quest.QuestType == QuestSystemQuestType.MainQuest)
+			if (quest.QuestType == XQConsts.QuestTypes.Primary)
 			{
 				questImgWH = ContentSize.Height * 0.4f;
 				questImg = new CCSprite(UIHelper.CI("controls/achievement-star"));
@@ -85,7 +72,7 @@ namespace Zenvodor.XQuest2Base.Scenes.Panels
 			CCLabelBMFontFit questLabel = new CCLabelBMFontFit(questTitle, "fonts/std-main-font-export.fnt", questTextFieldW, questTextFieldH);
 			questLabel.AnchorPoint = new CCPoint(0.5f, 0.5f);
 			questLabel.Position = new CCPoint(questTextFieldX, questTextFieldY);
-			if (quest.QuestType == QuestSystemQuestType.MainQuest)
+			if (quest.QuestType == XQConsts.QuestTypes.Primary)
 			{
 				questLabel.Color = new CCColor3B(7, 7, 80); // Blue for main quests
 			}

@@ -116,7 +116,7 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Panels
 
         string GetResultString()
         {
-            if (DisarmResult == XQConsts.DisarmDiceResult.Blank)
+            if (DisarmResult == XQConsts.DisarmDiceResult.Success)
             {
                 return Res.Strings.XRes.gameDisarmResultDisarmed;
             }

@@ -1,0 +1,55 @@
+using System.IO;
+using System.Xml.Serialization;
+using Newtonsoft.Json;
+
+namespace Zenvodor.XQuest2Base.Common
+{
+    /// <summary>
+    /// Serializes, deserializes and clones the game objects (XML for saves, JSON for the quest files)
+    /// </summary>
+    public class ObjectHelper<T>
+    {
+        public static byte[] XmlSerialize(T obj)
+        {
+            var serializer = new XmlSerializer(typeof(T));
+            using (var ms = new MemoryStream())
+            {
+                serializer.Serialize(ms, obj);
+                return ms.ToArray();
+            }
+        }
+
+        public static T XmlDeserialize(byte[] data)
+        {
+            if (data == null || data.Length == 0)
+            {
+                return default(T);
+            }
+
+            var serializer = new XmlSerializer(typeof(T));
+            using (var ms = new MemoryStream(data))
+            {
+                return (T)serializer.Deserialize(ms);
+            }
+        }
+
+        public static T XmlClone(T obj)
+        {
+            if (obj == null)
+            {
+                return default(T);
+            }
+
+            return XmlDeserialize(XmlSerialize(obj));
+        }
+
+        public static T JSonDeserialize(Stream stream)
+        {
+            using (var reader = new StreamReader(stream))
+            using (var jsonReader = new JsonTextReader(reader))
+            {
+                return JsonSerializer.CreateDefault().Deserialize<T>(jsonReader);
+            }
+        }
+    }
+}

@@ -1,0 +1,79 @@
+using System;
+
+using Android.Util;
+
+using Cocos2D;
+
+using Microsoft.Xna.Framework;
+using Zenvodor.XQuest2Base;
+
+namespace Zenvodor.XQuest2Lite.MonoDroid
+{
+	public class GameMain : GameMainBase
+	{
+		protected override void Initialize()
+		{
+			base.Initialize();
+		}
+
+		public override void SetAdsEnabled(CCScene scene, bool enabled)
+		{
+			try
+			{
+				if (!enabled)
+				{
+					RemoveAds(scene, false);
+				}
+				else
+				{
+					MainActivity activity = (MainActivity)Game.Activity;
+					activity.InitAds();
+				}
+			}
+			catch (Java.Lang.Exception ex)
+			{
+				Log.Error("GAME", ex, "Error set ads enabled.");
+			}
+		}
+
+		public override void RemoveAds(CCScene scene, bool disableAds)
+		{
+			try
+			{
+				base.RemoveAds(scene, disableAds);
+				MainActivity activity = (MainActivity)Game.Activity;
+				activity.RemoveAds(disableAds);
+			}
+			catch (Java.Lang.Exception ex)
+			{
+				Log.Error("GAME", ex, "Error removing ads.");
+			}
+		}
+
+		public override void ShowInterstitial(bool isEndQuest)
+		{
+			try
+			{
+				MainActivity activity = (MainActivity)Game.Activity;
+				activity.ShowInterstitial(isEndQuest);
+			}
+			catch (Java.Lang.Exception ex)
+			{
+				Log.Error("GAME", ex, "Error showing interstitials ads.");
+			}
+		}
+
+		public override void LoginGooglePlay()
+		{
+			try
+			{
+				MainActivity activity = (MainActivity)Game.Activity;
+				activity.LoginGooglePlay();
+			}
+			catch (Java.Lang.Exception ex)
+			{
+				Log.Error("GAME", ex, "Error signing in to Google Play.");
+			}
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace Zenvodor.XQuestRogueBase.Online.Entity
+{
+	public class DeleteDownloadResult : BaseResult
+	{
+		
+	}
+}

@@ -1,0 +1,9 @@
+namespace Zenvodor.XQuestRogueBase.Online.Entity
+{
+    public class IAPSubmitResult : BaseResult
+    {
+        public IAPSubmitResult() : base()
+        {
+        }
+    }
+}
