@@ -25,7 +25,7 @@ namespace Cocos2D
             CCNode[] snapshot = targets.ToArray();
             foreach (CCNode node in snapshot)
             {
-                if (node.isRunning && !node.isPaused)
+                if (node.isRunning && !node.actionsPaused)
                 {
                     node.StepActions(dt);
                 }

@@ -60,6 +60,9 @@ namespace Cocos2D
         internal bool ignoreAnchorPointForPosition;
         internal bool isRunning;
         internal bool isPaused = true;
+        // As in the engine, actions and selectors are paused apart, and a pause lasts only while there is work to pause:
+        // a node whose actions are all done or stopped runs the next action it is given.
+        internal bool actionsPaused = true;
         internal bool isScheduled;
         internal readonly List<CCAction> actions = new List<CCAction>();
         private readonly List<CCTimer> timers = new List<CCTimer>();
@@ -457,6 +460,10 @@ namespace Cocos2D
 
         public CCAction RunAction(CCAction action)
         {
+            if (actions.Count == 0)
+            {
+                actionsPaused = !isRunning;
+            }
             action.StartWithTarget(this);
             actions.Add(action);
             CCDirector.SharedDirector.Scheduler.Add(this);
@@ -485,11 +492,13 @@ namespace Cocos2D
         public void PauseSchedulerAndActions()
         {
             isPaused = true;
+            actionsPaused = true;
         }
 
         public void ResumeSchedulerAndActions()
         {
             isPaused = false;
+            actionsPaused = false;
         }
 
         /// <summary>Calls selector with the elapsed time every interval seconds (0 = every frame).</summary>
@@ -500,6 +509,10 @@ namespace Cocos2D
             {
                 timer.Interval = interval;
                 return;
+            }
+            if (timers.Count == 0)
+            {
+                isPaused = !isRunning;
             }
             timers.Add(new CCTimer { Selector = selector, Interval = interval });
             CCDirector.SharedDirector.Scheduler.Add(this);
@@ -523,7 +536,7 @@ namespace Cocos2D
         {
             foreach (CCAction action in actions.ToArray())
             {
-                if (!isRunning || isPaused)
+                if (!isRunning || actionsPaused)
                 {
                     return;
                 }

@@ -3,19 +3,15 @@ namespace Zenvodor.XQuestRogueBase.Common
 	public class XQConsts
 	{
 		public const string FONT_SINGLE_LINE = "fonts/std-main-font-export.fnt";
-		public const string FONT_MULTI_LINE = "fonts/std-spaced-font-export.fnt";
-		public const string CLOUD_SAVED_GAME = "aqa-saved-slots";
 		public const string QUEST_ZIP_EXTENSION = ".xqs";
 		public const string LEVEL_FILE_EXTENSION = ".aql";
 		public const string QUEST_FILE_NAME = "aquest.aqs";
 		public const string LEVEL_FILE_NAME = "level";
 
 		public const int MAX_HERO_LEVEL = 10;
-		public const int MAX_ENEMY_LEVEL = 10;
 		public const int MAX_SPELLS_SLOTS = 8;
 
 		public const float EQUIP_SELL_FACTOR = 0.75f;
-		public const float SPELL_SELL_FACTOR = 0.75f;
 		public const float ITEM_SELL_FACTOR = 0.5f;
 
 		public const int INITIAL_PLAYER_GOLD = 100;
@@ -255,10 +251,6 @@ namespace Zenvodor.XQuestRogueBase.Common
 			EnemyBloodLust3, EnemySilencing3, EnemyDarkEvocations3,
 			MercChainLightning1, MercChainLightning2, MercChainLightning3, MercChainLightning4,
 			MercHealingSphere1, MercHealingSphere2, MercHealingSphere3, MercHealingSphere4
-		}
-		public enum SpellCategories
-		{
-			fire, earth, air, water, poison, spirit, evocation, ability
 		}
 
 		public class GameLanguages

@@ -40,7 +40,6 @@ namespace Zenvodor.XQuest2Lite.MonoDroid
 		{
 			try
 			{
-				base.RemoveAds(scene, disableAds);
 				MainActivity activity = (MainActivity)Game.Activity;
 				activity.RemoveAds(disableAds);
 			}

@@ -62,7 +62,8 @@ namespace Zenvodor.XQuest2Base.Scenes.Game.Items
 		{
 			get
 			{
-				var dungeon = XQContext.Slot.CurrentQuestStatus.PlayingDungeonStatus;
+				var dungeon = (XQContext.Slot != null && XQContext.Slot.CurrentQuestStatus != null)
+					? XQContext.Slot.CurrentQuestStatus.PlayingDungeonStatus : null;
 				return (dungeon != null && dungeon.Heroes != null) ? dungeon.Heroes : new List<Hero>();
 			}
 		}
