@@ -15,7 +15,7 @@ namespace Zenvodor.XQuestRogueBase.Online.Parser
         {
             string contents = null;
             try {
-                if( e.Error == null ) {
+                if( e.Error == null && !e.Cancelled ) {
                     contents = e.Result;
                 }
             }
@@ -32,7 +32,7 @@ namespace Zenvodor.XQuestRogueBase.Online.Parser
         {
             string contents = null;
             try {
-                if( e.Error == null ) {
+                if( e.Error == null && !e.Cancelled ) {
                     contents = e.Result;
                 }
             }

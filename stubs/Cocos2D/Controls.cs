@@ -551,9 +551,9 @@ namespace Cocos2D
             }
             Container.ContentSize = new CCSize(ViewSize.Width, total);
 
-            CCPoint offset = loaded ? GetContentOffset() : new CCPoint(0, ViewSize.Height - total);
+            // every reload starts again at the first cell (callers that keep their place save and restore the offset)
             loaded = true;
-            SetContentOffset(ClampOffset(offset));
+            SetContentOffset(ClampOffset(new CCPoint(0, ViewSize.Height - total)));
         }
 
         public CCTableViewCell DequeueCell()

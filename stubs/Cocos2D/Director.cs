@@ -406,6 +406,16 @@ namespace Cocos2D
             base.Draw(gameTime);
         }
 
+        // The game goes away with its scenes: they exit now, and a game started later begins on an empty director.
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                CCDirector.SharedDirector.ResetSceneStack();
+            }
+            base.Dispose(disposing);
+        }
+
         private void ProcessTouches()
         {
             CCTouchDispatcher dispatcher = CCDirector.SharedDirector.TouchDispatcher;

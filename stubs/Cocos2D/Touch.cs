@@ -1,6 +1,7 @@
 // Stands in for Cocos2D-XNA (touches: CCTouch, ICCTargetedTouchDelegate, CCTouchDispatcher). Does no rendering.
 //
-// Targeted delegates are asked in order of priority (lower value first; equal priorities in order of registration).
+// Targeted delegates are asked in order of priority (lower value first; among equal priorities the last registered first,
+// as the engine inserts a handler before those of the same priority).
 // A delegate whose TouchBegan returns true claims the touch and then gets its TouchMoved/TouchEnded; if it swallows,
 // the delegates after it never see that touch.
 // Test hook: CCDirector.SharedDirector.TouchDispatcher.DispatchTouch(CCPoint location, CCTouchPhase phase) feeds touch 0
@@ -69,7 +70,7 @@ namespace Cocos2D
             int index = handlers.Count;
             for (int i = 0; i < handlers.Count; i++)
             {
-                if (handlers[i].Priority > nPriority)
+                if (handlers[i].Priority >= nPriority)
                 {
                     index = i;
                     break;

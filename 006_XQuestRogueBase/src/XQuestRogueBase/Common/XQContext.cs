@@ -685,7 +685,9 @@ namespace Zenvodor.XQuestRogueBase.Common
             {
                 ls.Heroes.Add(merc);
             }
-            ls.PlayerGold = Math.Max(0, ls.PlayerGold - merc.GoldPerKill);
+            // the price the mercenaries' dialog asks for this mercenary (the spawned one only holds its kill gold)
+            Enemy offer = EnemyStatsHelper.GetRecruitableMercenaries(hero).FirstOrDefault(m => m.EnemyType == merc.EnemyType);
+            ls.PlayerGold = Math.Max(0, ls.PlayerGold - (offer != null ? offer.GoldPerKill : merc.GoldPerKill));
         }
 
         public static void AddPlayerGold(int amount)

@@ -201,12 +201,12 @@ namespace Zenvodor.XQuestRogueBase.Engine
 		#region Items
 		public static List<GameCardItem> GetInventoryItems(LevelCharacter character)
 		{
-			List<GameCardItem> result = new List<GameCardItem>();
-			if (character.Items != null)
+			// the character's own list: what is used or dropped leaves the inventory's list too
+			if (character.Items == null)
 			{
-				result.AddRange(character.Items);
+				character.Items = new List<GameCardItem>();
 			}
-			return result;
+			return character.Items;
 		}
 
 		/// <summary>

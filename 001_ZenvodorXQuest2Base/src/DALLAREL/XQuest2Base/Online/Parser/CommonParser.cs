@@ -14,7 +14,7 @@ namespace Zenvodor.XQuest2Base.Online.Parser
 			string _contents = null;
 
 			try {
-				if (e.Error == null) {
+				if (e.Error == null && !e.Cancelled) {
 					_contents = e.Result;
 				}
 			} catch {
@@ -31,7 +31,7 @@ namespace Zenvodor.XQuest2Base.Online.Parser
 			string _contents = null;
 
 			try {
-				if (e.Error == null) {
+				if (e.Error == null && !e.Cancelled) {
 					_contents = e.Result;
 				}
 			} catch {

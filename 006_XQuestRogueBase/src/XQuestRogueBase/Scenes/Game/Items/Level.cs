@@ -1426,7 +1426,7 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Items
 
         /// <summary>
         /// Searching the area around the character: the free squares where something may be found ([row, col] each).
-        /// Secret doors near the character show up.
+        /// Secret doors and traps near the character show up.
         /// </summary>
         public List<int[]> SearchSecretsAndTreasures(LevelCharacter character)
         {
@@ -1435,6 +1435,11 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Items
             {
                 if (square.Item != null && square.Item.ItemType == XQConsts.LevelItemTypes.secretDoor)
                     square.Item.IsVisibleToHeroes = true;
+                if (LevelHelper.IsItemTrap(square.Item) && !square.Item.IsVisibleToHeroes)
+                {
+                    square.Item.IsVisibleToHeroes = true;
+                    Engine.Achievements.AchievementContext.TrapDiscovered();
+                }
                 if (square.Item == null && square.Character == null && !IsBlockedByItem(square) && square.Tile != null
                     && !square.Tile.HasBeenSearchedTreasures)
                 {

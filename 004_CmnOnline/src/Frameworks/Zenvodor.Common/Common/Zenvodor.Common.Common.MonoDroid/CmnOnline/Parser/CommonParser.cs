@@ -14,7 +14,7 @@ namespace Zenvodor.Common.Common.Online.Parser
             string contents = null;
             try
             {
-                if(e.Error == null) contents = e.Result;
+                if(e.Error == null && !e.Cancelled) contents = e.Result;
             }
             catch {
                 result.HasError = true;
@@ -30,7 +30,7 @@ namespace Zenvodor.Common.Common.Online.Parser
             string contents = null;
             try
             {
-                if (e.Error == null) contents = e.Result;
+                if (e.Error == null && !e.Cancelled) contents = e.Result;
             }
             catch
             {
