@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Cocos2D;
 using Microsoft.Xna.Framework;
+using Xunit;
 
 namespace Zenvodor.Tests
 {
@@ -95,6 +96,15 @@ namespace Zenvodor.Tests
 			dispatcher.DispatchTouch(world, CCTouchPhase.Began);
 			dispatcher.DispatchTouch(world, CCTouchPhase.Ended);
 			Frames(1);
+		}
+
+		// Taps the middle of a list's cell that is in view.
+		public static void TapCell(CCTableView table, int idx)
+		{
+			CCTableViewCell cell = table.CellAtIndex(idx);
+			Assert.True(cell != null, "cell " + idx + " is not in view");
+			CCSize size = ((ICCTableViewDataSource)table.Delegate).TableCellSizeForIndex(table, idx);
+			Tap(ToWorld(cell, new CCPoint(size.Width / 2, size.Height / 2)));
 		}
 
 		public static void Tap(CCNode node)

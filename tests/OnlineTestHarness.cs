@@ -229,15 +229,9 @@ namespace Zenvodor.Tests
 
 		}
 
-		/// <summary>
-		/// Taps a cell of a list. With the stand-in's square placeholder art the lists' view heights come out empty, so no
-		/// cell is in view: the cell is asked of the list's data source and handed to its delegate, as the table does on a tap.
-		/// </summary>
 		public void TapCell(int listIndex, int idx)
 		{
-			CCTableView table = All<CCTableView>(Scene).Where(IsShown).ElementAt(listIndex);
-			CCTableViewCell cell = ((ICCTableViewDataSource)table.Delegate).TableCellAtIndex(table, idx);
-			table.Delegate.TableCellTouched(table, cell);
+			GameDriver.TapCell(All<CCTableView>(Scene).Where(IsShown).ElementAt(listIndex), idx);
 			Frames(30);
 		}
 

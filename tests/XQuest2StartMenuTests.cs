@@ -90,16 +90,9 @@ namespace Zenvodor.Tests
 		// cell is asked from the list's data source and reported to its delegate, as the table does on a touch.
 		public static void TapCell(int idx, string list = null)
 		{
-			Func<CCTableView, bool> isList = t => t.Delegate is ICCTableViewDataSource && (list == null || t.Delegate.GetType().Name == list);
-			CCTableViewCell cell = GameDriver.Find<CCTableViewCell>(c => c.Tag == idx && c.ChildrenCount > 0 && c.Parent?.Parent is CCTableView t && isList(t));
-			if (cell != null)
-				GameDriver.Tap(GameDriver.ToWorld(cell, cell.Children[0].Position));
-			else
-			{
-				CCTableView table = GameDriver.Find<CCTableView>(isList);
-				Assert.True(table != null, "no list " + list);
-				table.Delegate.TableCellTouched(table, ((ICCTableViewDataSource)table.Delegate).TableCellAtIndex(table, idx));
-			}
+			CCTableView table = GameDriver.Find<CCTableView>(t => t.Delegate is ICCTableViewDataSource && (list == null || t.Delegate.GetType().Name == list));
+			Assert.True(table != null, "no list " + list);
+			GameDriver.TapCell(table, idx);
 			GameDriver.Frames(10);
 		}
 

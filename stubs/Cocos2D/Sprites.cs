@@ -11,8 +11,9 @@ namespace Cocos2D
 {
     internal static class CCPlaceholder
     {
-        /// <summary>The size given to every image, since none is loaded.</summary>
-        public static readonly CCSize ImageSize = new CCSize(64, 64);
+        /// <summary>The size given to every image, since none is loaded. Wider than high, as the bars and frames that the
+        /// games scale to a width and stack are: with square images their lists would be left no height.</summary>
+        public static readonly CCSize ImageSize = new CCSize(64, 16);
     }
 
     public class CCTexture2D
