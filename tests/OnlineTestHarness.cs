@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -173,82 +172,39 @@ namespace Zenvodor.Tests
 			get { return CCDirector.SharedDirector.RunningScene; }
 		}
 
-		/// <summary>The nodes of type T under a node, depth first.</summary>
-		public static IEnumerable<T> All<T>(CCNode node) where T : CCNode
-		{
-			if (node is T t)
-			{
-				yield return t;
-			}
-			if (node.Children != null)
-			{
-				foreach (CCNode child in node.Children.ToList())
-				{
-					foreach (T found in All<T>(child))
-					{
-						yield return found;
-					}
-				}
-			}
-		}
-
 		/// <summary>The visible, enabled button of the running scene showing this title.</summary>
 		public static CCControlButton Button(string title)
 		{
-			return All<CCControlButton>(Scene).Single(b => b.Visible && b.Enabled && IsShown(b) && (b.TitleLabel as CCLabelBMFont)?.Text == title);
+			return GameDriver.Nodes(Scene).OfType<CCControlButton>().Single(b => b.Visible && b.Enabled && GameDriver.IsShown(b) && (b.TitleLabel as CCLabelBMFont)?.Text == title);
 		}
 
 		public static bool HasButton(string title)
 		{
-			return All<CCControlButton>(Scene).Any(b => b.Visible && b.Enabled && IsShown(b) && (b.TitleLabel as CCLabelBMFont)?.Text == title);
+			return GameDriver.Nodes(Scene).OfType<CCControlButton>().Any(b => b.Visible && b.Enabled && GameDriver.IsShown(b) && (b.TitleLabel as CCLabelBMFont)?.Text == title);
 		}
 
-		public static bool IsShown(CCNode node)
-		{
-			for (CCNode n = node; n != null; n = n.Parent)
-			{
-				if (!n.Visible)
-				{
-					return false;
-				}
-			}
-			return true;
-		}
-
-		/// <summary>Taps the middle of a node (design space, y up), then lets 1.5 s of game time go by.</summary>
+		/// <summary>Taps the middle of a node (GameDriver), then lets 1.5 s of game time go by with the web replies.</summary>
 		public void Tap(CCNode node)
 		{
-			Tap(ToWorld(node, new CCPoint(node.ContentSize.Width / 2, node.ContentSize.Height / 2)));
+			GameDriver.Tap(node);
+			Frames(30); // dialogs slide in and out, scenes change
 		}
 
 		public void Tap(CCPoint p)
 		{
-			CCDirector.SharedDirector.TouchDispatcher.DispatchTouch(p, CCTouchPhase.Began);
-			CCDirector.SharedDirector.TouchDispatcher.DispatchTouch(p, CCTouchPhase.Ended);
-			Frames(30); // dialogs slide in and out, scenes change
-
+			GameDriver.Tap(p);
+			Frames(30);
 		}
 
 		public void TapCell(int listIndex, int idx)
 		{
-			GameDriver.TapCell(All<CCTableView>(Scene).Where(IsShown).ElementAt(listIndex), idx);
+			GameDriver.TapCell(GameDriver.Nodes(Scene).OfType<CCTableView>().Where(GameDriver.IsShown).ElementAt(listIndex), idx);
 			Frames(30);
 		}
 
 		public void Tap(string buttonTitle)
 		{
 			Tap(Button(buttonTitle));
-		}
-
-		// the world point of a point in a node's space, from the node's (affine) world-to-node conversion
-		private static CCPoint ToWorld(CCNode node, CCPoint local)
-		{
-			CCPoint o = node.ConvertToNodeSpace(new CCPoint(0, 0));
-			CCPoint ex = node.ConvertToNodeSpace(new CCPoint(1, 0));
-			CCPoint ey = node.ConvertToNodeSpace(new CCPoint(0, 1));
-			float a = ex.X - o.X, b = ey.X - o.X, c = ex.Y - o.Y, d = ey.Y - o.Y;
-			float rx = local.X - o.X, ry = local.Y - o.Y, det = a * d - b * c;
-			return new CCPoint((rx * d - b * ry) / det, (a * ry - c * rx) / det);
 		}
 
 		public void Dispose()

@@ -3,19 +3,26 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using Cocos2D;
+using ICSharpCode.SharpZipLib.Zip;
 using Xunit;
+using Zenvodor.Common.Common;
 using Zenvodor.Common.Services;
 using Zenvodor.XQuest2Base;
 using Zenvodor.XQuest2Base.Common;
 using Zenvodor.XQuest2Base.Online;
 using Zenvodor.XQuest2Base.Res.Strings;
+using Zenvodor.XQuest2Base.Domain;
+using Zenvodor.XQuest2Base.Domain.Quest;
 using Zenvodor.XQuest2Base.Scenes.Common;
+using Zenvodor.XQuest2Base.Scenes.Game.Panels;
 using Zenvodor.XQuest2Base.Scenes.Main;
 using Zenvodor.XQuest2Base.Scenes.OnlineDownload;
 using Zenvodor.XQuest2Base.Scenes.OnlineInfo;
 using Zenvodor.XQuest2Base.Scenes.OnlineLevelSelection;
 using Zenvodor.XQuest2Base.Scenes.OnlineMain;
 using Zenvodor.XQuest2Base.Scenes.Panels;
+using Zenvodor.XQuest2Base.Scenes.QuestHub;
+using Zenvodor.XQuest2Base.Scenes.QuestResult;
 using Zenvodor.XQuest2Base.Scenes.TeamSelection;
 
 namespace Zenvodor.Tests
@@ -48,23 +55,23 @@ namespace Zenvodor.Tests
 
 		private static string Texts()
 		{
-			return string.Join(" | ", GameLoop.All<CCLabelBMFont>(GameLoop.Scene).Where(GameLoop.IsShown).Select(l => l.Text));
+			return string.Join(" | ", GameDriver.Nodes(GameLoop.Scene).OfType<CCLabelBMFont>().Where(GameDriver.IsShown).Select(l => l.Text));
 		}
 
 		// the titles a list shows, in order (asked of its data source)
 		private static string[] ListTitles(int listIndex = 0)
 		{
-			CCTableView table = GameLoop.All<CCTableView>(GameLoop.Scene).Where(GameLoop.IsShown).ElementAt(listIndex);
+			CCTableView table = GameDriver.Nodes(GameLoop.Scene).OfType<CCTableView>().Where(GameDriver.IsShown).ElementAt(listIndex);
 			var source = (ICCTableViewDataSource)table.Delegate;
 			return Enumerable.Range(0, source.NumberOfCellsInTableView(table))
-				.Select(i => GameLoop.All<CCLabelBMFont>(source.TableCellAtIndex(table, i)).First().Text).ToArray();
+				.Select(i => GameDriver.Nodes(source.TableCellAtIndex(table, i)).OfType<CCLabelBMFont>().First().Text).ToArray();
 		}
 
 		private void OpenMainMenu()
 		{
 			game.Run(new MainScene());
 			game.Frames(40);
-			if (GameLoop.All<GameHelpPanel>(GameLoop.Scene).Any())
+			if (GameDriver.Nodes(GameLoop.Scene).OfType<GameHelpPanel>().Any())
 			{
 				game.Tap(new CCPoint(640, 360)); // closes the "new in this version" help
 			}
@@ -93,14 +100,14 @@ namespace Zenvodor.Tests
 			Assert.IsType<OnlineMainScene>(GameLoop.Scene);
 		}
 
-		private void BeginAtEasy()
+		private void BeginAtEasy(int heroes = 4)
 		{
 			game.TapCell(0, 0);
 			game.Tap(XRes.onlineQuestBegin);
 			Assert.IsType<OnlineLevelSelectionScene>(GameLoop.Scene);
 			game.Tap(XRes.onlineLevelSelDiffEasy);
 			Assert.IsType<TeamSelectionScene>(GameLoop.Scene);
-			foreach (HeroIconPanel hero in GameLoop.All<HeroIconPanel>(GameLoop.Scene).Take(4))
+			foreach (HeroIconPanel hero in GameDriver.Nodes(GameLoop.Scene).OfType<HeroIconPanel>().Take(heroes))
 			{
 				game.Tap(hero);
 			}
@@ -183,6 +190,72 @@ namespace Zenvodor.Tests
 			Assert.Equal(4, XQContext.Slot.CurrentQuestStatus.Heroes.Count);
 			Assert.Equal("Orc Fortress (1/1)", MPContext.Slots.SavedSlotsInfos.Single().Title);
 			Assert.Equal(MPContext.Quests.Single().QuestId, MPContext.Slots.SavedSlotsInfos.Single().OnlineQuestId);
+		}
+
+		// the downloaded quest's dungeons (the stand-in's are generated) become the drawn map of XQuest2GameTests
+		private static void DrawTheDungeons(DownloadedQuest quest)
+		{
+			var output = new MemoryStream();
+			using (var zip = new ZipFile(new MemoryStream(StorageEngine.ReadFile(MPStorageHelper.QUEST_FOLDER, quest.LevelFileName))))
+			using (var zipOut = new ZipOutputStream(output))
+			{
+				zipOut.PutNextEntry(new ZipEntry("aquest.aqs"));
+				zip.GetInputStream(zip.GetEntry("aquest.aqs")).CopyTo(zipOut);
+				for (int n = 1; n <= MPContext.OpenQuestFile(quest).LevelsFileNames.Count; n++)
+				{
+					zipOut.PutNextEntry(new ZipEntry("level" + n + ".aql"));
+					byte[] level = System.Text.Encoding.UTF8.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(XQuest2GameTests.DrawnLevel(goblin: false, trap: false)));
+					zipOut.Write(level, 0, level.Length);
+				}
+			}
+			StorageEngine.WriteFile(MPStorageHelper.QUEST_FOLDER, quest.LevelFileName, output.ToArray());
+		}
+
+		// back from the quest hub to the online main screen, "Load game", the quest's only save
+		private void OpenTheSave()
+		{
+			game.Tap(XRes.stdBack);
+			game.Tap(XRes.stdConfirm);
+			Assert.IsType<OnlineMainScene>(GameLoop.Scene);
+			game.Tap(XRes.onlineMenuLoad);
+			Assert.IsType<Zenvodor.XQuest2Base.Scenes.OnlineLoadGame.OnlineLoadGameScene>(GameLoop.Scene);
+			game.TapCell(1, 0);
+		}
+
+		[Fact]
+		public void PlaysADownloadedQuestToItsResultContinuingItFromTheOnlineSaves()
+		{
+			OpenOnlineMain();
+			Download("The Goblin Caves");
+			DrawTheDungeons(MPContext.Quests.Single());
+			BeginAtEasy(2);
+			XQuest2GameTests.Press(XRes.questHubMenuEnter);
+			XQuest2GameTests.WalkOutOfTheDrawnDungeon(XQuest2GameTests.StartDungeon());
+			XQuest2GameTests.Confirm<GameResultDialog>(XRes.stdClose);
+			game.Until(() => GameLoop.Scene is QuestHubScene);
+			Assert.Equal("The Goblin Caves (2/2)", MPContext.Slots.SavedSlotsInfos.Single().Title);
+
+			OpenTheSave();
+			game.Tap(XRes.onlineLoadSave);
+			Assert.IsType<QuestHubScene>(GameLoop.Scene);
+			Assert.Equal(1, XQContext.Slot.CurrentQuestStatus.LastCompletedDungeonNumber);
+			XQuest2GameTests.Press(XRes.questHubMenuEnter);
+			XQuest2GameTests.WalkOutOfTheDrawnDungeon(XQuest2GameTests.StartDungeon());
+			XQuest2GameTests.Confirm<GameResultDialog>(XRes.stdClose);
+			game.Until(() => GameLoop.Scene is QuestResultScene);
+			Assert.Empty(MPContext.Slots.SavedSlotsInfos);
+		}
+
+		[Fact]
+		public void DeletesAnOnlineSave()
+		{
+			OpenOnlineMain();
+			Download("Orc Fortress");
+			BeginAtEasy();
+			OpenTheSave();
+			game.Tap(XRes.onlineDeleteSave);
+			Assert.Empty(MPContext.Slots.SavedSlotsInfos);
+			Assert.Empty(OnlineGameSlots.Load().SavedSlotsInfos);
 		}
 
 		[Fact]

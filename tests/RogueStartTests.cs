@@ -5,6 +5,8 @@ using Cocos2D;
 using Xunit;
 using Zenvodor.XQuestRogueBase.Common;
 using Zenvodor.XQuestRogueBase.Engine;
+using Zenvodor.XQuestRogueBase.Online;
+using Zenvodor.XQuestRogueBase.Online.Entity;
 using Zenvodor.XQuestRogueBase.Res.Strings;
 using Zenvodor.XQuestRogueBase.Scenes.Achievements;
 using Zenvodor.XQuestRogueBase.Scenes.CloudSaves;
@@ -234,22 +236,56 @@ namespace Zenvodor.Tests
 			Assert.Contains(XQContext.GetAvailableHeroes(), h => !h.IsEnabled);
 		}
 
+		// The coupon pages of the game server stand-in always refuse (a licence check): the code is not found.
 		[Fact]
-		public void CouponIsRefusedWithoutTheServer()
+		public void CouponIsRefusedByTheServer()
 		{
-			Launch();
-			TapButton(XRes.mainMenuMarket);
-			Assert.NotNull(GameDriver.WaitForScene<IAPScene>());
-			Assert.True(GameDriver.Until(() => Button(XRes.iapRedeem) != null));
-			TextReader stdin = Console.In;
-			Console.SetIn(new StringReader("ROGUE-GIFT\n"));
-			try { TapButton(XRes.iapRedeem); }
-			finally { Console.SetIn(stdin); }
-			Assert.True(GameDriver.Until(() => GameDriver.Find<ConfirmDialog>() != null));
-			Assert.False(string.IsNullOrWhiteSpace(GameDriver.Find<ConfirmDialog>().Text));
-			Assert.Empty(XQContext.UnlockedItems.IAPProducts);
-			Assert.NotNull(Button(XRes.iapRedeem));
+			OnlineServer.Start();
+			try
+			{
+				Launch();
+				TapButton(XRes.mainMenuMarket);
+				Assert.NotNull(GameDriver.WaitForScene<IAPScene>());
+				Assert.True(GameDriver.Until(() => Button(XRes.iapRedeem) != null));
+				TextReader stdin = Console.In;
+				Console.SetIn(new StringReader("ROGUE-GIFT\n"));
+				try { TapButton(XRes.iapRedeem); }
+				finally { Console.SetIn(stdin); }
+				Assert.True(GameDriver.Until(() => GameDriver.Find<ConfirmDialog>() != null));
+				Assert.Equal(XRes.couponNotFound, GameDriver.Find<ConfirmDialog>().Text);
+				Assert.Empty(XQContext.UnlockedItems.IAPProducts);
+				Assert.NotNull(Button(XRes.iapRedeem));
+			}
+			finally
+			{
+				OnlineServer.Stop();
+			}
 		}
+
+		// The market's client sends a purchase receipt; the server stand-in does not accept it.
+		[Fact]
+		public void PurchaseReceiptIsNotAccepted()
+		{
+			OnlineServer.Start();
+			try
+			{
+				Launch();
+				IAPSubmitResult result = null;
+				var mp = new MPClient();
+				mp.IAPSubmitCompleted += r => result = r;
+				mp.IAPSubmit(new IAPSubmitParams { ProductId = IAPHelper.PRODUCT_ULTIMATE_PACK, ProductName = "Ultimate pack", ProductPrice = "4.99", IapReceipt = "GPA.1234-5678" });
+				Assert.True(GameDriver.Until(() => result != null));
+				Assert.False(result.IsOk);
+				Assert.True(result.HasError);
+				Assert.Equal(XRes.onlineErrorGeneric, result.ErrorMessage); // the server's refusal, not a communication error
+				Assert.Empty(XQContext.UnlockedItems.IAPProducts);
+			}
+			finally
+			{
+				OnlineServer.Stop();
+			}
+		}
+
 			// Taps the hero at the index in the list and returns the label of the details panel's button.
 		private static string SelectHero(int index)
 		{

@@ -68,7 +68,7 @@ namespace Zenvodor.Tests
 		}
 
 		// Taps the shown button with this title (or, for icon buttons, hooked to this handler).
-		private static void Press(string text)
+		internal static void Press(string text)
 		{
 			G.Frames(10);
 			CloseHelp();
@@ -81,7 +81,7 @@ namespace Zenvodor.Tests
 		}
 
 		// A help message closes on a tap anywhere (once it has been shown for a moment).
-		private static void CloseHelp()
+		internal static void CloseHelp()
 		{
 			G.Until(() =>
 			{
@@ -103,7 +103,7 @@ namespace Zenvodor.Tests
 			Assert.NotNull(G.WaitForScene<QuestHubScene>());
 		}
 
-		private static GameLayer StartDungeon()
+		internal static GameLayer StartDungeon()
 		{
 			Assert.NotNull(G.WaitForScene<GameScene>());
 			Assert.True(G.Until(() => G.Find<GameStartPanel>() != null));
@@ -121,7 +121,7 @@ namespace Zenvodor.Tests
 		/// second at (4,0), optionally a goblin at (0,2) and a hidden trap at (2,0); a chest at (4,4); a door at (2,5) to a
 		/// corridor square (2,6) and the exit at (2,8).
 		/// </summary>
-		private static EditorLevelInfo DrawnLevel(bool goblin, bool trap, int turnsLimit = 0)
+		internal static EditorLevelInfo DrawnLevel(bool goblin, bool trap, int turnsLimit = 0)
 		{
 			var map = new List<List<MapItem>>();
 			for (int r = 0; r < 5; r++)
@@ -165,7 +165,7 @@ namespace Zenvodor.Tests
 			return XQContext.Slot.CurrentQuestStatus.PlayingDungeonStatus.Heroes[i];
 		}
 
-		private static void TapSquare(int row, int col)
+		internal static void TapSquare(int row, int col)
 		{
 			CloseHelp();
 			Level level = XQGameContext.Lvl;
@@ -177,7 +177,7 @@ namespace Zenvodor.Tests
 		}
 
 		// Waits for a dialog and taps its button once its roll is shown.
-		private static T Confirm<T>(string button) where T : CCNode
+		internal static T Confirm<T>(string button) where T : CCNode
 		{
 			Assert.True(G.Until(() => G.Find<T>() != null, 10), "no " + typeof(T).Name);
 			var dialog = G.Find<T>();
@@ -360,7 +360,7 @@ namespace Zenvodor.Tests
 		}
 
 		// Both heroes walk through the door to the exit (as many turns as their moves need).
-		private static void WalkOutOfTheDrawnDungeon(GameLayer layer)
+		internal static void WalkOutOfTheDrawnDungeon(GameLayer layer)
 		{
 			for (int turn = 0; turn < 6 && layer.IsGamePlaying(); turn++)
 			{

@@ -480,8 +480,8 @@ namespace Cocos2D
     }
 
     /// <summary>
-    /// A vertical list: on ReloadData (or when it enters, if never loaded) it asks its data source for the number of cells
-    /// and their sizes, and for the cells that are in view; cells leaving the view are recycled (DequeueCell).
+    /// A vertical list: when made, on ReloadData (or when it enters, if it had nothing to show) it asks its data source for the
+    /// number of cells and their sizes, and for the cells that are in view; cells leaving the view are recycled (DequeueCell).
     /// </summary>
     public class CCTableView : CCScrollView
     {
@@ -499,6 +499,8 @@ namespace Cocos2D
         {
             this.dataSource = dataSource;
             Direction = CCScrollViewDirection.Vertical;
+            // as the engine, the cells in view are there once the list is made (callers select one right away)
+            ReloadData();
         }
 
         public ICCTableViewDelegate Delegate
@@ -576,7 +578,7 @@ namespace Cocos2D
         public override void OnEnter()
         {
             base.OnEnter();
-            if (!loaded)
+            if (!loaded || cellY.Length == 0)
             {
                 ReloadData();
             }
