@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -6,7 +7,10 @@ using Zenvodor.XQuestRogueBase.Common;
 using Zenvodor.XQuestRogueBase.Domain;
 using Zenvodor.XQuestRogueBase.Domain.Cards;
 using Zenvodor.XQuestRogueBase.Domain.Status;
+using Zenvodor.XQuestRogueBase;
 using Zenvodor.XQuestRogueBase.Engine;
+using Zenvodor.XQuestRogueBase.Engine.Achievements;
+using Zenvodor.XQuestRogueBase.Scenes.CloudSaves;
 using Zenvodor.XQuestRogueBase.Scenes.Game.Chars;
 
 namespace Zenvodor.Tests
@@ -31,11 +35,14 @@ namespace Zenvodor.Tests
 			XQContext.Slots = GameSlots.Load();
 			XQContext.UnlockedItems = GameUnlockedItems.Load();
 			XQContext.Slot = null;
+			AchievementContext.Load();
 		}
 
 		public void Dispose()
 		{
 			XQContext.Slot = null;
+			XQContext.GamerService = null;
+			XQGameContext.Rnd = new Random();
 			Environment.SetEnvironmentVariable("ZENVODOR_DATA_DIR", previousDataDir);
 			try { Directory.Delete(dataDir, true); } catch { }
 		}
@@ -94,6 +101,7 @@ namespace Zenvodor.Tests
 			// selling what is no longer owned pays nothing
 			XQContext.SellEquipment(sword, hero);
 			Assert.Equal(afterSale, party.PlayerGold);
+			Assert.Equal(sword.GetSellCost(), AchievementContext.Stats.totalGoldFromSales);
 
 			GameCardItem potion = new GameCardItem(XQConsts.ItemCardTypes.AddLifePointsA, 0);
 			XQContext.BuyItem(potion, hero);
@@ -200,6 +208,115 @@ namespace Zenvodor.Tests
 			Assert.Equal(new[] { false, false, false, false, true }, Enumerable.Range(0, 5).Select(i => settings.ShouldPromptReview()).ToArray());
 			settings.SetReviewAnswer(1);
 			Assert.False(Enumerable.Range(0, 5).Any(i => GameSettings.Load().ShouldPromptReview()));
+		}
+
+		/// <summary>The game services' side of the achievements, as the platform's gamer service receives them.</summary>
+		private class RecordingGamerService : IGamerService
+		{
+			public readonly List<string> Unlocked = new List<string>();
+			public readonly List<string> Increments = new List<string>();
+
+			public void UnlockAchievement(string achievementCode) { Unlocked.Add(achievementCode); }
+			public void IncrementAchievement(string achievementCode, int progress) { Increments.Add(achievementCode + "+" + progress); }
+			public void ShowAchievements() { }
+			public void SetSavesLayer(CloudSavesLayer layer) { }
+			public bool StoreCloudSaves() { return false; }
+			public bool LoadCloudSaves() { return false; }
+		}
+
+		[Theory]
+		// faces 1..6 for attack, hero defence and enemy defence; Black and Blue are Rogue's one-point dice
+		[InlineData(XQConsts.DiceColors.Black, new[] { 0, 1, 1, 1, 1, 1 }, new[] { 0, 1, 1, 1, 1, 1 }, new[] { 0, 0, 0, 1, 1, 1 })]
+		[InlineData(XQConsts.DiceColors.Blue, new[] { 0, 1, 1, 1, 1, 1 }, new[] { 0, 1, 1, 1, 1, 1 }, new[] { 0, 0, 0, 1, 1, 1 })]
+		[InlineData(XQConsts.DiceColors.Green, new[] { 0, 0, 1, 1, 2, 2 }, new[] { 0, 0, 1, 1, 2, 2 }, new[] { 0, 0, 0, 1, 1, 2 })]
+		[InlineData(XQConsts.DiceColors.Red, new[] { 0, 0, 1, 2, 2, 3 }, new[] { 0, 0, 1, 2, 2, 3 }, new[] { 0, 0, 1, 1, 2, 3 })]
+		[InlineData(XQConsts.DiceColors.Violet, new[] { 0, 1, 2, 2, 3, 3 }, new[] { 0, 1, 2, 2, 3, 3 }, new[] { 0, 1, 1, 2, 2, 3 })]
+		public void CombatDiceFollowTheirColourTableAndEnemiesDefendWorse(XQConsts.DiceColors colour, int[] attack, int[] heroDefence, int[] enemyDefence)
+		{
+			var dice = Enumerable.Repeat(colour, 6).ToList();
+			int total;
+
+			XQGameContext.Rnd = new XQuest2ScriptedDice(1, 2, 3, 4, 5, 6);
+			Assert.Equal(attack, DiceHelper.GetCombatRollingResult(true, dice, true, out total));
+			Assert.Equal(attack.Sum(), total);
+			XQGameContext.Rnd = new XQuest2ScriptedDice(1, 2, 3, 4, 5, 6);
+			Assert.Equal(heroDefence, DiceHelper.GetCombatRollingResult(true, dice, false, out total));
+			XQGameContext.Rnd = new XQuest2ScriptedDice(1, 2, 3, 4, 5, 6);
+			Assert.Equal(enemyDefence, DiceHelper.GetCombatRollingResult(false, dice, false, out total));
+			Assert.Equal(enemyDefence.Sum(), total);
+		}
+
+		[Theory]
+		[InlineData(new[] { 4, 5 }, XQConsts.DisarmDiceResult.Success)]
+		[InlineData(new[] { 6, 4 }, XQConsts.DisarmDiceResult.Success)]
+		[InlineData(new[] { 1, 4 }, XQConsts.DisarmDiceResult.Explode)]
+		[InlineData(new[] { 1, 3 }, XQConsts.DisarmDiceResult.Miss)]
+		public void DisarmSucceedsOnAnyFiveOrSixElseAFourExplodesTheTrap(int[] faces, XQConsts.DisarmDiceResult expected)
+		{
+			XQConsts.DisarmDiceResult total;
+			XQGameContext.Rnd = new XQuest2ScriptedDice(faces);
+
+			DiceHelper.GetDisarmRollingResult(faces.Length, out total);
+
+			Assert.Equal(expected, total);
+		}
+
+		[Fact]
+		public void BuyingTwentyKindsOfEquipmentUnlocksItsAchievementReportedToTheGamerServiceAndKeptAfterAReload()
+		{
+			var gamer = new RecordingGamerService();
+			XQContext.GamerService = gamer;
+			NewAdventure(XQConsts.HeroesTypes.fighter, 1);
+			Hero hero = XQContext.GetPlayerHero();
+			XQContext.Slot.LevelStatus.PlayerGold = 1000000;
+			List<GameCardEquipment> kinds = CardsHelper.GetAllEquipmentCards().OrderBy(e => e.GoldCost).Take(20).ToList();
+
+			// the same kind bought twice counts once
+			XQContext.BuyEquipment(new GameCardEquipment(kinds[0].EquipmentType), hero);
+			foreach (GameCardEquipment kind in kinds.Take(19))
+			{
+				XQContext.BuyEquipment(kind, hero);
+			}
+			Assert.Equal(19, AchievementContext.Stats.purchasedEquipments.Count);
+			Assert.False(AchievementContext.IsAchievementUnlocked("aqapurchequiptypes"));
+			Assert.Equal(19, gamer.Increments.Count(i => i == "aqapurchequiptypes+1"));
+
+			XQContext.BuyEquipment(kinds[19], hero);
+			Assert.True(AchievementContext.IsAchievementUnlocked("aqapurchequiptypes"));
+			Assert.Equal(new[] { "aqapurchequiptypes" }, gamer.Unlocked);
+			Assert.Equal(kinds.Sum(k => k.GoldCost) + kinds[0].GoldCost, AchievementContext.Stats.totalGoldSpent);
+
+			AchievementContext.SaveStats();
+			AchievementContext.Load();
+			Assert.True(AchievementContext.IsAchievementUnlocked("aqapurchequiptypes"));
+			Assert.Single(AchievementContext.UnlockedAchievements);
+			Assert.Equal(20, AchievementContext.Stats.purchasedEquipments.Count);
+		}
+
+		[Fact]
+		public void MerchantsOfferWhatTheHeroMayUseAtItsLevelNotOwnedAndASpellLevelOnlyAfterTheOneBelow()
+		{
+			NewAdventure(XQConsts.HeroesTypes.wizard, 1);
+			Hero hero = XQContext.GetPlayerHero();
+			LevelStatus party = XQContext.Slot.LevelStatus;
+			party.PlayerGold = 100000;
+
+			List<GameCardEquipment> equipments = CardsHelper.GetMerchantEquipments(party.Equipments, hero.HeroType, hero.CharLevel);
+			Assert.All(equipments, e => Assert.True(e.IsHeroAllowed(hero.HeroType) && e.MinHeroLevel <= hero.CharLevel));
+			GameCardEquipment bought = equipments.First(e => e.IsUnique);
+			XQContext.BuyEquipment(bought, hero);
+			Assert.DoesNotContain(CardsHelper.GetMerchantEquipments(party.Equipments, hero.HeroType, hero.CharLevel), e => e.EquipmentType == bought.EquipmentType);
+
+			Func<int, List<XQConsts.SpellCardTypes>> spellsOffered = level =>
+				CardsHelper.GetMerchantSpells(party.Spells, hero.HeroType, level).Select(s => s.SpellType).ToList();
+			Assert.Contains(XQConsts.SpellCardTypes.WallOfFire1, spellsOffered(1));
+			Assert.DoesNotContain(XQConsts.SpellCardTypes.WallOfFire2, spellsOffered(3));
+			Assert.DoesNotContain(XQConsts.SpellCardTypes.WallOfFire1, CardsHelper.GetMerchantSpells(party.Spells, XQConsts.HeroesTypes.fighter, 3).Select(s => s.SpellType));
+
+			XQContext.BuySpell(new GameCardSpell(XQConsts.SpellCardTypes.WallOfFire1), hero);
+			Assert.DoesNotContain(XQConsts.SpellCardTypes.WallOfFire1, spellsOffered(3));
+			Assert.DoesNotContain(XQConsts.SpellCardTypes.WallOfFire2, spellsOffered(1));
+			Assert.Contains(XQConsts.SpellCardTypes.WallOfFire2, spellsOffered(3));
 		}
 	}
 }

@@ -58,6 +58,35 @@ namespace Zenvodor.Tests
 		}
 
 		[Fact]
+		public void DiceLessTheAttackIsResolvedAtOnceWithTheSameDiceAndNoDialog()
+		{
+			XQContext.Settings.IsDiceLess = true;
+			StartAdventure();
+			EnterDungeon(2, 2);
+			Hero hero = (Hero)Layer.SelectedHero;
+			Enemy enemy = EnemyNextTo(hero, 100);
+			var attackDice = hero.GetCurrentAttackDices(enemy);
+			int defenceDice = enemy.GetCurrentDefenseDices(hero).Count;
+
+			// every attack die shows a six, every defence die a one (no defence point)
+			XQGameContext.Rnd = new XQuest2ScriptedDice(Enumerable.Repeat(6, attackDice.Count).Concat(Enumerable.Repeat(1, defenceDice + 20)).ToArray());
+			try
+			{
+				TapSquare(enemy.Row, enemy.Col);
+			}
+			finally
+			{
+				XQGameContext.Rnd = new Random();
+			}
+
+			Assert.Null(Find<GameAttackDialog>());
+			int attack = attackDice.Sum(c => c == XQConsts.DiceColors.Green ? 2 : c == XQConsts.DiceColors.Red || c == XQConsts.DiceColors.Violet ? 3 : 1);
+			Assert.True(attack > enemy.GetCurrentDefenseFixed());
+			Assert.Equal(100 - (attack - enemy.GetCurrentDefenseFixed()), enemy.CurrentHealthPoints);
+			Assert.False(hero.IsAttackAllowed());
+		}
+
+		[Fact]
 		public void AWizardCastsASpellFromTheActionBarPayingItsMagic()
 		{
 			XQContext.Settings.IsDiceLess = false;

@@ -730,13 +730,12 @@ namespace Zenvodor.XQuestRogueBase.Common
             if (RemoveCard(Slot.LevelStatus.Equipments, item))
             {
                 Slot.LevelStatus.PlayerGold += item.GetSellCost();
+                AchievementContext.EquipmentSold(item);
             }
             if (hero != null)
             {
                 hero.UnequipItem(item);
             }
-
-            AchievementContext.EquipmentSold(item);
         }
 
         /// <summary>
@@ -759,13 +758,12 @@ namespace Zenvodor.XQuestRogueBase.Common
             if (RemoveCard(Slot.LevelStatus.Spells, item))
             {
                 Slot.LevelStatus.PlayerGold += item.GetSellCost();
+                AchievementContext.SpellSold(item);
             }
             if (hero != null)
             {
                 hero.UnequipSpell(item);
             }
-
-            AchievementContext.SpellSold(item);
         }
 
         public static void BuyItem(GameCardItem item, Hero hero)
