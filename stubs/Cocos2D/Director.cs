@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;
 
 namespace Cocos2D
@@ -342,6 +343,8 @@ namespace Cocos2D
         protected static CCApplication s_pSharedApplication;
 
         private readonly Dictionary<int, Vector2> lastTouchPositions = new Dictionary<int, Vector2>();
+        private bool mouseDown;
+        private Vector2 lastMousePosition;
         private bool launched;
 
         public delegate void OnGestureDelegate(CCGesture g);
@@ -446,6 +449,35 @@ namespace Cocos2D
                         break;
                 }
             }
+            ProcessMouse(dispatcher);
+        }
+
+        // DesktopGL's TouchPanel gives no touch for the mouse even with EnableMouseTouchPoint: the left button is read
+        // here as touch -1, so a click is a touch.
+        private void ProcessMouse(CCTouchDispatcher dispatcher)
+        {
+            if (!TouchPanel.EnableMouseTouchPoint || !Game.IsActive)
+            {
+                return;
+            }
+            MouseState mouse = Mouse.GetState();
+            bool down = mouse.LeftButton == ButtonState.Pressed;
+            Vector2 position = new Vector2(mouse.X, mouse.Y);
+            CCPoint location = CCDrawManager.ScreenToDesign(position);
+            if (down && !mouseDown)
+            {
+                dispatcher.DispatchTouch(-1, location, CCTouchPhase.Began);
+            }
+            else if (down && position != lastMousePosition)
+            {
+                dispatcher.DispatchTouch(-1, location, CCTouchPhase.Moved);
+            }
+            else if (!down && mouseDown)
+            {
+                dispatcher.DispatchTouch(-1, location, CCTouchPhase.Ended);
+            }
+            mouseDown = down;
+            lastMousePosition = position;
         }
 
         private void ProcessGestures()
