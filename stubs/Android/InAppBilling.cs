@@ -11,13 +11,11 @@ namespace Xamarin.InAppBilling
 	public static class ItemType
 	{
 		public const string Product = "inapp";
-		public const string Subscription = "subs";
 	}
 
 	public class Product
 	{
 		public string ProductId { get; set; }
-		public string Type { get; set; }
 		public string Price { get; set; }
 		public string Title { get; set; }
 		public string Description { get; set; }
@@ -26,7 +24,6 @@ namespace Xamarin.InAppBilling
 	public class Purchase
 	{
 		public string ProductId { get; set; }
-		public string OrderId { get; set; }
 	}
 
 	public class InAppBillingServiceConnection
@@ -76,7 +73,7 @@ namespace Xamarin.InAppBilling
 		// The store lists what is asked for; it knows no titles or prices of its own.
 		public Task<IList<Product>> QueryInventoryAsync(IList<string> skuList, string itemType)
 		{
-			IList<Product> products = skuList.Select(sku => new Product { ProductId = sku, Type = itemType, Title = sku, Description = "", Price = "" }).ToList();
+			IList<Product> products = skuList.Select(sku => new Product { ProductId = sku, Title = sku, Description = "", Price = "" }).ToList();
 			return Task.FromResult(products);
 		}
 
@@ -98,7 +95,7 @@ namespace Xamarin.InAppBilling
 				OnUserCanceled?.Invoke();
 				return;
 			}
-			Purchase purchase = new Purchase { ProductId = product.ProductId, OrderId = "test." + Guid.NewGuid().ToString("N") };
+			Purchase purchase = new Purchase { ProductId = product.ProductId };
 			testPurchases.Add(purchase);
 			OnProductPurchased?.Invoke(0, purchase, "", "");
 		}

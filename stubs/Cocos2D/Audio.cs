@@ -1,7 +1,5 @@
 // Stands in for CocosDenshion (CCSimpleAudioEngine). Plays nothing: it keeps the state of the background music
-// (which file, playing, paused) and of the sound effects (ids of looping effects that are "playing").
-using System.Collections.Generic;
-
+// (which file, playing, paused) and gives each sound effect played an id.
 namespace CocosDenshion
 {
     public class CCSimpleAudioEngine
@@ -11,8 +9,6 @@ namespace CocosDenshion
         private string musicFile;
         private bool musicPlaying;
         private bool musicPaused;
-        private readonly HashSet<string> preloadedEffects = new HashSet<string>();
-        private readonly Dictionary<int, string> loopingEffects = new Dictionary<int, string>();
         private int nextEffectId = 1;
 
         public static CCSimpleAudioEngine SharedEngine
@@ -67,23 +63,16 @@ namespace CocosDenshion
 
         public void PreloadEffect(string pszFilePath)
         {
-            preloadedEffects.Add(pszFilePath);
         }
 
-        /// <summary>Returns the effect's id; a looping effect stays "playing" until StopEffect.</summary>
+        /// <summary>Returns the effect's id.</summary>
         public int PlayEffect(string pszFilePath, bool bLoop)
         {
-            int id = nextEffectId++;
-            if (bLoop)
-            {
-                loopingEffects[id] = pszFilePath;
-            }
-            return id;
+            return nextEffectId++;
         }
 
         public void StopEffect(int nSoundId)
         {
-            loopingEffects.Remove(nSoundId);
         }
     }
 }

@@ -58,8 +58,6 @@ namespace Cocos2D
     public class CCControlButton : CCControl
     {
         private CCNode titleLabel;
-        private readonly Dictionary<CCControlState, string> titles = new Dictionary<CCControlState, string>();
-        private readonly Dictionary<CCControlState, CCColor3B> titleColors = new Dictionary<CCControlState, CCColor3B>();
         private bool pushed;
 
         /// <summary>Fired when a touch that began on the button ends on it.</summary>
@@ -109,7 +107,6 @@ namespace Cocos2D
 
         public virtual void SetTitleForState(string title, CCControlState state)
         {
-            titles[state] = title;
             var label = titleLabel as CCLabelBMFont;
             if (state == CCControlState.Normal && label != null)
             {
@@ -120,7 +117,6 @@ namespace Cocos2D
 
         public virtual void SetTitleColorForState(CCColor3B color, CCControlState state)
         {
-            titleColors[state] = color;
             var label = titleLabel as CCNodeRGBA;
             if (state == CCControlState.Normal && label != null)
             {

@@ -325,12 +325,6 @@ namespace Cocos2D
     /// <summary>A gesture read from MonoGame's TouchPanel, passed to CCApplication.OnGesture.</summary>
     public struct CCGesture
     {
-        internal GestureSample Sample;
-
-        internal CCGesture(GestureSample sample)
-        {
-            Sample = sample;
-        }
     }
 
     /// <summary>
@@ -484,10 +478,10 @@ namespace Cocos2D
         {
             while (TouchPanel.EnabledGestures != GestureType.None && TouchPanel.IsGestureAvailable)
             {
-                GestureSample sample = TouchPanel.ReadGesture();
+                TouchPanel.ReadGesture();
                 if (OnGesture != null)
                 {
-                    OnGesture(new CCGesture(sample));
+                    OnGesture(new CCGesture());
                 }
             }
         }

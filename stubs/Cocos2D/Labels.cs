@@ -24,16 +24,10 @@ namespace Cocos2D
 
         public CCLabelBMFont(string str, string fntFile, float width, CCTextAlignment alignment)
         {
-            FntFile = fntFile;
             this.width = width;
-            Alignment = alignment;
             AnchorPoint = new CCPoint(0.5f, 0.5f);
             SetString(str, true);
         }
-
-        internal string FntFile { get; private set; }
-
-        internal CCTextAlignment Alignment { get; private set; }
 
         public virtual string Text
         {

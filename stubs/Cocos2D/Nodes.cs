@@ -152,8 +152,6 @@ namespace Cocos2D
 
         public int ChildrenCount { get { return children.Count; } }
 
-        internal bool IsRunning { get { return isRunning; } }
-
         internal CCAffine NodeToParentTransform()
         {
             CCPoint ap = AnchorPointInPoints;

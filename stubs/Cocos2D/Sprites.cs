@@ -81,7 +81,6 @@ namespace Cocos2D
     public class CCSpriteFrameCache
     {
         private static CCSpriteFrameCache sharedSpriteFrameCache;
-        private readonly List<string> plistFiles = new List<string>();
 
         public static CCSpriteFrameCache SharedSpriteFrameCache
         {
@@ -90,13 +89,9 @@ namespace Cocos2D
 
         public bool AllowFrameOverrite { get; set; }
 
-        /// <summary>Records the sheet; its frames are not read.</summary>
+        /// <summary>The sheet's frames are not read.</summary>
         public void AddSpriteFramesWithFile(string pszPlist)
         {
-            if (!plistFiles.Contains(pszPlist))
-            {
-                plistFiles.Add(pszPlist);
-            }
         }
     }
 
@@ -164,11 +159,8 @@ namespace Cocos2D
 
     public class CCScale9Sprite : CCNodeRGBA
     {
-        internal string FileName;
-
         protected CCScale9Sprite(string fileName)
         {
-            FileName = fileName;
             AnchorPoint = new CCPoint(0.5f, 0.5f);
             ContentSize = CCPlaceholder.ImageSize;
             CapInsets = new CCRect(0, 0, ContentSize.Width, ContentSize.Height);
@@ -193,11 +185,8 @@ namespace Cocos2D
 
     public class CCProgressTimer : CCNodeRGBA
     {
-        internal readonly CCSprite Sprite;
-
         public CCProgressTimer(CCSprite sp)
         {
-            Sprite = sp;
             AnchorPoint = new CCPoint(0.5f, 0.5f);
             ContentSize = sp != null ? sp.ContentSize : new CCSize();
         }

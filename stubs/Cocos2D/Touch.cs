@@ -28,22 +28,13 @@ namespace Cocos2D
 
     public class CCTouch
     {
-        internal CCTouch(int id, CCPoint location)
+        internal CCTouch(CCPoint location)
         {
-            Id = id;
             Location = location;
-            StartLocation = location;
-            PreviousLocation = location;
         }
-
-        internal int Id { get; private set; }
 
         /// <summary>Where the touch is, in design space (y up).</summary>
         public CCPoint Location { get; internal set; }
-
-        internal CCPoint StartLocation { get; private set; }
-
-        internal CCPoint PreviousLocation { get; set; }
     }
 
     public class CCTouchDispatcher
@@ -100,7 +91,7 @@ namespace Cocos2D
             CCTouch touch;
             if (phase == CCTouchPhase.Began)
             {
-                touch = new CCTouch(id, location);
+                touch = new CCTouch(location);
                 touches[id] = touch;
             }
             else
@@ -109,7 +100,6 @@ namespace Cocos2D
                 {
                     return;
                 }
-                touch.PreviousLocation = touch.Location;
                 touch.Location = location;
                 if (phase != CCTouchPhase.Moved)
                 {

@@ -317,8 +317,9 @@ namespace Zenvodor.GameServer
 				{
 					foreach (JsonElement item in items.EnumerateArray())
 					{
-						cultures.Add(JsonString(item, "CultureId"));
-						if (qe.Title == null || (JsonString(item, "CultureId") ?? "").StartsWith("en"))
+						string culture = JsonString(item, "CultureId");
+						cultures.Add(culture);
+						if (qe.Title == null || (culture ?? "").StartsWith("en"))
 						{
 							qe.Title = JsonString(item, "Title");
 						}

@@ -1,6 +1,6 @@
 using System.IO;
-using System.Xml.Serialization;
 using Newtonsoft.Json;
+using Zenvodor.Common.Common;
 
 namespace Zenvodor.XQuest2Base.Common
 {
@@ -11,12 +11,7 @@ namespace Zenvodor.XQuest2Base.Common
     {
         public static byte[] XmlSerialize(T obj)
         {
-            var serializer = new XmlSerializer(typeof(T));
-            using (var ms = new MemoryStream())
-            {
-                serializer.Serialize(ms, obj);
-                return ms.ToArray();
-            }
+            return ObjectSerializer<T>.XmlSerialize(obj);
         }
 
         public static T XmlDeserialize(byte[] data)
@@ -26,11 +21,7 @@ namespace Zenvodor.XQuest2Base.Common
                 return default(T);
             }
 
-            var serializer = new XmlSerializer(typeof(T));
-            using (var ms = new MemoryStream(data))
-            {
-                return (T)serializer.Deserialize(ms);
-            }
+            return ObjectSerializer<T>.XmlDeserialize(data);
         }
 
         public static T XmlClone(T obj)

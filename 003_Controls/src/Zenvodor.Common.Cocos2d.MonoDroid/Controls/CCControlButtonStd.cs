@@ -13,7 +13,6 @@ namespace Zenvodor.Common.Cocos2d.Controls
         private const float DefaultLabelPaddingPct = 35f;
 
         private bool isFixedSize;
-        private CCScale9Sprite background;
         private float width;
         private float height;
         private float labelPaddingPct;
@@ -38,7 +37,6 @@ namespace Zenvodor.Common.Cocos2d.Controls
         public CCControlButtonStd(CCNode label, CCScale9Sprite backgroundSprite, float width, float height, float labelPaddingPct, bool isRightAlign, float labelScale)
             : base(label, backgroundSprite)
         {
-            this.background = backgroundSprite;
             this.width = width;
             this.height = height;
             this.labelPaddingPct = labelPaddingPct;
@@ -59,11 +57,11 @@ namespace Zenvodor.Common.Cocos2d.Controls
             CCSize size = new CCSize(width, height);
             ContentSize = size;
 
-            if (background != null)
+            if (BackgroundSprite != null)
             {
-                background.AnchorPoint = new CCPoint(0.5f, 0.5f);
-                background.ContentSize = size;
-                background.Position = size.Center;
+                BackgroundSprite.AnchorPoint = new CCPoint(0.5f, 0.5f);
+                BackgroundSprite.ContentSize = size;
+                BackgroundSprite.Position = size.Center;
             }
 
             CCNode label = TitleLabel;

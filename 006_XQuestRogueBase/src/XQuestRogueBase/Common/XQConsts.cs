@@ -191,7 +191,6 @@ namespace Zenvodor.XQuestRogueBase.Common
 			Key1, Key2, Key3, Key4,
 			Crystal1, Crystal2, Crystal3, Crystal4,
 			Perk1, Perk2, Perk3, Perk4,
-			Rune1, Rune2, Rune3, Rune4, Rune5, Rune6, Rune7, Rune8, Rune9, Rune10, Rune11, Rune12, Rune13, Rune14, Rune15,
 			SpecialEnvelope,
 			SpecialJournal,
 			SpecialKey

@@ -1,25 +1,16 @@
 using System;
 using System.Xml.Serialization;
-using System.ComponentModel;
 using Newtonsoft.Json;
 
 namespace Zenvodor.XQuestRogueBase.Domain.Quest
 {
-    public class EditorItem : INotifyPropertyChanged
+    public class EditorItem
     {
         public enum EditorItemTypes
         {
             Tile = 0,
             Item = 1,
             Character = 2
-        }
-
-        [JsonIgnore]
-        [XmlIgnore]
-        public String FullPath
-        {
-            get;
-            set;
         }
 
         public String FileName
@@ -39,15 +30,6 @@ namespace Zenvodor.XQuestRogueBase.Domain.Quest
             get;
             set;
         }
-
-        [XmlIgnore]
-        [JsonIgnore]
-        public bool IsSelected
-        {
-            get;
-            set;
-        }
-
 
         public int WCols
         {
@@ -80,15 +62,5 @@ namespace Zenvodor.XQuestRogueBase.Domain.Quest
                 return HRows != 0;
             }
         }
-                
-        public void TriggerChanged()
-        {
-            if (PropertyChanged != null)
-            {
-                PropertyChanged(this, new PropertyChangedEventArgs("IsSelected"));
-            }
-        }
-
-        public event PropertyChangedEventHandler PropertyChanged;
     }
 }

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using Zenvodor.XQuestRogueBase.Engine.Autogen;
-using Zenvodor.XQuestRogueBase.Common;
-using Zenvodor.XQuestRogueBase.Online;
 using Newtonsoft.Json;
 
 namespace Zenvodor.XQuestRogueBase.Domain.Quest
@@ -17,12 +15,6 @@ namespace Zenvodor.XQuestRogueBase.Domain.Quest
         }
 
         public String FileName
-        {
-            get;
-            set;
-        }
-
-        public String TilesetName
         {
             get;
             set;
@@ -76,22 +68,7 @@ namespace Zenvodor.XQuestRogueBase.Domain.Quest
 
         public EditorQuestTranslatedData GetCurrentTranslatedData()
         {
-            string curCult = XQHelper.GetCurrentNonSpecificCulture().Name;
-            foreach (EditorQuestTranslatedData item in TranslatedItems)
-            {
-                if (item.CultureId == curCult)
-                {
-                    return item;
-                }
-            }
-            foreach (EditorQuestTranslatedData item in TranslatedItems)
-            {
-                if (item.CultureId != null && item.CultureId.ToLower().StartsWith("en"))
-                {
-                    return item;
-                }
-            }
-            return TranslatedItems[0];
+            return EditorQuestTranslatedData.GetCurrent(TranslatedItems);
         }
     }
 }

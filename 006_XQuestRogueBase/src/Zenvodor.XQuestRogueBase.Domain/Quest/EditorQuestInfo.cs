@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using Zenvodor.XQuestRogueBase.Common;
 using Newtonsoft.Json;
 
 namespace Zenvodor.XQuestRogueBase.Domain.Quest
@@ -38,79 +37,7 @@ namespace Zenvodor.XQuestRogueBase.Domain.Quest
             set;
         }
 
-        public bool IsLevelsAutogen
-        {
-            get;
-            set;
-        }
-
-        public List<int> MandatoryHeroesTypes
-        {
-            get;
-            set;
-        }
-
         public bool IsPaidAppOnly
-        {
-            get;
-            set;
-        }
-
-        public int CurrentVersionNumber
-        {
-            get;
-            set;
-        }
-
-        public DateTime CurrentVersionDate
-        {
-            get;
-            set;
-        }
-
-        public bool IsPublishedTest
-        {
-            get;
-            set;
-        }
-
-        public bool IsPublishedRelease
-        {
-            get;
-            set;
-        }
-
-        public DateTime PubTestDate
-        {
-            get;
-            set;
-        }
-
-        public int PubTestVersionNumber
-        {
-            get;
-            set;
-        }
-
-        public DateTime PubTestVersionDate
-        {
-            get;
-            set;
-        }
-
-        public DateTime PubReleaseDate
-        {
-            get;
-            set;
-        }
-
-        public int PubReleaseVersionNumber
-        {
-            get;
-            set;
-        }
-
-        public DateTime PubReleaseVersionDate
         {
             get;
             set;
@@ -142,7 +69,6 @@ namespace Zenvodor.XQuestRogueBase.Domain.Quest
             TranslatedItems = new List<EditorQuestTranslatedData>();
             Levels = new List<EditorLevelInfo>();
             LevelsFileNames = new List<string>();
-            MandatoryHeroesTypes = new List<int>();
         }
 
         public override bool Equals(object obj)
@@ -156,22 +82,7 @@ namespace Zenvodor.XQuestRogueBase.Domain.Quest
 
         public EditorQuestTranslatedData GetCurrentTranslatedData()
         {
-            string curCult = XQHelper.GetCurrentNonSpecificCulture().Name;
-            foreach (EditorQuestTranslatedData item in TranslatedItems)
-            {
-                if (item.CultureId == curCult)
-                {
-                    return item;
-                }
-            }
-            foreach (EditorQuestTranslatedData item in TranslatedItems)
-            {
-                if (item.CultureId != null && item.CultureId.ToLower().StartsWith("en"))
-                {
-                    return item;
-                }
-            }
-            return TranslatedItems[0];
+            return EditorQuestTranslatedData.GetCurrent(TranslatedItems);
         }
     }
 }

@@ -3,17 +3,8 @@ using Newtonsoft.Json;
 
 namespace Zenvodor.XQuestRogueBase.Domain.Quest
 {
-    public class MapItem : System.ComponentModel.INotifyPropertyChanged
+    public class MapItem
     {
-        public void TriggerChanged()
-        {
-            if (PropertyChanged != null)
-            {
-            }
-        }
-
-        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
-
         public bool IsHSep
         {
             get;

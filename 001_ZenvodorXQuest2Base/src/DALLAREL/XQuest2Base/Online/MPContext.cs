@@ -146,14 +146,10 @@ namespace Zenvodor.XQuest2Base.Online
 
         public static QuestSystemQuest GetQuestSystemQuest(string fileName)
         {
-            var quest = GetDownloadedQuest(fileName);
-            EditorQuestInfo info = (quest != null) ? OpenQuestFile(quest) : null;
-            if (info == null)
+            EditorQuestInfo info;
+            using (var stream = OpenStoredQuest(fileName))
             {
-                using (var stream = OpenStoredQuest(fileName))
-                {
-                    info = (stream == null) ? null : LevelHelper.LoadCompressedQuest(stream);
-                }
+                info = (stream == null) ? null : LevelHelper.LoadCompressedQuest(stream);
             }
 
             return new QuestSystemQuest()

@@ -1,7 +1,4 @@
-using System;
-using System.Globalization;
-
-using System.Text.RegularExpressions;
+using Zenvodor.Common.Common.Online;
 
 namespace Zenvodor.XQuest2Base.Online
 {
@@ -14,13 +11,7 @@ namespace Zenvodor.XQuest2Base.Online
 
         public static int ConvertServerToInt( string serverStr )
         {
-            if( !string.IsNullOrEmpty( serverStr ) ) {
-                int a;
-                if( int.TryParse( serverStr, out a ) ) {
-                    return a;
-                }
-            }
-            return 0;
+            return CmnMPHelper.ConvertServerToInt(serverStr);
         }
 
         #endregion
@@ -29,24 +20,7 @@ namespace Zenvodor.XQuest2Base.Online
 
         public static string GetSafeValue(string value)
         {
-            string res = value;
-            
-            if (string.IsNullOrEmpty(res)){
-                return "";
-            }
-
-            // remove unwanted characters
-            res = res.Replace(MPConsts.STD_SEPARATOR, MPConsts.SAFE_CHARACTER);
-            res = res.Replace(MPConsts.LINE_SEPARATOR, MPConsts.SAFE_CHARACTER);
-
-            // remove all other non printable characters
-            try {
-                string pattern = @"[^a-zA-Z0-9 _]";
-                Regex rgx = new Regex(pattern);
-                res = rgx.Replace(res, MPConsts.SAFE_CHARACTER);
-            }
-            catch { }
-            return res;
+            return CmnMPHelper.GetSafeValue(value);
         }
 
         #endregion

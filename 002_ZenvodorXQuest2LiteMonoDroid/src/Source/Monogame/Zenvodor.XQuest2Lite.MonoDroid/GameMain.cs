@@ -11,11 +11,6 @@ namespace Zenvodor.XQuest2Lite.MonoDroid
 {
 	public class GameMain : GameMainBase
 	{
-		protected override void Initialize()
-		{
-			base.Initialize();
-		}
-
 		public override void SetAdsEnabled(CCScene scene, bool enabled)
 		{
 			try

@@ -104,7 +104,6 @@ namespace Zenvodor.XQuest2Lite.MonoDroid
 					AndAchievementsHelper.SyncAchievementsToGPlay(this.gameHelper);
 				};
 				this.gameHelper.OnSignInFailed += (sender, e) => { this.isSignedIn = false; };
-				this.gameHelper.OnSignedOut += (sender, e) => { this.isSignedIn = false; };
 				this.gameHelper.Initialize();
 				this.gameHelper.Start();
 			}

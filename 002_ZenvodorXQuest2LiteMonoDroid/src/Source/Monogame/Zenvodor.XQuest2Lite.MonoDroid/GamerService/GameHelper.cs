@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Text;
 
 using Android.App;
@@ -7,8 +6,6 @@ using Android.Content;
 using Android.Gms.Common;
 using Android.Gms.Common.Apis;
 using Android.Gms.Games;
-using Android.Gms.Games.Achievement;
-using Android.Gms.Games.LeaderBoard;
 using Android.Gms.Games.Snapshot;
 using Android.OS;
 using Android.Views;
@@ -28,7 +25,6 @@ namespace Zenvodor.XQuest2Lite.MonoDroid.GamerService
         public const int REQUEST_LEADERBOARD = 9002;
         public const int REQUEST_ALL_LEADERBOARDS = 9003;
         public const int REQUEST_ACHIEVEMENTS = 9004;
-        public const int REQUEST_SAVED_GAMES_LIST = 9009;
         public const int RC_RESOLVE = 9001;
 
 		private IGoogleApiClient client;
@@ -37,8 +33,6 @@ namespace Zenvodor.XQuest2Lite.MonoDroid.GamerService
 		private bool signingin = false;
 		private bool resolving = false;
 		
-		private AchievementsCallback achievmentsCallback;
-		private LeaderBoardsCallback leaderboardsCallback;
 		private OpenForSaveSnapshotCallback openForSaveSnapshotCallback;
         private OpenForLoadSnapshotCallback openForLoadSnapshotCallback;
         private CommitSnapshotCallback commitSnapshotCallback;
@@ -67,30 +61,13 @@ namespace Zenvodor.XQuest2Lite.MonoDroid.GamerService
 			}
 		}
 
-		public GravityFlags GravityForPopups
-        {
-            get;
-            set;
-		}
-
-		public View ViewForPopups
-        {
-            get;
-            set;
-		}
-
-
 		public event EventHandler OnSignedIn;
 		public event EventHandler OnSignInFailed;
-		public event EventHandler OnSignedOut;
 
 		public GameHelper(MainActivity activity)
 		{
 			this.activity = activity;
-			this.GravityForPopups = GravityFlags.Bottom | GravityFlags.CenterHorizontal;
 
-			this.achievmentsCallback = new AchievementsCallback(this);
-			this.leaderboardsCallback = new LeaderBoardsCallback(this);
 			this.openForSaveSnapshotCallback = new OpenForSaveSnapshotCallback(this);
             this.openForLoadSnapshotCallback = new OpenForLoadSnapshotCallback(this);
             this.commitSnapshotCallback = new CommitSnapshotCallback(this);
@@ -116,11 +93,7 @@ namespace Zenvodor.XQuest2Lite.MonoDroid.GamerService
 			builder.AddApi(GamesClass.Api);
 			builder.AddScope(GamesClass.ScopeGames);
             builder.AddScope(Android.Gms.Drive.DriveClass.ScopeAppfolder);
-            builder.SetGravityForPopups((int)this.GravityForPopups);
-			if(this.ViewForPopups != null)
-			{
-				builder.SetViewForPopups(this.ViewForPopups);
-			}
+            builder.SetGravityForPopups((int)(GravityFlags.Bottom | GravityFlags.CenterHorizontal));
 			if (!string.IsNullOrEmpty(playerId))
 				builder.SetAccountName(playerId);
 
@@ -143,46 +116,6 @@ namespace Zenvodor.XQuest2Lite.MonoDroid.GamerService
 			return false;
 		}
 
-		public void Stop()
-		{
-			if(this.client != null && this.client.IsConnected)
-			{
-				this.client.Disconnect();
-			}
-		}
-
-		public void Reconnect()
-		{
-			if(this.client != null)
-			{
-				this.client.Reconnect();
-			}
-		}
-
-		public void SignOut()
-		{
-			this.SignedOut = true;
-			if(this.client.IsConnected)
-			{
-				GamesClass.SignOut(this.client);
-				Stop();
-				using (ISharedPreferences prefs = this.activity.GetSharedPreferences("googleplayservicessettings", FileCreationMode.Private))
-				{
-					using (ISharedPreferencesEditor editor = prefs.Edit())
-					{
-						editor.PutString("playerid", string.Empty);
-                        editor.Commit();
-					}
-				}
-
-				this.client.Dispose();
-				this.client = null;
-
-				if(this.OnSignedOut != null)
-					this.OnSignedOut(this, EventArgs.Empty);
-			}
-		}
-
 		public bool SignIn()
 		{
 			this.signingin = true;
@@ -202,11 +135,6 @@ namespace Zenvodor.XQuest2Lite.MonoDroid.GamerService
 				return false;
 
 			return this.Start();
-        }
-
-        public List<IAchievement> Achievements
-        {
-            get { return this.achievments; }
         }
 
 		public void OnConnected(Bundle connectionHint)
@@ -268,9 +196,6 @@ namespace Zenvodor.XQuest2Lite.MonoDroid.GamerService
 			}
 		}
 
-		private List<IAchievement> achievments = new List<IAchievement>();
-        private Dictionary<string, List<ILeaderboardScore>> scores = new Dictionary<string, List<ILeaderboardScore>>();
-
         public void UnlockAchievement(string achievementCode)
         {
             GamesClass.Achievements.Unlock(this.client, achievementCode);
@@ -292,11 +217,6 @@ namespace Zenvodor.XQuest2Lite.MonoDroid.GamerService
             GamesClass.Leaderboards.SubmitScore(client, leaderboardCode, value);
         }
 
-        public void SubmitScore(string leaderboardCode, long value, string metadata)
-        {
-            GamesClass.Leaderboards.SubmitScore(client, leaderboardCode, value, metadata);
-        }
-
         public void ShowLeaderBoardIntentForLeaderboard(string leaderboardCode)
         {
             Intent intent = GamesClass.Leaderboards.GetLeaderboardIntent(client, leaderboardCode);
@@ -307,18 +227,6 @@ namespace Zenvodor.XQuest2Lite.MonoDroid.GamerService
         {
             Intent intent = GamesClass.Leaderboards.GetAllLeaderboardsIntent(client);
             this.activity.StartActivityForResult(intent, REQUEST_ALL_LEADERBOARDS);
-        }
-
-        public void LoadAchievements()
-        {
-            IPendingResult result = GamesClass.Achievements.Load(this.client, false);
-            result.SetResultCallback(this.achievmentsCallback);
-        }
-
-        public void LoadTopScores(string leaderboardCode)
-        {
-            IPendingResult result = GamesClass.Leaderboards.LoadTopScores(this.client, leaderboardCode, LeaderboardVariant.TimeSpanAllTime, LeaderboardVariant.CollectionPublic, 25);
-            result.SetResultCallback(this.leaderboardsCallback);
         }
 
         public void StoreSavedGames()
@@ -513,59 +421,5 @@ namespace Zenvodor.XQuest2Lite.MonoDroid.GamerService
                 this.helper.ContinueLoadSnapshot(saveGameResult);
             }
         }
-
-        internal class AchievementsCallback : Java.Lang.Object, IResultCallback
-		{
-			GameHelper helper;
-			public AchievementsCallback(GameHelper helper)
-			{
-				this.helper = helper;
-			}
-
-			public void OnResult(Java.Lang.Object result)
-			{
-				IAchievementsLoadAchievementsResult res = result.JavaCast<IAchievementsLoadAchievementsResult>();
-
-				if(res != null)
-				{
-					this.helper.achievments.Clear();
-					for (int i = 0, j = res.Achievements.Count; i < j; i++)
-					{
-						Java.Lang.Object achievement = res.Achievements.Get(i);
-						IAchievement ach = achievement.JavaCast<IAchievement>();
-						this.helper.achievments.Add(ach);
-					}
-				}
-			}
-		}
-
-		internal class LeaderBoardsCallback : Java.Lang.Object, IResultCallback
-		{
-			GameHelper helper;
-			public LeaderBoardsCallback(GameHelper helper)
-			{
-				this.helper = helper;
-			}
-
-			public void OnResult(Java.Lang.Object result)
-			{
-				ILeaderboardsLoadScoresResult res = result.JavaCast<ILeaderboardsLoadScoresResult>();
-
-				if(res != null)
-				{
-					string id = res.Leaderboard.LeaderboardId;
-					if (!this.helper.scores.ContainsKey(id))
-					{
-						this.helper.scores.Add(id, new List<ILeaderboardScore>());
-					}
-					this.helper.scores[id].Clear();
-					for (int i = 0, j = res.Scores.Count; i < j; i++)
-					{
-						ILeaderboardScore sc = res.Scores.Get(i).JavaCast<ILeaderboardScore>();
-						this.helper.scores[id].Add(sc);
-					}
-				}
-			}
-		}
 	}
 }

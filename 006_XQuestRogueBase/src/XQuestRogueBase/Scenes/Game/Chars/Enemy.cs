@@ -9,7 +9,6 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Chars
     public class Enemy : LevelCharacter
     {
         public XQConsts.EnemiesTypes EnemyType;
-        public bool IsInPlay;
 
         /// <summary>
         /// Equipment level (0-4) for the weapon, armor and spells of the enemy.

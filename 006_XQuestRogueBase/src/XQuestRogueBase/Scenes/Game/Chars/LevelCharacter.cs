@@ -113,10 +113,6 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Chars
         private bool _isSelected;
         public bool IsBoss;
 
-        // permanent increases (items)
-        public int BonusMaxHealthPoints;
-        public int BonusMaxMagicPoints;
-
         // Rogue: enemies strength tables, mercenaries, captains and transformations
         public int StrengthGroup;
         public int StrengthLevel;
@@ -584,8 +580,6 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Chars
                 }
             }
 
-            maxHp += BonusMaxHealthPoints;
-
             return maxHp;
         }
 
@@ -603,8 +597,6 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Chars
                     }
                 }
             }
-
-            maxMp += BonusMaxMagicPoints;
 
             return maxMp;
         }
@@ -1458,12 +1450,6 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Chars
 
                 //after fight stats
                 if (this is Enemy) XQContext.StatsIncreaseEnemiesKilled();
-            }
-
-            //if this is the boss, mark level as boss killed
-            if (IsBoss)
-            {
-                XQGameContext.Lvl.SetBossKilled();
             }
 
             UIHelper.PlayEffect(GetSoundFile(false));

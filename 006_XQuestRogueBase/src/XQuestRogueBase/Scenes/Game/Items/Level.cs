@@ -42,7 +42,6 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Items
         public int CurrentTurn;
         public int TurnsLimit;
         public bool HasFoundCrystal { get; set; }
-        public bool IsBossKilled;
         public bool IsSpecialItemSearched;
         public int VisibleTiles;
         #endregion
@@ -1159,8 +1158,6 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Items
             if (target is Enemy && target.IsMonster)
             {
                 Enemy enemy = (Enemy)target;
-                if (enemy.IsBoss)
-                    SetBossKilled();
                 if (attacker != null && !attacker.IsMonster)
                 {
                     ItemSearchHandlerResult reward = ItemSearchHandler.GetRewardForKill(attacker, this,
@@ -1287,11 +1284,6 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Items
         public bool IsNearEvokedCreature(LevelCharacter character)
         {
             return AllCharacters.Any(x => x.IsPlaying && x.EvokerCharId == character.CharId && Distance(character, x.Row, x.Col) <= 1);
-        }
-
-        public void SetBossKilled()
-        {
-            IsBossKilled = true;
         }
         #endregion
 

@@ -16,10 +16,6 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Items
 		[JsonIgnore]
 		public CCSprite Sprite;
 		
-		[System.Xml.Serialization.XmlIgnore]
-		[JsonIgnore]
-		public CCSprite ExitDisabledSprite;
-		
 		public string ImagePath;
 		public int Row;
 		public int Col;
@@ -48,7 +44,6 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Items
 		public Zenvodor.XQuestRogueBase.Domain.Cards.GameCardEquipment DroppedEquipment;
 		
 		private bool _isVisibleToHeroes = false;
-		private bool _isExitDisabled = false;
 		
 		[System.Xml.Serialization.XmlIgnore][JsonIgnore] public string MarkedForTriggerByCharId = null;
 
@@ -68,20 +63,6 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Items
 			{ 
 				_isVisibleToHeroes = value;
 				UpdateVisibleToHeroes();
-			}
-		}
-		
-		
-		public bool IsExitDisabled
-		{
-			get 
-			{ 
-				return _isExitDisabled; 
-			}
-			set 
-			{ 
-				_isExitDisabled = value;
-				UpdateExitDisabled();
 			}
 		}
 
@@ -110,8 +91,6 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Items
 				PrizeGold = assetItem.PrizeGold;
 				IsSpecial = assetItem.IsSpecial;
 				HasBeenSearched = false;
-				
-				_isExitDisabled = false;
 
 				if (HeightRows <= 0)
 					HeightRows = 1;
@@ -134,8 +113,7 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Items
 		{
 			try
 			{
-				if (ItemType != XQConsts.LevelItemTypes.wall && ImagePath != null)
-				if (ImagePath != null && ImagePath.Length > 0)
+				if (ItemType != XQConsts.LevelItemTypes.wall && !string.IsNullOrEmpty(ImagePath))
 				{
 					
 					if (ImagePath == "secretdoor01")
@@ -149,19 +127,9 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Items
 					Sprite.AnchorPoint = new CCPoint(0, 1);
 					Sprite.Position = new CCPoint(itemLocation.Origin.X, itemLocation.Origin.Y);
 					Sprite.Visible = false;
-					
-					if (ItemType == XQConsts.LevelItemTypes.exit)
-					{
-						ExitDisabledSprite = new CCSprite(UIHelper.CI("game/items/tl_exit_disabled"));
-						ExitDisabledSprite.Scale = itemLocation.Size.Width / ExitDisabledSprite.ContentSize.Width;
-						ExitDisabledSprite.AnchorPoint = new CCPoint(0, 1);
-						ExitDisabledSprite.Position = new CCPoint(itemLocation.Origin.X, itemLocation.Origin.Y);
-						ExitDisabledSprite.Visible = false;
-					}
 				}
 				
 				UpdateVisibleToHeroes();
-				UpdateExitDisabled();
 			}
 			catch (Exception ex)
 			{
@@ -195,16 +163,6 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Items
 		{
 			if (Sprite != null)
 				Sprite.Visible = _isVisibleToHeroes;
-			
-			if (ExitDisabledSprite != null)
-				ExitDisabledSprite.Visible = _isExitDisabled && _isVisibleToHeroes;
-		}
-
-
-		private void UpdateExitDisabled()
-		{
-			if (ExitDisabledSprite != null)
-				ExitDisabledSprite.Visible = _isExitDisabled && _isVisibleToHeroes;
 		}
 	}
 }

@@ -14,7 +14,6 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Items
 		public enum SquareTypes
 		{
 			Normal
-			, Separator
 		}
 		
 		public enum HighlightStatuses
@@ -31,7 +30,6 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Items
 			, Item
 			, ItemPass
 			, EnemyRangedAttack
-			, EnemySpell
 		}
 		
 		public SquareTypes SquareType;

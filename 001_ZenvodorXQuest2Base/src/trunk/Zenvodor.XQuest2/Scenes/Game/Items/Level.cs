@@ -1524,7 +1524,7 @@ namespace Zenvodor.XQuest2Base.Scenes.Game.Items
 				SquareTapped(Squares[row][col]);
 		}
 
-		public void SquareTapped(LevelSquare square)
+		private void SquareTapped(LevelSquare square)
 		{
 			if (gameLayer == null || !gameLayer.IsGamePlaying())
 				return;

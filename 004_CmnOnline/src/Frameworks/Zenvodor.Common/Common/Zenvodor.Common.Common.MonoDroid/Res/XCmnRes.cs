@@ -7,8 +7,6 @@ namespace Zenvodor.Common.Common.Res
     {
         private static global::System.Resources.ResourceManager resourceMan;
 
-        private static global::System.Globalization.CultureInfo resourceCulture;
-
         internal XCmnRes()
         {
         }
@@ -25,40 +23,34 @@ namespace Zenvodor.Common.Common.Res
             }
         }
 
-        public static global::System.Globalization.CultureInfo Culture
-        {
-            get { return resourceCulture; }
-            set { resourceCulture = value; }
-        }
-
         public static string onlineCommunicationError
         {
-            get { return ResourceManager.GetString("onlineCommunicationError", resourceCulture); }
+            get { return ResourceManager.GetString("onlineCommunicationError"); }
         }
 
         public static string onlineDataError
         {
-            get { return ResourceManager.GetString("onlineDataError", resourceCulture); }
+            get { return ResourceManager.GetString("onlineDataError"); }
         }
 
         public static string onlineEmptyResultError
         {
-            get { return ResourceManager.GetString("onlineEmptyResultError", resourceCulture); }
+            get { return ResourceManager.GetString("onlineEmptyResultError"); }
         }
 
         public static string onlineParamsError
         {
-            get { return ResourceManager.GetString("onlineParamsError", resourceCulture); }
+            get { return ResourceManager.GetString("onlineParamsError"); }
         }
 
         public static string onlineServerError
         {
-            get { return ResourceManager.GetString("onlineServerError", resourceCulture); }
+            get { return ResourceManager.GetString("onlineServerError"); }
         }
 
         public static string onlineUnexpectedError
         {
-            get { return ResourceManager.GetString("onlineUnexpectedError", resourceCulture); }
+            get { return ResourceManager.GetString("onlineUnexpectedError"); }
         }
     }
 }
