@@ -433,6 +433,16 @@ namespace Zenvodor.Tests
 			Assert.Null(G.Find<CCLabelBMFont>(l => l.Text == XRes.resultScore + ":"));
 			Press("OnBackButtonTap");
 			Assert.NotNull(G.WaitForScene<Zenvodor.XQuest2Base.Scenes.EndGame.EndGameScene>());
+			// its four pictures follow one another, then its Back button leads to the main menu
+			var pictures = new HashSet<CCNode>();
+			G.Until(() =>
+			{
+				pictures.UnionWith(G.Nodes(CCDirector.SharedDirector.RunningScene).OfType<Zenvodor.XQuest2Base.Scenes.Controls.Background>().Where(b => b.Tag == 100));
+				return pictures.Count == 4;
+			}, 60);
+			Assert.Equal(4, pictures.Count);
+			Press("OnBackButtonTap");
+			Assert.NotNull(G.WaitForScene<MainScene>());
 		}
 
 		[Fact]

@@ -240,16 +240,18 @@ namespace Cocos2D
 
         private float RunActions(float left)
         {
+            // An action that stops the sequence (its node removed by one of its own actions) lets it finish this update
+            CCNode target = Target;
             while (current < actions.Length)
             {
                 CCFiniteTimeAction action = actions[current];
                 if (!currentStarted)
                 {
-                    action.StartWithTarget(Target);
+                    action.StartWithTarget(target);
                     currentStarted = true;
                 }
                 float rest = action.Advance(left);
-                if (Target == null || rest < 0)
+                if (rest < 0)
                 {
                     return -1;
                 }
