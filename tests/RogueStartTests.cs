@@ -125,13 +125,17 @@ namespace Zenvodor.Tests
 			Launch();
 			TapTopButton(2);
 			LanguageDialog dialog = GameDriver.Find<LanguageDialog>();
-			GameDriver.Tap(GameDriver.Nodes(dialog).OfType<CDControlButton>().First(b => b.Tag == 1));
+			GameDriver.Tap(GameDriver.Nodes(dialog).OfType<CDControlButton>().First(b => b.Tag == 2));
 			GameDriver.Frames(10);
 			Assert.Null(GameDriver.Find<LanguageDialog>());
-			Assert.Equal("it", XQContext.Settings.AppLanguage);
-			Assert.Equal("it", XRes.Culture.Name);
+			Assert.Equal("fr", XQContext.Settings.AppLanguage);
+			// the main menu speaks French, from French's own table, and still does after a restart
+			string french = XRes.ResourceManager.GetString("mainMenuNewAdventure", new System.Globalization.CultureInfo("fr"));
+			Assert.NotEqual(XRes.ResourceManager.GetString("mainMenuNewAdventure", System.Globalization.CultureInfo.InvariantCulture), french);
+			Assert.NotNull(Button(french));
 			Launch();
-			Assert.Equal("it", XQContext.Settings.AppLanguage);
+			Assert.Equal("fr", XQContext.Settings.AppLanguage);
+			Assert.NotNull(Button(french));
 		}
 			[Fact]
 		public void SettingsSwitchesAreKeptAfterARestart()

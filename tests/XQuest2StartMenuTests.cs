@@ -7,6 +7,7 @@ using Cocos2D;
 using Xunit;
 using Zenvodor.XQuest2Base;
 using Zenvodor.XQuest2Base.Common;
+using Zenvodor.XQuest2Base.Res.Strings;
 using Zenvodor.XQuest2Base.Scenes.Main;
 using Zenvodor.XQuest2Lite.MonoDroid;
 
@@ -133,7 +134,7 @@ namespace Zenvodor.Tests
 		}
 
 		[Fact]
-		public void Language_PickedFlagIsSavedAndTheMenuIsRebuilt()
+		public void Language_PickedFlagIsSavedAndTheMenuSpeaksIt()
 		{
 			using (var g = new XQuest2Start())
 			{
@@ -141,8 +142,13 @@ namespace Zenvodor.Tests
 				string[] langs = XQConsts.GameLanguages.GetLanguages();
 				XQuest2Start.Tap("btnLang_OnButtonTap", b => b.Tag == 1);
 				Assert.Equal(langs[1], XQContext.Settings.AppLanguage);
+				// the main menu speaks Italian, from Italian's own table, and still does after a restart
+				string italian = XRes.ResourceManager.GetString("mainMenuAdventure", new System.Globalization.CultureInfo("it"));
+				Assert.NotEqual(XRes.ResourceManager.GetString("mainMenuAdventure", System.Globalization.CultureInfo.InvariantCulture), italian);
+				Assert.NotNull(GameDriver.Find<CCLabelBMFont>(l => l.Text == italian));
 				g.Restart();
 				Assert.Equal(langs[1], XQContext.Settings.AppLanguage);
+				Assert.NotNull(GameDriver.Find<CCLabelBMFont>(l => l.Text == italian));
 			}
 		}
 
