@@ -130,6 +130,7 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Items
             {
                 if (member.Status == LevelCharacter.CharStatuses.Dead)
                     continue;
+                member.Init();
                 member.InitForNewGame();
                 int[] pos = FindFreeSquareNear(heroesStartRow, heroesStartCol);
                 if (pos == null)

@@ -1,0 +1,143 @@
+using System;
+using System.IO;
+using System.Linq;
+using Cocos2D;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using Zenvodor.XQuestRogueBase.Common;
+using Zenvodor.XQuestRogueBase.Engine;
+using Zenvodor.XQuestRogueBase.Res.Strings;
+using Zenvodor.XQuestRogueBase.Scenes.Controls;
+using Zenvodor.XQuestRogueBase.Scenes.Game;
+using Zenvodor.XQuestRogueBase.Scenes.Game.Chars;
+using Zenvodor.XQuestRogueBase.Scenes.Game.Items;
+using Zenvodor.XQuestRogueBase.Scenes.Game.Panels;
+using Zenvodor.XQuestRogueBase.Scenes.Main;
+using Zenvodor.XQuestRogueBase.Scenes.Panels;
+using Zenvodor.XQuestRogueLite.MonoDroid;
+
+namespace Zenvodor.Tests
+{
+	// XQuest Rogue's adventure from the program's start (MainActivity): a saved adventure, prepared as the save file
+	// that Continue loads, played by tapping the board and the dialogs' buttons.
+	public class RogueAdventureTests : IDisposable
+	{
+		private readonly string dataDir;
+		private MainActivity activity;
+
+		static RogueAdventureTests()
+		{
+			if (Environment.GetEnvironmentVariable("ZENVODOR_SERVER_ADDRESS") == null)
+				Environment.SetEnvironmentVariable("ZENVODOR_SERVER_ADDRESS", "http://127.0.0.1:1/");
+		}
+
+		public RogueAdventureTests()
+		{
+			dataDir = GameDriver.NewDataDir();
+		}
+
+		public void Dispose()
+		{
+			activity?.Game.Dispose();
+		}
+
+		private void Launch()
+		{
+			activity?.Game.Dispose();
+			activity = new MainActivity();
+			activity.PerformCreate(null);
+			GameDriver.Start(activity.Game);
+			Assert.NotNull(GameDriver.WaitForScene<MainScene>());
+		}
+
+		// A new adventure saved by the game's own slot code, its save file then edited, and the game restarted to its menu.
+		private void LaunchWithSavedAdventure(XQConsts.HeroesTypes hero, Action<JObject> edit)
+		{
+			Launch();
+			XQContext.CreateNewGameSlot(XQContext.GameModes.Adventure, hero, 1);
+			XQContext.SaveCurrentSlot();
+			string file = Directory.GetFiles(dataDir, "xqass_*.xqss", SearchOption.AllDirectories).Single();
+			JObject save = JObject.Parse(File.ReadAllText(file));
+			edit(save);
+			File.WriteAllText(file, save.ToString());
+			Launch();
+		}
+
+		private static CDControlButton Button(string text)
+		{
+			return GameDriver.Find<CDControlButton>(b => b.Enabled && (b.TitleLabel as CCLabelBMFont)?.Text == text);
+		}
+
+		private static void TapButton(string text)
+		{
+			CDControlButton button = Button(text);
+			Assert.True(button != null, "no button " + text);
+			GameDriver.Tap(button);
+			GameDriver.Frames(12);
+		}
+
+		private static void Continue()
+		{
+			TapButton(XRes.mainMenuContinueAdventure);
+			Assert.NotNull(GameDriver.WaitForScene<GameScene>());
+			Assert.True(GameDriver.Until(() => GameDriver.Find<GameLayer>() != null && XQGameContext.Lvl != null));
+			CloseHelp();
+		}
+
+		private static void CloseHelp()
+		{
+			for (int i = 0; i < 10 && GameDriver.Find<GameHelpPanel>() != null; i++)
+			{
+				GameDriver.Frames(10);
+				GameDriver.Tap(new CCPoint(5, 5));
+			}
+			GameDriver.Frames(10);
+		}
+
+		private static void TapSquare(int row, int col)
+		{
+			CCPoint origin = XQGameContext.Lvl.LevelNode.ConvertToNodeSpace(new CCPoint(0, 0));
+			GameDriver.Tap(new CCPoint(col * LevelHelper.tileSizePx + 32 - origin.X, -row * LevelHelper.tileSizePx - 32 - origin.Y));
+			GameDriver.Frames(30);
+		}
+
+		private static void EndTurn()
+		{
+			GameDriver.Tap(GameDriver.Find<GameActionBarPanel>().Children.OfType<CCControlButton>().First());
+			GameDriver.Frames(30);
+		}
+
+		private static Hero PlayerHero
+		{
+			get { return XQGameContext.Lvl.Heroes.OfType<Hero>().Single(); }
+		}
+
+		[Fact]
+		public void ARecruitedMercenaryFollowsTheHeroThroughThePortal()
+		{
+			LaunchWithSavedAdventure(XQConsts.HeroesTypes.fighter, save => save["QuestStatus"]["LevelStatus"]["PlayerGold"] = 1000);
+			Continue();
+			Assert.Equal(new[] { 3, 5 }, new[] { PlayerHero.Row, PlayerHero.Col });
+			TapSquare(3, 2);
+			TapSquare(3, 1);
+			TapButton(XRes.gameMercsRecruit);
+			Assert.Equal(250, XQContext.Slot.LevelStatus.PlayerGold);
+			Assert.Single(XQGameContext.Lvl.Heroes.OfType<Enemy>(), c => c.IsMercenary && c.IsPlaying);
+			EndTurn();
+			Level camp = XQGameContext.Lvl;
+			TapSquare(4, 2);
+			TapSquare(5, 1);
+			TapButton(XRes.stdConfirm);
+			Assert.True(GameDriver.Until(() => XQGameContext.Lvl != null && XQGameContext.Lvl != camp));
+			Assert.Equal(XQConsts.QuestTypes.Outdoor, XQContext.Slot.QuestStatus.QuestType);
+			CloseHelp();
+			Enemy merc = XQGameContext.Lvl.Heroes.OfType<Enemy>().Single(c => c.IsMercenary && c.IsPlaying);
+			Assert.Equal(merc.GetMaxHealthPoints(), merc.CurrentHealthPoints);
+			Hero hero = PlayerHero;
+			int row = hero.Row;
+			TapSquare(hero.Row, hero.Col);
+			TapSquare(row + 1, hero.Col);
+			Assert.Equal(row + 1, hero.Row);
+		}
+	}
+}
