@@ -166,7 +166,7 @@ namespace Zenvodor.XQuestRogueBase.Engine
 
         public static int GetHeroMaxSpellSlots(Hero hero)
         {
-            return GetHeroSpellSlots(hero.HeroType, HeroStatsHelper.MAX_HERO_LEVEL);
+            return GetHeroSpellSlots(hero.HeroType, hero.CharLevel);
         }
         #endregion
 
