@@ -390,8 +390,8 @@ namespace Zenvodor.Tests
 			TapButton(XRes.stdBack);
 			XQContext.CreateNewGameSlot(XQContext.GameModes.Adventure, XQConsts.HeroesTypes.witch, 2);
 			XQContext.SaveCurrentSlot();
-			activity.PerformPause(); // the activity backs the saves up when the game goes to the background
-			activity.PerformResume();
+			activity.PerformPause(); // the window closes: Program.cs pauses the activity once Run() returns, which backs the saves up
+			Launch(); // a fresh run
 			XQContext.CreateNewGameSlot(XQContext.GameModes.Adventure, XQConsts.HeroesTypes.fighter, 1);
 			XQContext.SaveCurrentSlot();
 			Assert.NotNull(GameDriver.WaitForScene<MainScene>());
