@@ -7,11 +7,13 @@ using Xunit;
 using Zenvodor.XQuestRogueBase.Common;
 using Zenvodor.XQuestRogueBase.Engine;
 using Zenvodor.XQuestRogueBase.Res.Strings;
+using Zenvodor.XQuestRogueBase.Scenes.Common;
 using Zenvodor.XQuestRogueBase.Scenes.Controls;
 using Zenvodor.XQuestRogueBase.Scenes.Game;
 using Zenvodor.XQuestRogueBase.Scenes.Game.Chars;
 using Zenvodor.XQuestRogueBase.Scenes.Game.Items;
 using Zenvodor.XQuestRogueBase.Scenes.Game.Panels;
+using Zenvodor.XQuestRogueBase.Scenes.IAP;
 using Zenvodor.XQuestRogueBase.Scenes.Main;
 using Zenvodor.XQuestRogueBase.Scenes.Panels;
 using Zenvodor.XQuestRogueLite.MonoDroid;
@@ -138,6 +140,27 @@ namespace Zenvodor.Tests
 			TapSquare(hero.Row, hero.Col);
 			TapSquare(row + 1, hero.Col);
 			Assert.Equal(row + 1, hero.Row);
+		}
+
+		[Fact]
+		public void FacebookGoldGoesToTheAdventureThatContinueLoads()
+		{
+			LaunchWithSavedAdventure(XQConsts.HeroesTypes.fighter, save => save["QuestStatus"]["LevelStatus"]["PlayerGold"] = 100);
+			TapButton(XRes.mainMenuMarket);
+			Assert.NotNull(GameDriver.WaitForScene<IAPScene>());
+			Assert.True(GameDriver.Until(() => GameDriver.Find<CCTableViewCell>() != null));
+			IAPItemDetailsPanel details = GameDriver.Find<IAPItemDetailsPanel>();
+			foreach (CCTableViewCell cell in GameDriver.Nodes(GameDriver.Find<IAPListPanel>()).OfType<CCTableViewCell>().ToList())
+				if (details.Product?.ProductId != IAPHelper.PRODUCT_FB_GOLD_PACK)
+					GameDriver.Tap(cell.Children[0]);
+			Assert.Equal(IAPHelper.PRODUCT_FB_GOLD_PACK, details.Product.ProductId);
+			TapButton(XRes.iapPurchase);
+			Assert.True(GameDriver.Until(() => GameDriver.Find<ConfirmDialog>(d => d.Text == XRes.iapComplete) != null));
+			TapButton(XRes.stdConfirm);
+			TapButton(XRes.stdBack);
+			Assert.NotNull(GameDriver.WaitForScene<MainScene>());
+			Continue();
+			Assert.Equal(100 + IAPHelper.GetGoldAmountByProduct(IAPHelper.PRODUCT_FB_GOLD_PACK), XQContext.Slot.LevelStatus.PlayerGold);
 		}
 	}
 }

@@ -65,6 +65,11 @@ namespace Zenvodor.XQuestRogueBase.Engine
                 return true;
             }
 
+            if (XQContext.Slot == null && XQContext.Slots != null && XQContext.Slots.HasLoadableSlot)
+            {
+                // the market opens from the main menu: the gold goes to the adventure that Continue loads
+                XQContext.LoadSavedSlot(XQContext.Slots.FirstSlot);
+            }
             if (XQContext.Slot != null)
             {
                 var goldAmount = GetGoldAmountByProduct(productId);
