@@ -58,11 +58,16 @@ namespace Zenvodor.Tests
 			Launch();
 			XQContext.CreateNewGameSlot(XQContext.GameModes.Adventure, hero, 1);
 			XQContext.SaveCurrentSlot();
+			EditSave(edit);
+			Launch();
+		}
+
+		private void EditSave(Action<JObject> edit)
+		{
 			string file = Directory.GetFiles(dataDir, "xqass_*.xqss", SearchOption.AllDirectories).Single();
 			JObject save = JObject.Parse(File.ReadAllText(file));
 			edit(save);
 			File.WriteAllText(file, save.ToString());
-			Launch();
 		}
 
 		private static CDControlButton Button(string text)
@@ -109,6 +114,15 @@ namespace Zenvodor.Tests
 			GameDriver.Frames(30);
 		}
 
+		// Confirms the dialog that a square opened (a portal, an exit) and waits for the next level.
+		private static void ConfirmToNextLevel()
+		{
+			Level previous = XQGameContext.Lvl;
+			TapButton(XRes.stdConfirm);
+			Assert.True(GameDriver.Until(() => XQGameContext.Lvl != null && XQGameContext.Lvl != previous));
+			CloseHelp();
+		}
+
 		private static Hero PlayerHero
 		{
 			get { return XQGameContext.Lvl.Heroes.OfType<Hero>().Single(); }
@@ -126,13 +140,10 @@ namespace Zenvodor.Tests
 			Assert.Equal(250, XQContext.Slot.LevelStatus.PlayerGold);
 			Assert.Single(XQGameContext.Lvl.Heroes.OfType<Enemy>(), c => c.IsMercenary && c.IsPlaying);
 			EndTurn();
-			Level camp = XQGameContext.Lvl;
 			TapSquare(4, 2);
 			TapSquare(5, 1);
-			TapButton(XRes.stdConfirm);
-			Assert.True(GameDriver.Until(() => XQGameContext.Lvl != null && XQGameContext.Lvl != camp));
+			ConfirmToNextLevel();
 			Assert.Equal(XQConsts.QuestTypes.Outdoor, XQContext.Slot.QuestStatus.QuestType);
-			CloseHelp();
 			Enemy merc = XQGameContext.Lvl.Heroes.OfType<Enemy>().Single(c => c.IsMercenary && c.IsPlaying);
 			Assert.Equal(merc.GetMaxHealthPoints(), merc.CurrentHealthPoints);
 			Hero hero = PlayerHero;
@@ -161,6 +172,46 @@ namespace Zenvodor.Tests
 			Assert.NotNull(GameDriver.WaitForScene<MainScene>());
 			Continue();
 			Assert.Equal(100 + IAPHelper.GetGoldAmountByProduct(IAPHelper.PRODUCT_FB_GOLD_PACK), XQContext.Slot.LevelStatus.PlayerGold);
+		}
+
+		[Fact]
+		public void BackOutsideAfterADungeonTheHeroStandsByItsEntranceAndMoves()
+		{
+			LaunchWithSavedAdventure(XQConsts.HeroesTypes.fighter, save => { });
+			Continue();
+			TapSquare(4, 2);
+			TapSquare(5, 1);
+			ConfirmToNextLevel();
+			TapSquare(2, 2);
+			ConfirmToNextLevel();
+			Assert.Equal(XQConsts.QuestTypes.DungeonSide, XQContext.Slot.QuestStatus.QuestType);
+			GameDriver.Tap(GameDriver.Find<GameLayer>().Children.OfType<CCControlButton>().First());
+			GameDriver.Frames(12);
+			TapButton(XRes.gameMenuSaveAndExit);
+			Assert.NotNull(GameDriver.WaitForScene<MainScene>());
+			// the saved dungeon without its enemies, the hero next to the stairs
+			EditSave(save =>
+			{
+				JToken level = save["QuestStatus"]["LevelStatus"]["Level"];
+				((JArray)level["Enemies"]).Clear();
+				level["Heroes"][0]["Row"] = 5;
+				level["Heroes"][0]["Col"] = 7;
+			});
+			Launch();
+			Continue();
+			TapSquare(5, 8);
+			Assert.True(GameDriver.Until(() => Button(XRes.gameResultReturnOutdoor) != null));
+			Level dungeon = XQGameContext.Lvl;
+			TapButton(XRes.gameResultReturnOutdoor);
+			Assert.True(GameDriver.Until(() => XQGameContext.Lvl != null && XQGameContext.Lvl != dungeon));
+			CloseHelp();
+			Assert.Equal(XQConsts.QuestTypes.Outdoor, XQContext.Slot.QuestStatus.QuestType);
+			Hero hero = PlayerHero;
+			Assert.True(hero.IsPlaying);
+			Assert.Equal(1, Math.Abs(hero.Row - 2) + Math.Abs(hero.Col - 2));
+			int row = hero.Row;
+			TapSquare(row + 1, hero.Col);
+			Assert.Equal(row + 1, hero.Row);
 		}
 	}
 }

@@ -125,20 +125,7 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Items
 
             List<LevelCharacter> party = XQContext.Slot != null && XQContext.Slot.LevelStatus != null
                 ? XQContext.Slot.LevelStatus.Heroes : new List<LevelCharacter>();
-            Heroes = new List<LevelCharacter>();
-            foreach (LevelCharacter member in party)
-            {
-                if (member.Status == LevelCharacter.CharStatuses.Dead)
-                    continue;
-                member.Init();
-                member.InitForNewGame();
-                int[] pos = FindFreeSquareNear(heroesStartRow, heroesStartCol);
-                if (pos == null)
-                    continue;
-                member.Row = pos[0];
-                member.Col = pos[1];
-                Heroes.Add(member);
-            }
+            PlaceParty(party, heroesStartRow, heroesStartCol);
 
             DifficultyLevel = levelInfo != null && levelInfo.AutogenOptions != null && levelInfo.AutogenOptions.DifficultyLevel > 0
                 ? levelInfo.AutogenOptions.DifficultyLevel
@@ -169,9 +156,33 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Items
                     square.Init();
                 }
             }
+            if (XQContext.Slot.LevelStatus.IsReturnToOutdoor)
+            {
+                // back from a dungeon: the party that left it takes the place of the hero who went in, next to that exit
+                Hero exited = GetExitedHero();
+                PlaceParty(XQContext.Slot.LevelStatus.Heroes, exited.Row, exited.Col);
+            }
             foreach (LevelCharacter c in AllCharacters)
             {
                 c.Init();
+            }
+        }
+
+        private void PlaceParty(List<LevelCharacter> party, int row, int col)
+        {
+            Heroes = new List<LevelCharacter>();
+            foreach (LevelCharacter member in party)
+            {
+                if (member.Status == LevelCharacter.CharStatuses.Dead)
+                    continue;
+                member.Init();
+                member.InitForNewGame();
+                int[] pos = FindFreeSquareNear(row, col);
+                if (pos == null)
+                    continue;
+                member.Row = pos[0];
+                member.Col = pos[1];
+                Heroes.Add(member);
             }
         }
 
