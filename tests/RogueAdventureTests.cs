@@ -114,6 +114,27 @@ namespace Zenvodor.Tests
 			GameDriver.Frames(30);
 		}
 
+		// A saved adventure played from the camp through portal 1 and its outdoor's first exit into that side dungeon, saved there
+		// from the game's menu; the save file (the adventure's, then the dungeon level's) edited; the game restarted and continued.
+		private void LaunchInSavedDungeon(Action<JObject> editAdventure, Action<JToken> editLevel)
+		{
+			LaunchWithSavedAdventure(XQConsts.HeroesTypes.fighter, editAdventure);
+			Continue();
+			TapSquare(4, 2);
+			TapSquare(5, 1);
+			ConfirmToNextLevel();
+			TapSquare(2, 2);
+			ConfirmToNextLevel();
+			Assert.Equal(XQConsts.QuestTypes.DungeonSide, XQContext.Slot.QuestStatus.QuestType);
+			GameDriver.Tap(GameDriver.Find<GameLayer>().Children.OfType<CCControlButton>().First());
+			GameDriver.Frames(12);
+			TapButton(XRes.gameMenuSaveAndExit);
+			Assert.NotNull(GameDriver.WaitForScene<MainScene>());
+			EditSave(save => editLevel(save["QuestStatus"]["LevelStatus"]["Level"]));
+			Launch();
+			Continue();
+		}
+
 		// Confirms the dialog that a square opened (a portal, an exit) and waits for the next level.
 		private static void ConfirmToNextLevel()
 		{
@@ -177,28 +198,13 @@ namespace Zenvodor.Tests
 		[Fact]
 		public void BackOutsideAfterADungeonTheHeroStandsByItsEntranceAndMoves()
 		{
-			LaunchWithSavedAdventure(XQConsts.HeroesTypes.fighter, save => { });
-			Continue();
-			TapSquare(4, 2);
-			TapSquare(5, 1);
-			ConfirmToNextLevel();
-			TapSquare(2, 2);
-			ConfirmToNextLevel();
-			Assert.Equal(XQConsts.QuestTypes.DungeonSide, XQContext.Slot.QuestStatus.QuestType);
-			GameDriver.Tap(GameDriver.Find<GameLayer>().Children.OfType<CCControlButton>().First());
-			GameDriver.Frames(12);
-			TapButton(XRes.gameMenuSaveAndExit);
-			Assert.NotNull(GameDriver.WaitForScene<MainScene>());
 			// the saved dungeon without its enemies, the hero next to the stairs
-			EditSave(save =>
+			LaunchInSavedDungeon(save => { }, level =>
 			{
-				JToken level = save["QuestStatus"]["LevelStatus"]["Level"];
 				((JArray)level["Enemies"]).Clear();
 				level["Heroes"][0]["Row"] = 5;
 				level["Heroes"][0]["Col"] = 7;
 			});
-			Launch();
-			Continue();
 			TapSquare(5, 8);
 			Assert.True(GameDriver.Until(() => Button(XRes.gameResultReturnOutdoor) != null));
 			Level dungeon = XQGameContext.Lvl;
@@ -213,5 +219,45 @@ namespace Zenvodor.Tests
 			TapSquare(row + 1, hero.Col);
 			Assert.Equal(row + 1, hero.Row);
 		}
+
+		#region board
+		[Fact]
+		public void AnEnemyStoppedByATrapDoesNotAttackFromAfar()
+		{
+			// the goblin on the hero's row, the hidden trap between them
+			LaunchInSavedDungeon(save => { }, level =>
+			{
+				level["Heroes"][0]["Row"] = 3;
+				level["Heroes"][0]["Col"] = 1;
+				level["Enemies"][0]["Row"] = 3;
+				level["Enemies"][0]["Col"] = 5;
+				level["Enemies"][0]["CurrentHealthPoints"] = 20;
+			});
+			Hero hero = PlayerHero;
+			Enemy goblin = XQGameContext.Lvl.Enemies.Single();
+			EndTurn();
+			Assert.True(GameDriver.Until(() => GameDriver.Find<GameLayer>().IsPlayerTurn() || GameDriver.Find<GameAttackDialog>() != null));
+			Assert.Equal(new[] { 3, 3 }, new[] { goblin.Row, goblin.Col });
+			Assert.Null(GameDriver.Find<GameAttackDialog>());
+			Assert.Equal(hero.GetMaxHealthPoints(), hero.CurrentHealthPoints);
+		}
+
+		[Fact]
+		public void APathGoesRoundATrapTheHeroHasFound()
+		{
+			LaunchInSavedDungeon(save => { }, level =>
+			{
+				((JArray)level["Enemies"]).Clear();
+				level["Heroes"][0]["Row"] = 3;
+				level["Heroes"][0]["Col"] = 2;
+				level["Squares"][3][3]["Item"]["IsVisibleToHeroes"] = true;
+			});
+			Hero hero = PlayerHero;
+			TapSquare(3, 4);
+			Assert.Equal(new[] { 3, 4 }, new[] { hero.Row, hero.Col });
+			Assert.NotNull(XQGameContext.Lvl.Squares[3][3].Item);
+			Assert.Equal(hero.GetMaxHealthPoints(), hero.CurrentHealthPoints);
+		}
+		#endregion
 	}
 }

@@ -560,7 +560,8 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Items
 
                     case AIEngine.AIStatuses.Attack:
                         LevelCharacter target = enemy.AI.GetAttackTarget();
-                        if (target != null && target.IsPlaying)
+                        if (target != null && target.IsPlaying
+                            && (GetAdiacentChars(enemy, false).Contains(target) || (enemy.IsAttackRangedAllowed() && GetRangedTargets(enemy).Contains(target))))
                         {
                             enemy.RotateTowards(target);
                             enemy.SetHasAttacked(false);
@@ -836,7 +837,7 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Items
                 foreach (LevelSquare next in GetAdjacentSquares(pos[0], pos[1], false))
                 {
                     int key = next.Row * 10000 + next.Col;
-                    if (visited.ContainsKey(key) || IsBlockedByItem(next))
+                    if (visited.ContainsKey(key) || IsBlockedByItem(next) || (LevelHelper.IsItemTrap(next.Item) && next.Item.IsVisibleToHeroes))
                         continue;
                     if (isPlayer && !next.IsVisibleToHeroes)
                         continue;
