@@ -144,6 +144,15 @@ namespace Zenvodor.Tests
 			CloseHelp();
 		}
 
+		private static void CloseDialog<T>() where T : BaseDialog
+		{
+			T dialog = GameDriver.Find<T>();
+			Assert.NotNull(dialog);
+			GameDriver.Tap(GameDriver.Nodes(dialog).OfType<CCControlButton>().First());
+			GameDriver.Frames(12);
+			Assert.Null(GameDriver.Find<T>());
+		}
+
 		private static Hero PlayerHero
 		{
 			get { return XQGameContext.Lvl.Heroes.OfType<Hero>().Single(); }
@@ -259,5 +268,33 @@ namespace Zenvodor.Tests
 			Assert.Equal(hero.GetMaxHealthPoints(), hero.CurrentHealthPoints);
 		}
 		#endregion
+
+		[Fact]
+		public void TheKeyFoundInASideDungeonOpensItsLockedChestAndTheArmoryHoldsEquipment()
+		{
+			// the first dungeon of portal 1 is the side dungeon with the key, its locked chest and the armory
+			LaunchInSavedDungeon(save => save["PortalsQuests"][0]["DungeonsFileNames"][0] = "Q021_dungeonside1", level => ((JArray)level["Enemies"]).Clear());
+			Hero hero = PlayerHero;
+			TapSquare(2, 3);
+			TapSquare(2, 4);
+			Assert.Contains(hero.Items, i => i.KeyType == 3);
+			CloseDialog<GameItemDetailsDialog>();
+			EndTurn();
+			TapSquare(1, 7);
+			LevelItem chest = XQGameContext.Lvl.Squares[1][8].Item;
+			Assert.Equal(3, chest.RequiredKeyType);
+			TapSquare(1, 8);
+			Assert.True(chest.HasBeenSearched);
+			Assert.DoesNotContain(hero.Items, i => i.KeyType == 3);
+			Assert.Same(chest, XQGameContext.Lvl.Squares[1][8].Item);
+			CloseDialog<BaseDialog>();
+			EndTurn();
+			TapSquare(2, 2);
+			EndTurn();
+			TapSquare(4, 1);
+			Assert.Equal(XQConsts.LevelItemTypes.armory, XQGameContext.Lvl.Squares[5][1].Item.ItemType);
+			TapSquare(5, 1);
+			Assert.NotNull(GameDriver.Find<GameEquipmentDetailsDialog>());
+		}
 	}
 }

@@ -54,13 +54,13 @@ namespace Zenvodor.XQuestRogueBase.Domain.Quest
         }
 
 
-        public int CustomAttackDice
+        public int PortalId
         {
             get;
             set;
         }
 
-        public int CustomDefenseDice
+        public int RequiredKeyType
         {
             get;
             set;
@@ -122,21 +122,21 @@ namespace Zenvodor.XQuestRogueBase.Domain.Quest
 
         [XmlIgnore]
         [JsonIgnore]
-        public bool CustomAttackDiceSpecified
+        public bool PortalIdSpecified
         {
             get
             {
-                return CustomAttackDice != 0;
+                return PortalId != 0;
             }
         }
 
         [XmlIgnore]
         [JsonIgnore]
-        public bool CustomDefenseDiceSpecified
+        public bool RequiredKeyTypeSpecified
         {
             get
             {
-                return CustomDefenseDice != 0;
+                return RequiredKeyType != 0;
             }
         }
     }

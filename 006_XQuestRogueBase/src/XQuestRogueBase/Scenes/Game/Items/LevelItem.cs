@@ -85,9 +85,9 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Items
 				WidthCols = assetItem.Item.WCols;
 
 				PrizeCardId = assetItem.PrizeCardId;
-				// keys: prize card ids of the lock's key (721-724), portals/exits: custom attack value holds the destination
-				RequiredKeyType = (ItemType == XQConsts.LevelItemTypes.chest || ItemType == XQConsts.LevelItemTypes.door) && assetItem.CustomDefenseDice > 0 ? assetItem.CustomDefenseDice : 0;
-				PortalId = (ItemType == XQConsts.LevelItemTypes.exit || ItemType == XQConsts.LevelItemTypes.portal) ? assetItem.CustomAttackDice : 0;
+				// locks: the key type (1-4) that opens them, portals/exits: the destination
+				RequiredKeyType = (ItemType == XQConsts.LevelItemTypes.chest || ItemType == XQConsts.LevelItemTypes.door) ? assetItem.RequiredKeyType : 0;
+				PortalId = (ItemType == XQConsts.LevelItemTypes.exit || ItemType == XQConsts.LevelItemTypes.portal) ? assetItem.PortalId : 0;
 				PrizeGold = assetItem.PrizeGold;
 				IsSpecial = assetItem.IsSpecial;
 				HasBeenSearched = false;
