@@ -1,5 +1,5 @@
 // Stands in for Xamarin.InAppBilling (Google Play in-app billing). It answers unpaid: no product is owned and a purchase does not
-// go through (the user leaves the payment). Only a test's own call can change that: InAppBillingHandler.TestPurchasesGoThrough.
+// go through (the user leaves the payment).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,29 +44,10 @@ namespace Xamarin.InAppBilling
 			Connected = true;
 			OnConnected?.Invoke();
 		}
-
-		public void Disconnect()
-		{
-			Connected = false;
-		}
 	}
 
 	public class InAppBillingHandler
 	{
-		private static readonly List<Purchase> testPurchases = new List<Purchase>();
-		private static bool testPurchasesGoThrough;
-
-		// Test-only: while a test sets it, a purchase goes through and its product is owned; clearing it forgets those purchases.
-		public static bool TestPurchasesGoThrough
-		{
-			get { return testPurchasesGoThrough; }
-			set
-			{
-				testPurchasesGoThrough = value;
-				if (!value) testPurchases.Clear();
-			}
-		}
-
 		public event Action<int, Purchase, string, string> OnProductPurchased;
 		public event Action OnUserCanceled;
 
@@ -79,25 +60,18 @@ namespace Xamarin.InAppBilling
 
 		public IList<Purchase> GetPurchases(string itemType)
 		{
-			return testPurchases.ToList();
+			return new List<Purchase>();
 		}
 
-		// A consumed purchase is no longer owned (a gold pack can be bought again).
+		// Nothing is owned, so there is nothing to consume.
 		public bool ConsumePurchase(Purchase purchase)
 		{
-			return testPurchases.Remove(purchase);
+			return false;
 		}
 
 		public void BuyProduct(Product product)
 		{
-			if (!TestPurchasesGoThrough)
-			{
-				OnUserCanceled?.Invoke();
-				return;
-			}
-			Purchase purchase = new Purchase { ProductId = product.ProductId };
-			testPurchases.Add(purchase);
-			OnProductPurchased?.Invoke(0, purchase, "", "");
+			OnUserCanceled?.Invoke();
 		}
 	}
 }
