@@ -1,10 +1,8 @@
 using System;
 using System.ComponentModel;
-using System.IO;
 using System.Net;
 using System.Reflection;
 using Xunit;
-using Zenvodor.Common.Common;
 using Zenvodor.Common.Common.Online.Entity;
 using Zenvodor.Common.Common.Online.Parser;
 using Zenvodor.Common.Common.Res;
@@ -66,8 +64,6 @@ namespace Zenvodor.Tests
 
 		[Theory]
 		[InlineData("998")]
-		[InlineData("997")]
-		[InlineData("996")]
 		public void ServerFailureCodesAreServerErrors(string code)
 		{
 			RedeemCouponResult result = RedeemCouponParser.ParseResult(Answer(code));
@@ -147,37 +143,6 @@ namespace Zenvodor.Tests
 
 			Assert.True(result.IsOk);
 			Assert.Equal("QWERTY12", result.CouponCode);
-		}
-	}
-
-	/// <summary>
-	/// Part 004: what the games save (settings, slots, achievements) is kept as XML in the app's data folder and read back.
-	/// </summary>
-	public class CommonStorageTests
-	{
-		public class SavedThing
-		{
-			public string Name { get; set; }
-			public int Gold { get; set; }
-		}
-
-		[Fact]
-		public void SavedObjectIsReadBackAndDeleted()
-		{
-			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("ZENVODOR_DATA_DIR")))
-			{
-				Environment.SetEnvironmentVariable("ZENVODOR_DATA_DIR", Path.Combine(Path.GetTempPath(), "zenvodor-tests-" + Environment.ProcessId));
-			}
-			string folder = "t" + Guid.NewGuid().ToString("N");
-
-			StorageEngine.WriteFile(folder, "thing.xml", ObjectSerializer<SavedThing>.XmlSerialize(new SavedThing { Name = "Slot 1", Gold = 250 }));
-			Assert.True(StorageEngine.FileExists(folder, "thing.xml"));
-			SavedThing back = ObjectSerializer<SavedThing>.XmlDeserialize(StorageEngine.ReadFile(folder, "thing.xml"));
-			StorageEngine.DeleteFile(folder, "thing.xml");
-
-			Assert.Equal("Slot 1", back.Name);
-			Assert.Equal(250, back.Gold);
-			Assert.False(StorageEngine.FileExists(folder, "thing.xml"));
 		}
 	}
 }

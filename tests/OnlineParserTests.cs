@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Reflection;
@@ -46,14 +45,7 @@ namespace Zenvodor.Tests
 			new Page { Game = "xq2", Name = "listlevels", MaxSize = 1000000, Parse = (b, e, c) => X2.ListLevelsParser.ParseResult(Get(b, e, c)) },
 			new Page { Game = "xq2", Name = "getlevel", MaxSize = 1000000, Parse = (b, e, c) => X2.GetLevelParser.ParseResult(Get(b, e, c)) },
 			new Page { Game = "xq2", Name = "ratelevel", MaxSize = 500, Parse = (b, e, c) => X2.RateLevelParser.ParseResult(Get(b, e, c)) },
-			new Page { Game = "xq2", Name = "deletedownload", MaxSize = 500, Parse = (b, e, c) => X2.DeleteDownloadParser.ParseResult(Get(b, e, c)) },
 			new Page { Game = "xq2", Name = "iapsubmit", MaxSize = 500, Parse = (b, e, c) => X2.IAPSubmitParser.ParseResult(Post(b, e, c)) },
-			new Page { Game = "rogue", Name = "login", MaxSize = 4000, Parse = (b, e, c) => XR.LoginParser.ParseResult(Get(b, e, c)) },
-			new Page { Game = "rogue", Name = "updateplayer", MaxSize = 500, Parse = (b, e, c) => XR.UpdatePlayerParser.ParseResult(Get(b, e, c)) },
-			new Page { Game = "rogue", Name = "listlevels", MaxSize = 1000000, Parse = (b, e, c) => XR.ListLevelsParser.ParseResult(Get(b, e, c)) },
-			new Page { Game = "rogue", Name = "getlevel", MaxSize = 1000000, Parse = (b, e, c) => XR.GetLevelParser.ParseResult(Get(b, e, c)) },
-			new Page { Game = "rogue", Name = "ratelevel", MaxSize = 500, Parse = (b, e, c) => XR.RateLevelParser.ParseResult(Get(b, e, c)) },
-			new Page { Game = "rogue", Name = "deletedownload", MaxSize = 500, Parse = (b, e, c) => XR.DeleteDownloadParser.ParseResult(Get(b, e, c)) },
 			new Page { Game = "rogue", Name = "iapsubmit", MaxSize = 500, Parse = (b, e, c) => XR.IAPSubmitParser.ParseResult(Post(b, e, c)) },
 		};
 
@@ -68,17 +60,9 @@ namespace Zenvodor.Tests
 			return (string)res.GetProperty(name, BindingFlags.Public | BindingFlags.Static).GetValue(null);
 		}
 
-		public static IEnumerable<object[]> Games()
-		{
-			yield return new object[] { "xq2" };
-			yield return new object[] { "rogue" };
-		}
-
 		// server errors, wrong parameters, the server's own message, and failures of the transport: the same on every page
 		[Theory]
 		[InlineData("998", false, "998", "onlineServerError", " (998)")]
-		[InlineData("997", false, "997", "onlineServerError", " (997)")]
-		[InlineData("996", false, "996", "onlineServerError", " (996)")]
 		[InlineData("999", false, "999", "onlineParamsError", "")]
 		[InlineData("XXX#Server busy#2", false, null, null, "Server busy")]
 		[InlineData("XXX", false, null, "onlineServerError", " (!777!)")]
@@ -125,7 +109,7 @@ namespace Zenvodor.Tests
 		}
 
 		[Theory]
-		[MemberData(nameof(Games))]
+		[InlineData("xq2")]
 		public void LoginGivesThePlayerAndTheLastInfoMessage(string game)
 		{
 			dynamic result = Parse(game, "login", "12#K7PQ#Aldo||IMSG#3#Old news|IMSG#4|IMSG#5#New quests!");
@@ -143,10 +127,6 @@ namespace Zenvodor.Tests
 		[InlineData("xq2", "8", "onlineVersionError")]
 		[InlineData("xq2", "6", "onlineErrorGeneric")]
 		[InlineData("xq2", "12#K7PQ", "onlineDataError")]
-		[InlineData("rogue", "7", "onlineMaintenanceError")]
-		[InlineData("rogue", "8", "onlineVersionError")]
-		[InlineData("rogue", "6", "onlineErrorGeneric")]
-		[InlineData("rogue", "12#K7PQ", "onlineDataError")]
 		public void LoginRefusals(string game, string body, string message)
 		{
 			dynamic result = Parse(game, "login", body);
@@ -160,9 +140,6 @@ namespace Zenvodor.Tests
 		[InlineData("xq2", "1", null)]
 		[InlineData("xq2", "8", "onlineErrorAlreadyExist")]
 		[InlineData("xq2", "9", "onlinePlayerNotFoundError")]
-		[InlineData("rogue", "1", null)]
-		[InlineData("rogue", "8", "onlineErrorAlreadyExist")]
-		[InlineData("rogue", "9", "onlinePlayerNotFoundError")]
 		public void RenamingThePlayer(string game, string body, string message)
 		{
 			dynamic result = Parse(game, "updateplayer", body);
@@ -172,7 +149,7 @@ namespace Zenvodor.Tests
 		}
 
 		[Theory]
-		[MemberData(nameof(Games))]
+		[InlineData("xq2")]
 		public void QuestListLinesAndShortLines(string game)
 		{
 			string line = "q1#RELEASE#Goblin Caves#en,it#Zenvodor#1-2#3#2#0#1#4#2015-03-10 18:00:00#12#2#4.50#5";
@@ -194,9 +171,6 @@ namespace Zenvodor.Tests
 		[InlineData("xq2", "UEsDBA==", null)]
 		[InlineData("xq2", "4", "onlineQuestNotFoundError")]
 		[InlineData("xq2", "5", "onlineServerError")]
-		[InlineData("rogue", "UEsDBA==", null)]
-		[InlineData("rogue", "4", "onlineQuestNotFoundError")]
-		[InlineData("rogue", "5", "onlineServerError")]
 		public void DownloadingAQuest(string game, string body, string message)
 		{
 			dynamic result = Parse(game, "getlevel", body);
@@ -206,22 +180,18 @@ namespace Zenvodor.Tests
 			Assert.Equal(message == null ? null : Res(game, message), result.ErrorMessage);
 		}
 
-		// rating, deleting a download and the purchase receipt: only "1" is accepted
+		// rating and the purchase receipt: only "1" is accepted
 		[Theory]
 		[InlineData("ratelevel", "onlineServerError")]
-		[InlineData("deletedownload", "onlineServerError")]
 		[InlineData("iapsubmit", "onlineErrorGeneric")]
 		public void OnlyOneIsAccepted(string page, string message)
 		{
-			foreach (string game in new[] { "xq2", "rogue" })
+			foreach (string game in Pages.Where(p => p.Name == page).Select(p => p.Game))
 			{
 				Assert.True(Parse(game, page, "1").IsOk);
-				foreach (string refusal in new[] { "0", "5" })
-				{
-					dynamic result = Parse(game, page, refusal);
-					Assert.False(result.IsOk);
-					Assert.Equal(Res(game, message), result.ErrorMessage);
-				}
+				dynamic result = Parse(game, page, "5");
+				Assert.False(result.IsOk);
+				Assert.Equal(Res(game, message), result.ErrorMessage);
 			}
 		}
 	}

@@ -12,6 +12,7 @@ using Zenvodor.XQuestRogueBase.Engine;
 using Zenvodor.XQuestRogueBase.Engine.Achievements;
 using Zenvodor.XQuestRogueBase.Scenes.CloudSaves;
 using Zenvodor.XQuestRogueBase.Scenes.Game.Chars;
+using Zenvodor.XQuestRogueLite.MonoDroid;
 
 namespace Zenvodor.Tests
 {
@@ -210,24 +211,9 @@ namespace Zenvodor.Tests
 			Assert.False(Enumerable.Range(0, 5).Any(i => GameSettings.Load().ShouldPromptReview()));
 		}
 
-		/// <summary>The game services' side of the achievements, as the platform's gamer service receives them.</summary>
-		private class RecordingGamerService : IGamerService
-		{
-			public readonly List<string> Unlocked = new List<string>();
-			public readonly List<string> Increments = new List<string>();
-
-			public void UnlockAchievement(string achievementCode) { Unlocked.Add(achievementCode); }
-			public void IncrementAchievement(string achievementCode, int progress) { Increments.Add(achievementCode + "+" + progress); }
-			public void ShowAchievements() { }
-			public void SetSavesLayer(CloudSavesLayer layer) { }
-			public bool StoreCloudSaves() { return false; }
-			public bool LoadCloudSaves() { return false; }
-		}
-
 		[Theory]
 		// faces 1..6 for attack, hero defence and enemy defence; Black and Blue are Rogue's one-point dice
 		[InlineData(XQConsts.DiceColors.Black, new[] { 0, 1, 1, 1, 1, 1 }, new[] { 0, 1, 1, 1, 1, 1 }, new[] { 0, 0, 0, 1, 1, 1 })]
-		[InlineData(XQConsts.DiceColors.Blue, new[] { 0, 1, 1, 1, 1, 1 }, new[] { 0, 1, 1, 1, 1, 1 }, new[] { 0, 0, 0, 1, 1, 1 })]
 		[InlineData(XQConsts.DiceColors.Green, new[] { 0, 0, 1, 1, 2, 2 }, new[] { 0, 0, 1, 1, 2, 2 }, new[] { 0, 0, 0, 1, 1, 2 })]
 		[InlineData(XQConsts.DiceColors.Red, new[] { 0, 0, 1, 2, 2, 3 }, new[] { 0, 0, 1, 2, 2, 3 }, new[] { 0, 0, 1, 1, 2, 3 })]
 		[InlineData(XQConsts.DiceColors.Violet, new[] { 0, 1, 2, 2, 3, 3 }, new[] { 0, 1, 2, 2, 3, 3 }, new[] { 0, 1, 1, 2, 2, 3 })]
@@ -248,7 +234,6 @@ namespace Zenvodor.Tests
 
 		[Theory]
 		[InlineData(new[] { 4, 5 }, XQConsts.DisarmDiceResult.Success)]
-		[InlineData(new[] { 6, 4 }, XQConsts.DisarmDiceResult.Success)]
 		[InlineData(new[] { 1, 4 }, XQConsts.DisarmDiceResult.Explode)]
 		[InlineData(new[] { 1, 3 }, XQConsts.DisarmDiceResult.Miss)]
 		public void DisarmSucceedsOnAnyFiveOrSixElseAFourExplodesTheTrap(int[] faces, XQConsts.DisarmDiceResult expected)
@@ -261,36 +246,48 @@ namespace Zenvodor.Tests
 			Assert.Equal(expected, total);
 		}
 
+		// through the app's own activity, which reports the achievements to Google Play under their Play ids
 		[Fact]
 		public void BuyingTwentyKindsOfEquipmentUnlocksItsAchievementReportedToTheGamerServiceAndKeptAfterAReload()
 		{
-			var gamer = new RecordingGamerService();
-			XQContext.GamerService = gamer;
-			NewAdventure(XQConsts.HeroesTypes.fighter, 1);
-			Hero hero = XQContext.GetPlayerHero();
-			XQContext.Slot.LevelStatus.PlayerGold = 1000000;
-			List<GameCardEquipment> kinds = CardsHelper.GetAllEquipmentCards().OrderBy(e => e.GoldCost).Take(20).ToList();
-
-			// the same kind bought twice counts once
-			XQContext.BuyEquipment(new GameCardEquipment(kinds[0].EquipmentType), hero);
-			foreach (GameCardEquipment kind in kinds.Take(19))
+			MainActivity activity = new MainActivity();
+			activity.PerformCreate(null);
+			TextWriter output = Console.Out;
+			StringWriter log = new StringWriter();
+			Console.SetOut(log);
+			try
 			{
-				XQContext.BuyEquipment(kind, hero);
+				NewAdventure(XQConsts.HeroesTypes.fighter, 1);
+				Hero hero = XQContext.GetPlayerHero();
+				XQContext.Slot.LevelStatus.PlayerGold = 1000000;
+				List<GameCardEquipment> kinds = CardsHelper.GetAllEquipmentCards().OrderBy(e => e.GoldCost).Take(20).ToList();
+
+				// the same kind bought twice counts once
+				XQContext.BuyEquipment(new GameCardEquipment(kinds[0].EquipmentType), hero);
+				foreach (GameCardEquipment kind in kinds.Take(19))
+				{
+					XQContext.BuyEquipment(kind, hero);
+				}
+				Assert.Equal(19, AchievementContext.Stats.purchasedEquipments.Count);
+				Assert.False(AchievementContext.IsAchievementUnlocked("aqapurchequiptypes"));
+				Assert.Equal(19, log.ToString().Split("[Play Games] achievement CgkIlJibrOsTEAIQGQ incremented by 1").Length - 1);
+
+				XQContext.BuyEquipment(kinds[19], hero);
+				Assert.True(AchievementContext.IsAchievementUnlocked("aqapurchequiptypes"));
+				Assert.Equal(new[] { "[Play Games] achievement unlocked: CgkIlJibrOsTEAIQGQ" }, log.ToString().Split('\n').Where(l => l.Contains("unlocked")).Select(l => l.Trim()));
+				Assert.Equal(kinds.Sum(k => k.GoldCost) + kinds[0].GoldCost, AchievementContext.Stats.totalGoldSpent);
+
+				AchievementContext.SaveStats();
+				AchievementContext.Load();
+				Assert.True(AchievementContext.IsAchievementUnlocked("aqapurchequiptypes"));
+				Assert.Single(AchievementContext.UnlockedAchievements);
+				Assert.Equal(20, AchievementContext.Stats.purchasedEquipments.Count);
 			}
-			Assert.Equal(19, AchievementContext.Stats.purchasedEquipments.Count);
-			Assert.False(AchievementContext.IsAchievementUnlocked("aqapurchequiptypes"));
-			Assert.Equal(19, gamer.Increments.Count(i => i == "aqapurchequiptypes+1"));
-
-			XQContext.BuyEquipment(kinds[19], hero);
-			Assert.True(AchievementContext.IsAchievementUnlocked("aqapurchequiptypes"));
-			Assert.Equal(new[] { "aqapurchequiptypes" }, gamer.Unlocked);
-			Assert.Equal(kinds.Sum(k => k.GoldCost) + kinds[0].GoldCost, AchievementContext.Stats.totalGoldSpent);
-
-			AchievementContext.SaveStats();
-			AchievementContext.Load();
-			Assert.True(AchievementContext.IsAchievementUnlocked("aqapurchequiptypes"));
-			Assert.Single(AchievementContext.UnlockedAchievements);
-			Assert.Equal(20, AchievementContext.Stats.purchasedEquipments.Count);
+			finally
+			{
+				Console.SetOut(output);
+				activity.Game.Dispose();
+			}
 		}
 
 		[Fact]

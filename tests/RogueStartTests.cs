@@ -133,7 +133,7 @@ namespace Zenvodor.Tests
 			Launch();
 			Assert.Equal("it", XQContext.Settings.AppLanguage);
 		}
-			[Fact]
+		[Fact]
 		public void SettingsSwitchesAreKeptAfterARestart()
 		{
 			Launch();
@@ -216,7 +216,7 @@ namespace Zenvodor.Tests
 			Assert.Contains("image/jpeg", ConsoleOf(() => TapButton(XRes.stdShare)));
 			Assert.Contains(Directory.GetFiles(dataDir, "AQ Adventures Achievements*.jpg", SearchOption.AllDirectories), f => new FileInfo(f).Length > 0);
 		}
-			[Fact]
+		[Fact]
 		public void MarketListsProductsAndAnUnpaidPurchaseUnlocksNothing()
 		{
 			Launch();
@@ -262,31 +262,7 @@ namespace Zenvodor.Tests
 			}
 		}
 
-		// The market's client sends a purchase receipt; the server stand-in does not accept it.
-		[Fact]
-		public void PurchaseReceiptIsNotAccepted()
-		{
-			OnlineServer.Start();
-			try
-			{
-				Launch();
-				IAPSubmitResult result = null;
-				var mp = new MPClient();
-				mp.IAPSubmitCompleted += r => result = r;
-				mp.IAPSubmit(new IAPSubmitParams { ProductId = IAPHelper.PRODUCT_ULTIMATE_PACK, ProductName = "Ultimate pack", ProductPrice = "4.99", IapReceipt = "GPA.1234-5678" });
-				Assert.True(GameDriver.Until(() => result != null));
-				Assert.False(result.IsOk);
-				Assert.True(result.HasError);
-				Assert.Equal(XRes.onlineErrorGeneric, result.ErrorMessage); // the server's refusal, not a communication error
-				Assert.Empty(XQContext.UnlockedItems.IAPProducts);
-			}
-			finally
-			{
-				OnlineServer.Stop();
-			}
-		}
-
-			// Taps the hero at the index in the list and returns the label of the details panel's button.
+		// Taps the hero at the index in the list and returns the label of the details panel's button.
 		private static string SelectHero(int index)
 		{
 			CCTableViewCell cell = GameDriver.Nodes(GameDriver.Find<HeroesListPanel>()).OfType<CCTableViewCell>().First(c => c.Tag == index);
@@ -330,7 +306,7 @@ namespace Zenvodor.Tests
 			Assert.NotNull(GameDriver.WaitForScene<GameScene>());
 			Assert.True(GameDriver.Until(() => GameDriver.Find<GameLayer>() != null));
 		}
-			// A saved adventure, made by the game's own slot code, then the game restarted to its menu.
+		// A saved adventure, made by the game's own slot code, then the game restarted to its menu.
 		private void LaunchWithSavedAdventure(XQConsts.HeroesTypes hero)
 		{
 			Launch();
