@@ -10,11 +10,11 @@ using Zenvodor.XQuestRogueBase.Scenes.Controls;
 using Zenvodor.XQuestRogueBase.Scenes.EndGame;
 using Zenvodor.XQuestRogueBase.Scenes.Game;
 using Zenvodor.XQuestRogueBase.Scenes.Main;
-using Zenvodor.XQuestRogueLite.MonoDroid;
 using Zenvodor.XQuestRogueBase.Scenes.Panels;
 using Zenvodor.XQuestRogueBase.Scenes.Game.Panels;
 using Zenvodor.XQuestRogueBase.Scenes.Game.Chars;
 using Zenvodor.XQuestRogueBase.Scenes.Game.Items;
+using Newtonsoft.Json.Linq;
 
 namespace Zenvodor.Tests
 {
@@ -29,12 +29,20 @@ namespace Zenvodor.Tests
 			return Find<GameActionBarPanel>().Children.OfType<CCControlButton>().ElementAt(index);
 		}
 
-		// a fresh enemy next to the hero, as a spawning card puts it
-		private static Enemy EnemyNextTo(Hero hero, int healthPoints)
+		// the level's enemy, a goblin warrior with the given life, next to the hero in the saved adventure
+		private Enemy EnemyNextTo(Hero hero, int healthPoints)
 		{
-			Enemy enemy = XQGameContext.Lvl.SpawnCreature(hero, XQConsts.EnemiesTypes.goblin_warrior, false, false, healthPoints, 1);
+			int row = hero.Row, col = hero.Col + 1;
+			ContinueChangedSave(slot =>
+			{
+				JObject enemy = (JObject)SavedLevel(slot)["Enemies"].Single();
+				enemy["EnemyType"] = (int)XQConsts.EnemiesTypes.goblin_warrior;
+				enemy["Row"] = row;
+				enemy["Col"] = col;
+				enemy["BaseHealthPoints"] = enemy["CurrentHealthPoints"] = healthPoints;
+			});
 			TapSquare(hero.Row, hero.Col);
-			return enemy;
+			return XQGameContext.Lvl.Enemies.Single(e => e.Row == row && e.Col == col);
 		}
 
 		[Fact]
@@ -45,6 +53,7 @@ namespace Zenvodor.Tests
 			EnterDungeon(2, 2);
 			Hero hero = (Hero)Layer.SelectedHero;
 			Enemy enemy = EnemyNextTo(hero, 100);
+			hero = (Hero)Layer.SelectedHero;
 
 			TapSquare(enemy.Row, enemy.Col);
 			CloseHelp();
@@ -65,6 +74,7 @@ namespace Zenvodor.Tests
 			EnterDungeon(2, 2);
 			Hero hero = (Hero)Layer.SelectedHero;
 			Enemy enemy = EnemyNextTo(hero, 100);
+			hero = (Hero)Layer.SelectedHero;
 			var attackDice = hero.GetCurrentAttackDices(enemy);
 			int defenceDice = enemy.GetCurrentDefenseDices(hero).Count;
 
@@ -94,6 +104,7 @@ namespace Zenvodor.Tests
 			EnterDungeon(2, 2);
 			Hero hero = (Hero)Layer.SelectedHero;
 			Enemy enemy = EnemyNextTo(hero, 100);
+			hero = (Hero)Layer.SelectedHero;
 			int magic = hero.CurrentMagicPoints;
 
 			CCControlButton spellButton = Find<GameActionBarPanel>().Children.OfType<CCControlButton>().Skip(3).First(b => b.Visible && b.Enabled);
@@ -115,8 +126,9 @@ namespace Zenvodor.Tests
 		{
 			XQContext.Settings.IsDiceLess = false;
 			StartAdventure();
-			Level level = EnterDungeon(2, 2);
-			level.RemoveCharacterLife(level.Enemies.Single(), null, 1000);
+			EnterDungeon(2, 2);
+			ContinueChangedSave(slot => SavedLevel(slot)["Enemies"] = new JArray());
+			Level level = XQGameContext.Lvl;
 
 			// a search shows the trap next to the hero; next turn the disarm dialog rolls for it
 			TapNode(ActionButton(1));
@@ -153,10 +165,11 @@ namespace Zenvodor.Tests
 		{
 			XQContext.Settings.IsDiceLess = true;
 			StartAdventure();
-			Level level = EnterDungeon(2, 2);
+			EnterDungeon(2, 2);
+			ContinueChangedSave(slot => SavedLevel(slot)["Squares"][2][3]["Item"] = Chest(2, 3, "DroppedItem", new GameCardItem(XQConsts.ItemCardTypes.AddLifePointsA, 0)));
+			Level level = XQGameContext.Lvl;
 			Hero hero = (Hero)Layer.SelectedHero;
 			int items = hero.Items.Count;
-			level.DropConsumableItem(2, 3, new GameCardItem(XQConsts.ItemCardTypes.AddLifePointsA, 0));
 			TapSquare(2, 2);
 			Assert.Equal(LevelSquare.HighlightStatuses.Search, level.Squares[2][3].HighlightStatus);
 
@@ -168,19 +181,30 @@ namespace Zenvodor.Tests
 			Assert.Null(level.Squares[2][3].Item);
 		}
 
+		// a chest left on the board, holding the card, as the level's DropItem leaves one
+		private static JObject Chest(int row, int col, string dropped, object card)
+		{
+			return new JObject { ["ItemType"] = (int)XQConsts.LevelItemTypes.chest, ["ImagePath"] = "chest_drop", ["Row"] = row, ["Col"] = col,
+				["HeightRows"] = 1, ["WidthCols"] = 1, [dropped] = Saved(card), ["IsVisibleToHeroes"] = true };
+		}
+
 		[Fact]
 		public void TheInventoryUsesDropsAndEquips()
 		{
 			XQContext.Settings.IsDiceLess = true;
 			StartAdventure();
-			Level level = EnterDungeon(2, 2);
+			EnterDungeon(2, 2);
+			ContinueChangedSave(slot =>
+			{
+				foreach (JObject saved in SavedHeroes(slot))
+				{
+					saved["Items"] = new JArray(Saved(new GameCardItem(XQConsts.ItemCardTypes.AddLifePointsA, 0)), Saved(new GameCardItem(XQConsts.ItemCardTypes.AddMagicPointsA, 0)));
+					saved["CurrentHealthPoints"] = 1;
+				}
+				((JArray)slot["QuestStatus"]["LevelStatus"]["Equipments"]).Add(Saved(new GameCardEquipment(XQConsts.EquipCardTypes.WeaponDefWarrior, true)));
+			});
+			Level level = XQGameContext.Lvl;
 			Hero hero = (Hero)Layer.SelectedHero;
-			hero.Items.Clear();
-			hero.Items.Add(new GameCardItem(XQConsts.ItemCardTypes.AddLifePointsA, 0));
-			hero.Items.Add(new GameCardItem(XQConsts.ItemCardTypes.AddMagicPointsA, 0));
-			hero.CurrentHealthPoints = 1;
-			GameCardEquipment sword = new GameCardEquipment(XQConsts.EquipCardTypes.WeaponDefWarrior, true);
-			XQContext.AddEquipment(sword, hero, false);
 
 			TapNode(ActionButton(2));
 			CloseHelp();
@@ -216,7 +240,16 @@ namespace Zenvodor.Tests
 			TapButton(Find<GameCharInfoDialog>(), "Close");
 			Assert.Null(Find<GameCharInfoDialog>());
 
-			hero.IncreaseCurrentXP((int)(hero.NextLevelRequiredXP - hero.CurrentXP));
+			ContinueChangedSave(slot =>
+			{
+				foreach (JObject saved in SavedHeroes(slot))
+				{
+					saved["CurrentXP"] = hero.NextLevelRequiredXP;
+					saved["CharLevel"] = 2;
+					saved["HasIncreasedLevel"] = true;
+				}
+			});
+			hero = (Hero)Layer.SelectedHero;
 			Assert.Equal(2, hero.CharLevel);
 			TapNode(GameDriver.Nodes(Find<GameActionBarPanel>()).OfType<CharIconPanel>().SelectMany(p => GameDriver.Nodes(p)).OfType<CCControlButton>().First());
 			Assert.NotNull(Find<GameLevelUpDialog>());
@@ -251,9 +284,19 @@ namespace Zenvodor.Tests
 		{
 			XQContext.Settings.IsDiceLess = true;
 			StartAdventure(XQConsts.HeroesTypes.cleric);
+			long xp = ((Hero)Layer.SelectedHero).NextLevelRequiredXP;
+			ContinueChangedSave(slot =>
+			{
+				foreach (JObject saved in SavedHeroes(slot))
+				{
+					saved["CurrentXP"] = xp;
+					saved["CharLevel"] = 2;
+					saved["CurrentHealthPoints"] = 1;
+				}
+				SaveTrap(slot, 2, 2);
+			});
 			Hero hero = (Hero)Layer.SelectedHero;
-			hero.IncreaseCurrentXP((int)(hero.NextLevelRequiredXP - hero.CurrentXP));
-			XQGameContext.Lvl.RemoveCharacterLife(hero, null, 10000);
+			TapSquare(2, 2);
 			Tick(5);
 			TapButton(Find<GameOverDialog>(), "Restart");
 			Tick(5);
@@ -267,26 +310,22 @@ namespace Zenvodor.Tests
 		[Fact]
 		public void FromTheMenuTheGameReturnsToBaseAndSavesAndExitsWithInterstitialsPausesResumesAndAGameOverLeadsBackToTheMenu()
 		{
-			XQContext.CreateNewGameSlot(XQContext.GameModes.Adventure, XQConsts.HeroesTypes.fighter, 1);
-			XQContext.SaveCurrentSlot();
-			MainActivity activity = new MainActivity();
-			activity.PerformCreate(null);
+			// a save from outside a level (as a new adventure's), whose hero has a scroll of teleport
+			StartAdventure();
+			ContinueChangedSave(slot =>
+			{
+				slot["QuestStatus"]["LevelStatus"]["Level"] = null;
+				slot["HasSavedLevelStatus"] = false;
+				((JArray)slot["QuestStatus"]["LevelStatus"]["Heroes"][0]["Items"]).Add(Saved(new GameCardItem(XQConsts.ItemCardTypes.ScrollTeleport, 0)));
+			});
 			TextWriter output = Console.Out;
 			StringWriter log = new StringWriter();
 			Console.SetOut(log);
 			try
 			{
-				GameDriver.Start(activity.Game);
-				Assert.NotNull(GameDriver.WaitForScene<MainScene>());
 				Func<string, CDControlButton> menuButton = text => GameDriver.Find<CDControlButton>(b => (b.TitleLabel as CCLabelBMFont)?.Text == text);
-				GameDriver.Tap(menuButton(XRes.mainMenuContinueAdventure));
-				Assert.NotNull(GameDriver.WaitForScene<GameScene>());
-				Tick(2);
-				CloseHelp();
 
 				// a scroll of teleport takes the party back to the base: the camp is built anew, after an interstitial
-				Hero hero = (Hero)Layer.SelectedHero;
-				hero.Items.Add(new GameCardItem(XQConsts.ItemCardTypes.ScrollTeleport, 0));
 				TapNode(ActionButton(2));
 				CloseHelp();
 				GameInventoryDialog inventory = Find<GameInventoryDialog>();
@@ -314,13 +353,20 @@ namespace Zenvodor.Tests
 				Assert.Equal(2, log.ToString().Split("[Ads] interstitial").Length - 1);
 				Assert.True(XQContext.Slots.HasLoadableSlot);
 
+				// the saved hero with one life left next to an unseen trap
+				ChangeSave(slot =>
+				{
+					foreach (JObject saved in SavedHeroes(slot))
+						saved["CurrentHealthPoints"] = 1;
+					SaveTrap(slot, 2, 3);
+				});
 				GameDriver.Tap(menuButton(XRes.mainMenuContinueAdventure));
 				Assert.NotNull(GameDriver.WaitForScene<GameScene>());
 				Tick(3);
 				CloseHelp();
-				hero = (Hero)Layer.SelectedHero;
+				Hero hero = (Hero)Layer.SelectedHero;
 				Assert.Equal(new[] { 2, 2 }, new[] { hero.Row, hero.Col });
-				XQGameContext.Lvl.RemoveCharacterLife(hero, null, 10000);
+				TapSquare(2, 3);
 				Tick(5);
 				TapButton(Find<GameOverDialog>(), "Back to menu");
 				Assert.NotNull(GameDriver.WaitForScene<MainScene>());
@@ -329,7 +375,6 @@ namespace Zenvodor.Tests
 			finally
 			{
 				Console.SetOut(output);
-				activity.Game.Dispose();
 			}
 		}
 
@@ -341,8 +386,11 @@ namespace Zenvodor.Tests
 			Level level = EnterDungeon(4, 8);
 			Assert.Equal(XQConsts.QuestTypes.DungeonPrimary, XQContext.Slot.QuestStatus.QuestType);
 			Assert.False(XQContext.IsPortalOpen(2));
-			level.RemoveCharacterLife(level.Enemies.Single(), null, 1000);
-			level.RemoveTrap(level.Squares[3][3].Item);
+			ContinueChangedSave(slot =>
+			{
+				SavedLevel(slot)["Enemies"] = new JArray();
+				SavedLevel(slot)["Squares"][3][3]["Item"] = null;
+			});
 			WalkTo(5, 8);
 			Tick(5);
 			CloseHelp();
@@ -369,9 +417,7 @@ namespace Zenvodor.Tests
 		{
 			XQContext.Settings.IsDiceLess = true;
 			StartAdventure();
-			for (int crystal = 1; crystal <= XQConsts.PORTAL_CRYSTALS_COUNT; crystal++)
-				XQContext.HandleCrystalFound(crystal);
-			XQContext.ConfirmStatusToSlot();
+			ContinueChangedSave(slot => slot["GemStatuses"] = new JArray(Enumerable.Range(1, XQConsts.PORTAL_CRYSTALS_COUNT).Select(id => new JObject { ["GemId"] = id, ["IsCompleted"] = true })));
 			WalkTo(4, 9);
 			TapSquare(5, 9);
 			TapButton(Layer.Children.Last(), "Confirm");
@@ -383,11 +429,21 @@ namespace Zenvodor.Tests
 			CloseHelp();
 			Assert.Equal(XQConsts.QuestTypes.DungeonFinal, XQContext.Slot.QuestStatus.QuestType);
 
-			Level level = XQGameContext.Lvl;
-			Enemy boss = level.Enemies.Single(e => e.IsBoss);
-			level.RemoveCharacterLife(boss, null, 100000);
+			ContinueChangedSave(slot => SavedLevel(slot)["Enemies"].Single(e => (bool)e["IsBoss"]).Remove());
 			WalkTo(5, 8);
 			Assert.NotNull(GameDriver.WaitForScene<EndGameScene>());
+
+			// its four pictures follow one another, then its Back button appears and leads to the main menu
+			var pictures = new System.Collections.Generic.HashSet<CCNode>();
+			GameDriver.Until(() =>
+			{
+				pictures.UnionWith(GameDriver.Nodes(CCDirector.SharedDirector.RunningScene).OfType<Background>().Where(b => b.Tag == 100));
+				return pictures.Count == 4;
+			}, 60);
+			Assert.Equal(4, pictures.Count);
+			Assert.True(GameDriver.Until(() => GameDriver.Find<CDControlButton>(b => (b.TitleLabel as CCLabelBMFont)?.Text == XRes.stdBack) != null, 60));
+			TapMenuButton(XRes.stdBack);
+			Assert.NotNull(GameDriver.WaitForScene<MainScene>());
 		}
 
 		[Fact]
@@ -395,11 +451,14 @@ namespace Zenvodor.Tests
 		{
 			XQContext.Settings.IsDiceLess = true;
 			StartAdventure(XQConsts.HeroesTypes.wizard);
+			int items = Layer.SelectedHero.GetCurrentMaxItemsCount();
+			ContinueChangedSave(slot =>
+			{
+				slot["QuestStatus"]["LevelStatus"]["PlayerGold"] = 1000;
+				foreach (JObject saved in SavedHeroes(slot))
+					saved["Items"] = new JArray(Enumerable.Range(0, items).Select(i => Saved(new GameCardItem(XQConsts.ItemCardTypes.AddLifePointsA, 0))));
+			});
 			Hero hero = (Hero)Layer.SelectedHero;
-			XQContext.Slot.LevelStatus.PlayerGold = 1000;
-			while (hero.HasSpaceForMoreItems())
-				hero.Items.Add(new GameCardItem(XQConsts.ItemCardTypes.AddLifePointsA, 0));
-			int items = hero.Items.Count;
 			WalkTo(2, 7);
 			TapSquare(1, 7);
 			GameShopDialog shop = Find<GameShopDialog>();

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text;
 using Cocos2D;
 using Xunit;
 using Zenvodor.XQuestRogueBase.Common;
@@ -11,6 +12,15 @@ using Zenvodor.XQuestRogueBase.Scenes.Panels;
 using Zenvodor.XQuestRogueBase.Scenes.Game.Panels;
 using Zenvodor.XQuestRogueBase.Scenes.Game.Chars;
 using Zenvodor.XQuestRogueBase.Scenes.Game.Items;
+using Zenvodor.XQuestRogueBase.Scenes.HeroSelection;
+using Zenvodor.XQuestRogueBase.Scenes.Main;
+using Zenvodor.XQuestRogueBase.Scenes.OptionsSelection;
+using Zenvodor.XQuestRogueBase.Scenes.Controls;
+using Zenvodor.XQuestRogueBase.Scenes.Common;
+using Zenvodor.XQuestRogueBase.Res.Strings;
+using Zenvodor.XQuestRogueBase.Domain.Status;
+using Zenvodor.XQuestRogueLite.MonoDroid;
+using Newtonsoft.Json.Linq;
 
 namespace Zenvodor.Tests
 {
@@ -21,25 +31,45 @@ namespace Zenvodor.Tests
 	[Collection("Director")]
 	public partial class RogueGameTests : IDisposable
 	{
-		private readonly string previousDataDir;
 		private readonly string dataDir;
+		private MainActivity activity;
+
+		static RogueGameTests()
+		{
+			// no game server: a closed local port (the online tests' harness may have set its own address already)
+			if (Environment.GetEnvironmentVariable("ZENVODOR_SERVER_ADDRESS") == null)
+				Environment.SetEnvironmentVariable("ZENVODOR_SERVER_ADDRESS", "http://127.0.0.1:1/");
+		}
 
 		public RogueGameTests()
 		{
-			previousDataDir = Environment.GetEnvironmentVariable("ZENVODOR_DATA_DIR");
-			dataDir = Path.Combine(Path.GetTempPath(), "rogue-game-" + Guid.NewGuid().ToString("N"));
-			Environment.SetEnvironmentVariable("ZENVODOR_DATA_DIR", dataDir);
-			CCDrawManager.SetDesignResolutionSize(1280, 720, CCResolutionPolicy.FixedHeight);
-			CCDirector.SharedDirector.ResetSceneStack();
-			XQContext.Initialize();
+			dataDir = GameDriver.NewDataDir();
+			Launch();
 		}
 
 		public void Dispose()
 		{
-			CCDirector.SharedDirector.ResetSceneStack();
-			XQContext.Slot = null;
-			Environment.SetEnvironmentVariable("ZENVODOR_DATA_DIR", previousDataDir);
-			try { Directory.Delete(dataDir, true); } catch { }
+			activity?.Game.Dispose();
+		}
+
+		// Starts (or restarts, on the same data folder) the app and waits for its main menu.
+		private void Launch()
+		{
+			activity?.Game.Dispose();
+			activity = new MainActivity();
+			activity.PerformCreate(null);
+			GameDriver.Start(activity.Game);
+			Assert.NotNull(GameDriver.WaitForScene<MainScene>());
+			if (GameDriver.Find<ReviewPromptDialog>() != null) // every fifth start
+				TapMenuButton(XRes.mainReviewPromptLater);
+		}
+
+		private static void TapMenuButton(string text)
+		{
+			CDControlButton button = GameDriver.Find<CDControlButton>(b => b.Enabled && (b.TitleLabel as CCLabelBMFont)?.Text == text);
+			Assert.True(button != null, "no button " + text);
+			GameDriver.Tap(button);
+			GameDriver.Frames(12);
 		}
 
 		private static void Tick(float seconds)
@@ -65,7 +95,7 @@ namespace Zenvodor.Tests
 
 		private static GameLayer Layer
 		{
-			get { return (GameLayer)CCDirector.SharedDirector.RunningScene.Children[0]; }
+			get { return CCDirector.SharedDirector.RunningScene.Children.OfType<GameLayer>().First(); }
 		}
 
 		private static T Find<T>() where T : CCNode
@@ -126,13 +156,106 @@ namespace Zenvodor.Tests
 			return XQGameContext.Lvl;
 		}
 
-		private static void StartAdventure(XQConsts.HeroesTypes heroType = XQConsts.HeroesTypes.fighter)
+		// a new adventure through the menus: the options' mode as the settings say (dice, or dice-less then without the
+		// automatic end of turn, as the old settings had it), the hero, its first skin, the intro
+		private void StartAdventure(XQConsts.HeroesTypes heroType = XQConsts.HeroesTypes.fighter)
 		{
-			XQContext.CreateNewGameSlot(XQContext.GameModes.Adventure, heroType, 1);
-			XQContext.SaveCurrentSlot();
-			CCDirector.SharedDirector.RunWithScene(new GameScene());
+			int mode = XQContext.Settings.IsDiceLess ? 1 : 0;
+			TapMenuButton(XRes.mainMenuNewAdventure);
+			Assert.NotNull(GameDriver.WaitForScene<OptionsSelectionScene>());
+			GameDriver.Frames(10);
+			for (int i = 0; i < 10 && GameDriver.Find<GameHelpPanel>() != null; i++)
+			{
+				GameDriver.Tap(new CCPoint(5, 5));
+				GameDriver.Frames(10);
+			}
+			GameDriver.Tap(GameDriver.Find<CDControlButton>(b => b.Tag == mode && (b.TitleLabel as CCLabelBMFont)?.Text == XRes.stdSelect));
+			Assert.NotNull(GameDriver.WaitForScene<HeroSelectionScene>());
+			GameDriver.Frames(5);
+			int index = XQContext.GetAvailableHeroes().FindIndex(h => h.HeroType == heroType);
+			GameDriver.Tap(GameDriver.Nodes(GameDriver.Find<HeroesListPanel>()).OfType<CCTableViewCell>().First(c => c.Tag == index).Children[0]);
+			TapMenuButton(XRes.heroesSelectionConfirm);
+			GameDriver.Tap(GameDriver.Nodes(GameDriver.Find<HeroSelectionSkinDialog>()).OfType<CDControlButton>().First(b => b.Tag == 1));
+			Assert.True(GameDriver.Until(() => GameDriver.Find<CDControlButton>(b => (b.TitleLabel as CCLabelBMFont)?.Text == XRes.introBegin) != null, 1000));
+			TapMenuButton(XRes.introBegin);
+			StartGame();
+			if (mode == 1)
+			{
+				SaveAndExit();
+				CCNode bar = GameDriver.Find<CCNode>(n => n.GetType() == typeof(CCNode) && n.ContentSize.Equals(CCDirector.SharedDirector.WinSize));
+				GameDriver.Tap(bar.Children.OfType<CDControlButton>().First());
+				GameDriver.Frames(12);
+				GameDriver.Tap(GameDriver.Find<CCControlSwitch>(sw => sw.Tag == 2));
+				TapMenuButton(XRes.stdConfirm);
+				Assert.False(XQContext.Settings.IsAutoEndTurn);
+				TapMenuButton(XRes.mainMenuContinueAdventure);
+				StartGame();
+			}
+		}
+
+		private static void StartGame()
+		{
+			Assert.NotNull(GameDriver.WaitForScene<GameScene>());
+			Assert.True(GameDriver.Until(() => GameDriver.Find<GameLayer>() != null));
 			Tick(2);
 			CloseHelp();
+		}
+
+		// Saves and exits through the pause menu (once a message has gone), changes the saved adventure, then restarts
+		// the app and continues it.
+		private void ContinueChangedSave(Action<JObject> change)
+		{
+			SaveAndExit();
+			ChangeSave(change);
+			Launch();
+			TapMenuButton(XRes.mainMenuContinueAdventure);
+			StartGame();
+		}
+
+		private static void SaveAndExit()
+		{
+			GameDriver.Until(() => Find<ToastMessage>() == null, 10);
+			TapNode(Layer.Children.OfType<CCControlButton>().First());
+			TapButton(Find<GamePauseDialog>(), "Save and exit");
+			Assert.NotNull(GameDriver.WaitForScene<MainScene>());
+		}
+
+		// Changes the saved adventure: its slot file, as JSON.
+		private void ChangeSave(Action<JObject> change)
+		{
+			string file = Directory.GetFiles(dataDir, SaveSlotStatus.PREF_NAME_PREFIX + "_*", SearchOption.AllDirectories).Single();
+			JObject slot = JObject.Parse(File.ReadAllText(file));
+			change(slot);
+			File.WriteAllText(file, slot.ToString());
+		}
+
+		private static JObject SavedLevel(JObject slot)
+		{
+			return (JObject)slot["QuestStatus"]["LevelStatus"]["Level"];
+		}
+
+		// the party's heroes and the board's
+		private static System.Collections.Generic.IEnumerable<JObject> SavedHeroes(JObject slot)
+		{
+			return slot["QuestStatus"]["LevelStatus"]["Heroes"].Concat(SavedLevel(slot)["Heroes"]).Cast<JObject>();
+		}
+
+		// a card as the game saves it
+		private static JToken Saved(object card)
+		{
+			return JToken.Parse(Encoding.UTF8.GetString(ObjectHelper<object>.JSonSerialize(card)));
+		}
+
+		private void ContinueWithGold(int gold)
+		{
+			ContinueChangedSave(slot => slot["QuestStatus"]["LevelStatus"]["PlayerGold"] = gold);
+		}
+
+		// an unseen damage trap on the square, as the levels have them
+		private static void SaveTrap(JObject slot, int row, int col)
+		{
+			SavedLevel(slot)["Squares"][row][col]["Item"] = new JObject { ["ItemType"] = (int)XQConsts.LevelItemTypes.trapDamage, ["ImagePath"] = "trap01",
+				["Row"] = row, ["Col"] = col, ["HeightRows"] = 1, ["WidthCols"] = 1, ["IsVisibleToHeroes"] = false };
 		}
 
 		private static void CloseDialogs()
@@ -169,11 +292,12 @@ namespace Zenvodor.Tests
 			Assert.Null(Find<GameConversationDialog>());
 
 			// the wheel: with too little gold the keeper says so; with gold a spin costs its price
-			XQContext.Slot.LevelStatus.PlayerGold = 50;
+			ContinueWithGold(50);
 			TapSquare(1, 3);
 			Assert.Contains(All(Find<GameConversationDialog>()).OfType<CCLabelBMFont>(), l => l.Text.Contains("100 gold"));
 			TapButton(Find<GameConversationDialog>(), "Close");
-			XQContext.Slot.LevelStatus.PlayerGold = 1000;
+			ContinueWithGold(1000);
+			hero = (Hero)Layer.SelectedHero;
 			TapSquare(1, 3);
 			GameMiniGameWheelDialog wheel = Find<GameMiniGameWheelDialog>();
 			TapNode(All(wheel).OfType<CCControlButton>().ElementAt(1));
@@ -199,13 +323,18 @@ namespace Zenvodor.Tests
 			Assert.Equal(gold - price, XQContext.Slot.LevelStatus.PlayerGold);
 			EndTurn();
 			TapSquare(2, 6);
+			ContinueWithGold(0);
+			hero = (Hero)Layer.SelectedHero;
 			TapSquare(1, 7);
 			GameShopDialog shop = Find<GameShopDialog>();
 			int items = hero.Items.Count;
-			XQContext.Slot.LevelStatus.PlayerGold = 0;
 			TapNode(All(shop).OfType<CCControlButton>().Last(b => b.Visible && Title(b) == "Buy"));
 			Assert.Equal(items, hero.Items.Count);
-			XQContext.Slot.LevelStatus.PlayerGold = 450;
+			TapNode(All(shop).OfType<CCControlButton>().First(b => GameDriver.IsShown(b) && Title(b).Trim() == ""));
+			ContinueWithGold(450);
+			hero = (Hero)Layer.SelectedHero;
+			TapSquare(1, 7);
+			shop = Find<GameShopDialog>();
 			TapNode(All(shop).OfType<CCControlButton>().Last(b => b.Visible && Title(b) == "Buy"));
 			Assert.Equal(items + 1, hero.Items.Count);
 			Assert.Equal(350, XQContext.Slot.LevelStatus.PlayerGold);
@@ -216,16 +345,20 @@ namespace Zenvodor.Tests
 		{
 			XQContext.Settings.IsDiceLess = true;
 			StartAdventure();
-			Level level = EnterDungeon(2, 2);
+			EnterDungeon(2, 2);
 			Assert.Equal(XQConsts.QuestTypes.DungeonSide, XQContext.Slot.QuestStatus.QuestType);
-			Hero hero = (Hero)Layer.SelectedHero;
+			ContinueChangedSave(slot =>
+			{
+				foreach (JObject saved in SavedHeroes(slot))
+					saved["BaseHealthPoints"] = saved["CurrentHealthPoints"] = 500;
+			});
+			Level level = XQGameContext.Lvl;
 
 			TapSquare(2, 3);
 			TapSquare(2, 4);
 			Assert.True(level.Squares[2][4].Item == null || level.Squares[2][4].Item.HasBeenSearched);
 			CloseDialogs();
 
-			hero.BaseHealthPoints = hero.CurrentHealthPoints = 500;
 			for (int turn = 0; turn < 20 && level.Enemies.Any(e => e.IsPlaying); turn++)
 			{
 				Enemy near = level.Enemies.FirstOrDefault(e => e.IsPlaying && level.Squares[e.Row][e.Col].HighlightStatus == LevelSquare.HighlightStatuses.Attack);
