@@ -166,7 +166,9 @@ namespace Zenvodor.Tests
 			XQContext.Settings.IsDiceLess = true;
 			StartAdventure();
 			EnterDungeon(2, 2);
-			ContinueChangedSave(slot => SavedLevel(slot)["Squares"][2][3]["Item"] = Chest(2, 3, "DroppedItem", new GameCardItem(XQConsts.ItemCardTypes.AddLifePointsA, 0)));
+			// a chest left on the board with the card, as the level's DropItem leaves one
+			ContinueChangedSave(slot => SavedLevel(slot)["Squares"][2][3]["Item"] = new JObject { ["ItemType"] = (int)XQConsts.LevelItemTypes.chest, ["ImagePath"] = "chest_drop",
+				["Row"] = 2, ["Col"] = 3, ["HeightRows"] = 1, ["WidthCols"] = 1, ["DroppedItem"] = Saved(new GameCardItem(XQConsts.ItemCardTypes.AddLifePointsA, 0)), ["IsVisibleToHeroes"] = true });
 			Level level = XQGameContext.Lvl;
 			Hero hero = (Hero)Layer.SelectedHero;
 			int items = hero.Items.Count;
@@ -181,11 +183,24 @@ namespace Zenvodor.Tests
 			Assert.Null(level.Squares[2][3].Item);
 		}
 
-		// a chest left on the board, holding the card, as the level's DropItem leaves one
-		private static JObject Chest(int row, int col, string dropped, object card)
+		[Fact]
+		public void EquipmentFoundInASearchedArmoryShowsItsDetails()
 		{
-			return new JObject { ["ItemType"] = (int)XQConsts.LevelItemTypes.chest, ["ImagePath"] = "chest_drop", ["Row"] = row, ["Col"] = col,
-				["HeightRows"] = 1, ["WidthCols"] = 1, [dropped] = Saved(card), ["IsVisibleToHeroes"] = true };
+			XQContext.Settings.IsDiceLess = true;
+			StartAdventure();
+			EnterDungeon(2, 2);
+			ContinueChangedSave(slot => SavedLevel(slot)["Squares"][2][3]["Item"] = new JObject { ["ItemType"] = (int)XQConsts.LevelItemTypes.armory,
+				["ImagePath"] = "armory01", ["Row"] = 2, ["Col"] = 3, ["HeightRows"] = 1, ["WidthCols"] = 1, ["IsVisibleToHeroes"] = true });
+			int equipments = XQContext.Slot.LevelStatus.Equipments.Count;
+
+			TapSquare(2, 2);
+			TapSquare(2, 3);
+			GameEquipmentDetailsDialog details = Find<GameEquipmentDetailsDialog>();
+			Assert.NotNull(details);
+			Assert.Equal(equipments + 1, XQContext.Slot.LevelStatus.Equipments.Count);
+			Assert.Contains(All(details).OfType<CCLabelBMFont>(), l => l.Text == XQContext.Slot.LevelStatus.Equipments.Last().Name);
+			CloseDialogs();
+			Assert.Null(Find<GameEquipmentDetailsDialog>());
 		}
 
 		[Fact]
