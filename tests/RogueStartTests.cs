@@ -5,8 +5,6 @@ using Cocos2D;
 using Xunit;
 using Zenvodor.XQuestRogueBase.Common;
 using Zenvodor.XQuestRogueBase.Engine;
-using Zenvodor.XQuestRogueBase.Online;
-using Zenvodor.XQuestRogueBase.Online.Entity;
 using Zenvodor.XQuestRogueBase.Res.Strings;
 using Zenvodor.XQuestRogueBase.Scenes.Achievements;
 using Zenvodor.XQuestRogueBase.Scenes.CloudSaves;
