@@ -43,7 +43,6 @@ namespace Zenvodor.Tests
 		// The app starts again on the same data and the game is continued from its save slot.
 		private void ContinueSavedGame()
 		{
-			Assert.NotNull(G.WaitForScene<MainScene>());
 			Restart();
 			Press(XRes.mainMenuAdventure);
 			G.WaitForScene<Zenvodor.XQuest2Base.Scenes.MainSlots.MainSlotsScene>();
@@ -147,16 +146,27 @@ namespace Zenvodor.Tests
 			return level;
 		}
 
-		// Through the real screens to the quest hub of a new game; the team and the next dungeon's drawn map are then set
-		// as the team selection and the quest loader would, and the dungeon is entered from the hub.
-		private static GameLayer EnterDrawnDungeon(EditorLevelInfo levelInfo, params XQConsts.HeroesTypes[] team)
+		// Through the real screens to the quest hub of a new game; then the save slot keeps, as Save and Exit would, the
+		// dungeon begun on the drawn map (with this team), and the app, started again, continues it.
+		private GameLayer EnterDrawnDungeon(EditorLevelInfo levelInfo, params XQConsts.HeroesTypes[] team)
 		{
 			ToQuestHub();
-			var quest = XQContext.Slot.CurrentQuestStatus.Quest;
 			if (team.Length > 0)
-				XQContext.CreateNewQuestStatus(quest, team.Select(t => XQContext.Slot.Heroes.First(h => h.HeroType == t)).ToList());
+				XQContext.CreateNewQuestStatus(XQContext.Slot.CurrentQuestStatus.Quest, team.Select(t => XQContext.Slot.Heroes.First(h => h.HeroType == t)).ToList());
+			return ContinueDrawnDungeon(levelInfo);
+		}
+
+		private GameLayer ContinueDrawnDungeon(EditorLevelInfo levelInfo)
+		{
 			XQContext.Slot.CurrentQuestStatus.CurrentLevelInfo = levelInfo;
-			Press(XRes.questHubMenuEnter);
+			XQContext.CreateNewDungeonStatus(XQContext.Slot.CurrentQuestStatus.GetNextDungeonNumber());
+			var level = new Level(null, new CCRect(0, 0, 800, 480));
+			level.InitNewGame();
+			level.BeginPlayerTurn(false);
+			level.PrepareForSave();
+			XQContext.Slot.CurrentQuestStatus.PlayingDungeonStatus.Level = level;
+			XQContext.SaveCurrentSlot();
+			ContinueSavedGame();
 			return StartDungeon();
 		}
 
@@ -295,6 +305,28 @@ namespace Zenvodor.Tests
 			Assert.Equal(steps + hero.GetMaxMovementPoints(), hero.CurrentMovementSteps);
 		}
 
+		// The hero's room corner, closed by a chest at (2,0), has one free neighbour (0,2), which both skeletons head for.
+		[Fact]
+		public void AfterTheEnemiesTurnNoTwoPlayingCharactersShareASquare()
+		{
+			var map = DrawnLevel(goblin: false, trap: false);
+			map.MapItems[2][0].Item = new EditorItem { ItemType = EditorItem.EditorItemTypes.Item, Name = "chest01", WCols = 1, HRows = 1 };
+			foreach (int row in new[] { 0, 2 })
+				map.MapItems[row][4].Item = new EditorItem { ItemType = EditorItem.EditorItemTypes.Character, Name = "skeleton_warrior", WCols = 1, HRows = 1 };
+			var layer = EnterDrawnDungeon(map, XQConsts.HeroesTypes.warrior);
+
+			Press(XRes.gameActionEndTurn);
+			Assert.True(G.Until(() =>
+			{
+				if (G.Find<GameAttackDialog>() != null)
+					Confirm<GameAttackDialog>(XRes.stdClose);
+				return layer.IsPlayerTurn();
+			}, 60));
+			var squares = XQGameContext.Lvl.Enemies.Where(e => e.IsPlaying).Select(e => e.Row * 100 + e.Col).Append(HeroAt(0).Row * 100 + HeroAt(0).Col).ToList();
+			Assert.Contains(2, squares);
+			Assert.Equal(squares.Count, squares.Distinct().Count());
+		}
+
 		[Fact]
 		public void SearchRevealsAHiddenTrapWhichTheHeroDisarms()
 		{
@@ -329,6 +361,7 @@ namespace Zenvodor.Tests
 
 			Press("pauseButton_OnButtonTap");
 			Press(XRes.gameMenuSaveAndExit);
+			Assert.NotNull(G.WaitForScene<MainScene>());
 
 			ContinueSavedGame();
 			StartDungeon();
@@ -348,9 +381,7 @@ namespace Zenvodor.Tests
 			G.WaitForScene<Zenvodor.XQuest2Base.Scenes.MainSlots.MainSlotsScene>();
 			Press(XRes.stdContinue);
 			G.WaitForScene<QuestHubScene>();
-			XQContext.Slot.CurrentQuestStatus.CurrentLevelInfo = DrawnLevel(goblin: false, trap: false);
-			Press(XRes.questHubMenuEnter);
-			StartDungeon();
+			ContinueDrawnDungeon(DrawnLevel(goblin: false, trap: false));
 			Press("pauseButton_OnButtonTap");
 			Press(XRes.gameMenuAbandonDungeon);
 			Press(XRes.stdConfirm);
@@ -400,6 +431,7 @@ namespace Zenvodor.Tests
 			EnterDrawnDungeon(DrawnLevel(goblin: false, trap: false, turnsLimit: 1));
 			Press("pauseButton_OnButtonTap");
 			Press(XRes.gameMenuSaveAndExit);
+			Assert.NotNull(G.WaitForScene<MainScene>());
 			ContinueSavedGame();
 			var layer = StartDungeon();
 			Press(XRes.gameActionEndTurn);
@@ -411,16 +443,14 @@ namespace Zenvodor.Tests
 		}
 
 		// Plays each dungeon of the quest (on the drawn map) to its exit; the last one leads to the quest result screen.
-		private static void PlayQuestToItsResult(string questFileName, int heroes)
+		private void PlayQuestToItsResult(string questFileName, int heroes)
 		{
 			ToQuestHub();
 			var quest = QuestsHelper.GetLocations().SelectMany(QuestsHelper.GetQuestsByLocation).First(q => q.FileName == questFileName);
 			XQContext.CreateNewQuestStatus(quest, XQContext.GetSlotEnabledHeroes().Take(heroes).ToList());
 			for (int dungeon = 1; dungeon <= quest.QuestInfo.LevelsFileNames.Count; dungeon++)
 			{
-				XQContext.Slot.CurrentQuestStatus.CurrentLevelInfo = DrawnLevel(goblin: false, trap: false);
-				Press(XRes.questHubMenuEnter);
-				WalkOutOfTheDrawnDungeon(StartDungeon());
+				WalkOutOfTheDrawnDungeon(ContinueDrawnDungeon(DrawnLevel(goblin: false, trap: false)));
 				Confirm<GameResultDialog>(XRes.stdClose);
 			}
 			Assert.True(G.WaitForScene<Zenvodor.XQuest2Base.Scenes.QuestResult.QuestResultScene>() != null, "at " + CCDirector.SharedDirector.RunningScene + " done " + XQContext.Slot.CompletedQuestStatuses.Count);

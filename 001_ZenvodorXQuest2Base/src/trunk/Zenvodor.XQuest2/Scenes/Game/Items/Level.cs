@@ -1007,6 +1007,8 @@ namespace Zenvodor.XQuest2Base.Scenes.Game.Items
 		{
 			if (path.Count > character.CurrentMovementSteps)
 				path = path.Take(character.CurrentMovementSteps).ToList();
+			while (path.Count > 0 && GetCharacterAt(path[path.Count - 1][0], path[path.Count - 1][1]) != null)
+				path.RemoveAt(path.Count - 1);
 			if (path.Count == 0)
 				return false;
 
@@ -1139,9 +1141,11 @@ namespace Zenvodor.XQuest2Base.Scenes.Game.Items
 			float scale = levelNode.Scale;
 			float cx = location.Origin.X + location.Size.Width / 2f;
 			float cy = location.Origin.Y - location.Size.Height / 2f;
+			// the layer is placed by its corner and scaled about its anchor point
+			var anchor = new CCPoint(levelNode.AnchorPoint.X * levelNode.ContentSize.Width, levelNode.AnchorPoint.Y * levelNode.ContentSize.Height);
 			levelNode.Position = new CCPoint(
-				viewRect.Origin.X + viewRect.Size.Width / 2f - cx * scale,
-				viewRect.Origin.Y + viewRect.Size.Height / 2f - cy * scale);
+				viewRect.Origin.X + viewRect.Size.Width / 2f - cx * scale - anchor.X * (1 - scale),
+				viewRect.Origin.Y + viewRect.Size.Height / 2f - cy * scale - anchor.Y * (1 - scale));
 		}
 
 		public void StartFollowingEnemy()
