@@ -3,7 +3,6 @@ using System.Linq;
 using Cocos2D;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Input.Touch;
 using Zenvodor.Common.Services.Store;
 using Zenvodor.XQuest2Base.Common;
 using Zenvodor.XQuest2Base.Common.IFaces;
@@ -34,20 +33,14 @@ namespace Zenvodor.XQuest2Base
             graphics = new GraphicsDeviceManager(this);
             Content.RootDirectory = "Content";
 
-            // the mouse stands in for the finger where there is no touch screen
-            TouchPanel.EnableMouseTouchPoint = true;
-
             Components.Add(new AppDelegate(this, graphics));
         }
 
         protected override void Initialize()
         {
             // Game data (settings, slots, unlocked items, achievements) and the store
-            XQContext.IsDemoVersion = false;
-            XQContext.IsPaidVersion = false;
             XQContext.Initialize();
 
-            // Paid version only if the store says the unlock product is owned
             LicenseInformationBase license = null;
             try
             {
@@ -60,7 +53,6 @@ namespace Zenvodor.XQuest2Base
             {
                 CCLog.Log("Error reading the store licenses: " + e);
             }
-            XQContext.IsPaidVersion = IsProductOwned(license, XQConsts.StoreProducts.UltimatePack1);
             XQContext.UnlockedItems.LoadFromStore(license);
             XQContext.IsAdsEnabled = !XQContext.IsPaidVersion
                 && !IAPHelper.GetProductsRemovingAds().Any(x => XQContext.IsProductPurchased(x));
@@ -82,17 +74,6 @@ namespace Zenvodor.XQuest2Base
             XQContext.IsMediumScreen = !XQContext.IsLargeScreen && screenHeight >= 720;
 
             base.Initialize();
-        }
-
-        private static bool IsProductOwned(LicenseInformationBase license, string productId)
-        {
-            if (license == null || license.ProductLicenses == null)
-            {
-                return false;
-            }
-
-            ProductLicenseBase product;
-            return license.ProductLicenses.TryGetValue(productId, out product) && product != null && product.IsActive;
         }
 
         protected override void Update(GameTime gameTime)
