@@ -186,6 +186,23 @@ namespace Zenvodor.Tests
 			}
 		}
 
+		// Stats kept from before the sync to Google Play existed are sent as increments once, not again at the next start.
+		[Fact]
+		public void AchievementsSync_SendsTheStatsOnce_NotAgainAfterARestart()
+		{
+			using (var g = new XQuest2Start())
+			{
+				Zenvodor.XQuest2Base.Engine.Achievements.AchievementContext.Stats.diceRolled = 19;
+				Zenvodor.XQuest2Base.Engine.Achievements.AchievementContext.SaveStats();
+				XQContext.Settings.IsAchievementsSynched = false;
+				XQContext.Settings.Save();
+				g.Restart();
+				Assert.Single(Regex.Matches(g.Log.ToString(), "incremented by 19"));
+				g.Restart();
+				Assert.Single(Regex.Matches(g.Log.ToString(), "incremented by 19"));
+			}
+		}
+
 		[Fact]
 		public void ReviewPrompt_OnTheFifthRun_RateIsRememberedAndOpensTheStore()
 		{
