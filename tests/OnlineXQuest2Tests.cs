@@ -67,7 +67,7 @@ namespace Zenvodor.Tests
 				.Select(i => GameDriver.Nodes(source.TableCellAtIndex(table, i)).OfType<CCLabelBMFont>().First().Text).ToArray();
 		}
 
-		private void OpenMainMenu()
+		private void OpenMainMenu(bool serverUp = true)
 		{
 			game.Run(new MainScene());
 			game.Frames(40);
@@ -75,12 +75,18 @@ namespace Zenvodor.Tests
 			{
 				game.Tap(new CCPoint(640, 360)); // closes the "new in this version" help
 			}
+			if (!serverUp)
+			{
+				return;
+			}
+			game.Until(() => GameDriver.Nodes(GameLoop.Scene).OfType<AQAPromptDialog>().Any()); // the seeded server promotes a game
+			game.Tap(GameDriver.Nodes(GameLoop.Scene).OfType<AQAPromptDialog>().SelectMany(GameDriver.Nodes).OfType<CCControlButton>().First(b => XQuest2Start.Hooks(b, "btnCancel_OnButtonTap")));
 		}
 
 		// main menu, "User quests": the online main screen logs in
 		private void OpenOnlineMain(bool loggedIn = true)
 		{
-			OpenMainMenu();
+			OpenMainMenu(loggedIn);
 			game.Tap(XRes.mainMenuUserQuests);
 			Assert.IsType<OnlineMainScene>(GameLoop.Scene);
 			if (loggedIn)

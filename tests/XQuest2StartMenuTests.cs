@@ -186,6 +186,37 @@ namespace Zenvodor.Tests
 			}
 		}
 
+		// On the server stand-in's seeded data, the start's AQA check names the promoted game: the main menu shows the Get AQA
+		// button and the prompt, whose Get game opens that game's store page. (The game loop runs the web replies between frames.)
+		[Fact]
+		public void GetAQA_OnTheServersSeededData_ShownWithItsPromptThatOpensTheGamesStorePage()
+		{
+			OnlineServer.Start();
+			var log = new StringWriter();
+			var stdout = Console.Out;
+			Console.SetOut(log);
+			var loop = new GameLoop();
+			var activity = new MainActivity();
+			try
+			{
+				activity.PerformCreate(null);
+				GameDriver.Start(activity.Game);
+				loop.Until(() => GameDriver.Find<Zenvodor.XQuest2Base.Scenes.Panels.AQAPromptDialog>() != null);
+				Assert.NotNull(XQuest2Start.Button("btnGetAQA_OnButtonTap"));
+				loop.Frames(20);
+				XQuest2Start.CloseHelp();
+				XQuest2Start.Tap("btnGetGame_OnButtonTap");
+				Assert.Contains("market://details?id=com.zenvodor.xquestrogue", log.ToString());
+			}
+			finally
+			{
+				Console.SetOut(stdout);
+				activity.Game.Dispose();
+				loop.Dispose();
+				OnlineServer.Stop();
+			}
+		}
+
 		// Stats kept from before the sync to Google Play existed are sent as increments once, not again at the next start.
 		[Fact]
 		public void AchievementsSync_SendsTheStatsOnce_NotAgainAfterARestart()

@@ -566,7 +566,7 @@ namespace Zenvodor.GameServer
 				[orcs] = new QuestStats { IsZenvodorQuest = false, DownloadsCount = 2, Ratings = new Dictionary<string, int>() }
 			});
 			Save("messages.json", new List<InfoMessage> { new InfoMessage { Num = 1, Text = "Welcome to XQuest online! New quests are added regularly." } });
-			Save("settings.json", new ServerSettings());
+			Save("settings.json", new ServerSettings { AqaAppId = "com.zenvodor.xquestrogue" });
 			if (!File.Exists(DataFile("players.json")))
 			{
 				Save("players.json", new List<Player>());
