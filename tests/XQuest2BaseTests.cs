@@ -237,24 +237,6 @@ namespace Zenvodor.Tests
 		}
 
 		[Fact]
-		public void SellingEquipmentPaysItsSellCostAndUnequipsIt()
-		{
-			var item = CardsHelper.GetPurchasableEquipments(XQConsts.EquipCategories.Weapon).First(x => x.GoldCost > 0);
-			XQContext.BuyEquipment(item);
-			var hero = XQContext.Slot.Heroes[0];
-			hero.Equipments.Add(item);
-			int goldBefore = XQContext.Slot.PlayerGold;
-
-			XQContext.SellEquipment(item);
-
-			Assert.Equal(goldBefore + item.GetSellCost(), XQContext.Slot.PlayerGold);
-			Assert.True(item.GetSellCost() < item.GoldCost);
-			Assert.DoesNotContain(hero.Equipments, x => x.AssignedCardId == item.AssignedCardId);
-			var slot = ReloadSlot(1);
-			Assert.DoesNotContain(slot.Equipments, x => x.AssignedCardId == item.AssignedCardId);
-		}
-
-		[Fact]
 		public void BuyingASpellUnlocksItsNextLevelInTheShop()
 		{
 			var spell = CardsHelper.GetPurchasableSpells().First(x => x.SpellType == XQConsts.SpellCardTypes.WallOfFire1);

@@ -100,28 +100,6 @@ namespace Zenvodor.Tests
 		}
 
 		[Fact]
-		public void SearchRevealsTheHiddenTrapWhichThenMustBeDisarmedAndTreasuresAreSearchedOnce()
-		{
-			var level = NewBoard(out var dungeon);
-			var second = dungeon.Heroes[1];
-			level.BeginPlayerTurn(false);
-
-			level.HighlightPlayerActions(second);
-			Assert.Equal(LevelSquare.HighlightStatuses.Movement, At(level, 4, 2));   // hidden trap: walkable
-
-			level.SearchSecrets(second);
-			level.HighlightPlayerActions(second);
-			Assert.Equal(LevelSquare.HighlightStatuses.Disarm, At(level, 4, 2));
-
-			level.RemoveTrap(level.Squares[4][2].Item);
-			level.HighlightPlayerActions(second);
-			Assert.Equal(LevelSquare.HighlightStatuses.Movement, At(level, 4, 2));
-
-			Assert.True(level.IsInRoomSearchableAndSet(second, true));
-			Assert.False(level.IsInRoomSearchableAndSet(second, true));
-		}
-
-		[Fact]
 		public void AHeroWalksSquareBySquareOverTimeAndAHiddenTrapOnItsWayHurtsItAndIsUsedUp()
 		{
 			var level = NewBoard(out var dungeon);

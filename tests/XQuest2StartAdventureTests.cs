@@ -92,11 +92,14 @@ namespace Zenvodor.Tests
 			}
 		}
 
-		// The intro quest done (as the dungeon's end confirms it, with the gold found), Continue leads to the city, with the map below it.
-		public static void ToCity(XQuest2Start g, string locationId = "loc001", int gold = 0)
+		// The intro quest done (as the dungeon's end confirms it, with the gold and the first runes found), Continue leads to the
+		// city, with the map below it.
+		public static void ToCity(XQuest2Start g, string locationId = "loc001", int gold = 0, int runes = 0)
 		{
 			NewGame();
 			XQContext.Slot.CurrentQuestStatus.PlayerGold = gold;
+			for (int i = 0; i < runes; i++)
+				XQContext.Slot.CurrentQuestStatus.Runes.AddRune(new Zenvodor.XQuest2Base.Domain.Cards.GameCardItem(XQConsts.ItemCardTypes.Rune1 + i, 0));
 			XQContext.ConfirmQuestStatus(true);
 			XQContext.Slot.CurrentLocationId = locationId;
 			XQContext.SaveCurrentSlot();

@@ -4,6 +4,7 @@ using Xunit;
 using Zenvodor.XQuest2Base;
 using Zenvodor.XQuest2Base.Common;
 using Zenvodor.XQuest2Base.Engine;
+using Zenvodor.XQuest2Base.Res.Strings;
 using Zenvodor.XQuest2Base.Scenes.City;
 using Zenvodor.XQuest2Base.Scenes.HeroesHub;
 using Zenvodor.XQuest2Base.Scenes.IAP;
@@ -123,13 +124,17 @@ namespace Zenvodor.Tests
 			}
 		}
 
+		// Runes 1 to 5 complete the pyramid's first row: its bonus is shown, the other rows are incomplete.
 		[Fact]
-		public void TowerOfRunes_ShowsTheRunePyramid()
+		public void TowerOfRunes_ShowsTheCompletedRowsAndTheirBonus()
 		{
 			using (var g = new XQuest2Start())
 			{
-				XQuest2StartAdventureTests.ToCity(g);
+				XQuest2StartAdventureTests.ToCity(g, runes: 5);
 				XQuest2Start.Go<Zenvodor.XQuest2Base.Scenes.TowerHub.TowerHubScene>("btnTower_OnButtonTap");
+				var rows = GameDriver.Nodes(CCDirector.SharedDirector.RunningScene).OfType<CCLabelBMFont>().Select(l => l.Text).ToList();
+				Assert.Contains(XCardsRes.runeLevel1Desc, rows);
+				Assert.Equal(4, rows.Count(t => t == XCardsRes.runeIncompleteDesc));
 				XQuest2Start.Go<CityScene>("OnBackButtonTap");
 			}
 		}
