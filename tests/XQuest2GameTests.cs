@@ -305,6 +305,22 @@ namespace Zenvodor.Tests
 			Assert.Equal(steps + hero.GetMaxMovementPoints(), hero.CurrentMovementSteps);
 		}
 
+		// The second hero selected, the goblin is out of its reach: a tap on it shows it in the enemy's panel.
+		[Fact]
+		public void TheHerosAndTheEnemysPanelsOpenTheirCharacterDetails()
+		{
+			EnterDrawnDungeon(DrawnLevel(goblin: true, trap: false));
+			var goblin = XQGameContext.Lvl.Enemies.Single();
+			TapSquare(4, 0);
+			TapSquare(0, 2);
+			foreach (LevelCharacter character in new LevelCharacter[] { HeroAt(1), goblin })
+			{
+				var panel = G.Find<GameCharInfoPanel>(p => p.Character == character);
+				G.Tap(G.Nodes(panel).OfType<CCControlButton>().First(b => Hooks(b, "btnDetails_OnButtonTap")));
+				Assert.Same(character, Confirm<GameCharInfoDialog>("btnCancel_OnButtonTap").Character);
+			}
+		}
+
 		// The hero's room corner, closed by a chest at (2,0), has one free neighbour (0,2), which both skeletons head for.
 		[Fact]
 		public void AfterTheEnemiesTurnNoTwoPlayingCharactersShareASquare()

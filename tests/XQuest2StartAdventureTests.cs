@@ -161,6 +161,31 @@ namespace Zenvodor.Tests
 			}
 		}
 		[Fact]
+		public void City_TheArenasLeaderboardButtonOpensGooglePlaysLeaderboards()
+		{
+			using (var g = new XQuest2Start())
+			{
+				ToCity(g, "loc017");
+				XQuest2Start.Tap("btnLeaderboard_OnButtonTap");
+				Assert.Contains("com.google.android.gms.games.VIEW_LEADERBOARDS", g.Log.ToString());
+			}
+		}
+
+		[Fact]
+		public void Map_AnOpenLocationOpensItsCity()
+		{
+			using (var g = new XQuest2Start())
+			{
+				ToCity(g, "loc017");
+				XQuest2Start.Go<MapScene>("OnBackButtonTap");
+				var locations = QuestsHelper.GetLocations();
+				XQuest2Start.Tap("mapIcon_OnButtonTap", b => locations[b.Tag].LocationId == "loc001");
+				Assert.NotNull(GameDriver.WaitForScene<CityScene>());
+				Assert.Equal("loc001", XQContext.Slot.CurrentLocationId);
+			}
+		}
+
+		[Fact]
 		public void Map_ALockedLocationAsksToBuyThenOpensTheMarket()
 		{
 			using (var g = new XQuest2Start())
