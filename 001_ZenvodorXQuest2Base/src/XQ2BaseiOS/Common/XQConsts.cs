@@ -7,9 +7,9 @@ namespace Zenvodor.XQuest2Base.Common
 		public const bool USING_SPRITESHEET = true;
 		public const float SCENE_TRANSITION_DURATION = 0.7f;
 		public const string FONT_SINGLE_LINE = "fonts/std-main-font-export.fnt";
-		public const string FONT_MULTI_LINE = "fonts/std-spaced-font-export.fnt";
+		public const string FONT_MULTI_LINE = "fonts/std-spaced-font-export.fnt";		
 		public const string MainFont = "std-main-font-export.fnt";
-		public const string SpacedFont = "std-spaced-font-export.fnt";		
+		public const string SpacedFont = "std-spaced-font-export.fnt";
 		public const string CLOUD_SAVED_GAME = "aq2-saved-slots";
 		public const string QUEST_ZIP_EXTENSION = ".xqs";
 		public const string LEVEL_FILE_EXTENSION = ".aql";

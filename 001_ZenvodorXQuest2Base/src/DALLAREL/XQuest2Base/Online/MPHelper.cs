@@ -2,27 +2,27 @@ using Zenvodor.Common.Common.Online;
 
 namespace Zenvodor.XQuest2Base.Online
 {
-    /// <summary>
-    /// Provides some useful methods, that can be used by clients
-    /// </summary>
-    public class MPHelper
-    {
-        #region convert server values
+	/// <summary>
+	/// Provides some useful methods, that can be used by clients
+	/// </summary>
+	public class MPHelper
+	{
+		#region convert server values
 
-        public static int ConvertServerToInt( string serverStr )
-        {
-            return CmnMPHelper.ConvertServerToInt(serverStr);
-        }
+		public static int ConvertServerToInt( string serverStr )
+		{
+			return CmnMPHelper.ConvertServerToInt(serverStr);
+		}
 
-        #endregion
+		#endregion
 
-        #region misc
+		#region misc
 
-        public static string GetSafeValue(string value)
-        {
-            return CmnMPHelper.GetSafeValue(value);
-        }
+		public static string GetSafeValue(string value)
+		{
+			return CmnMPHelper.GetSafeValue(value);
+		}
 
-        #endregion
-    }
+		#endregion
+	}
 }

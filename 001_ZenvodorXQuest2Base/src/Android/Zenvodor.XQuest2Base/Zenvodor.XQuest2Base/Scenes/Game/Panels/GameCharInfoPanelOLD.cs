@@ -4,10 +4,13 @@ using System.Collections.Generic;
 using Cocos2D;
 
 using Zenvodor.Common.Cocos2d.Controls;
+using Zenvodor.Common.Cocos2d.Scene;
 using Zenvodor.XQuest2Base.Common;
 using Zenvodor.XQuest2Base.Domain.Cards;
+using Zenvodor.XQuest2Base.Domain.Levels;
 using Zenvodor.XQuest2Base.Domain.Status;
 using Zenvodor.XQuest2Base.Engine;
+using Zenvodor.XQuest2Base.Localization;
 using Zenvodor.XQuest2Base.Res.Strings;
 using Zenvodor.XQuest2Base.Scenes.Controls;
 using Zenvodor.XQuest2Base.Scenes.Game.Chars;
