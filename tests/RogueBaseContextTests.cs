@@ -252,6 +252,7 @@ namespace Zenvodor.Tests
 		{
 			MainActivity activity = new MainActivity();
 			activity.PerformCreate(null);
+			GameDriver.Start(activity.Game);
 			TextWriter output = Console.Out;
 			StringWriter log = new StringWriter();
 			Console.SetOut(log);

@@ -1,6 +1,6 @@
 // Stands in for Google Play services (Xamarin.GooglePlayServices Base, Games, Drive): the GoogleApiClient, Play Games sign-in,
 // achievements, leaderboards and saved-game snapshots, as GameHelper calls them. Sign-in succeeds locally (the connect callbacks
-// fire); achievements and leaderboard scores are kept in memory; snapshots are files in the app's data folder.
+// fire at the game's next frame); achievements and leaderboard scores are kept in memory; snapshots are files in the app's data folder.
 // Pending results hand their result to the callback when it is set.
 using System;
 using System.Collections.Generic;
@@ -173,16 +173,22 @@ namespace Android.Gms.Common.Apis
 
 		internal string AccountName { get; }
 		public bool IsConnected { get; private set; }
-		public bool IsConnecting { get { return false; } }
+		public bool IsConnecting { get; private set; }
 
+		// As on Android, the connection comes back later, on the main thread: once the game runs its next frame.
 		public void Connect()
 		{
-			if (IsConnected) return;
-			IsConnected = true;
-			callbacks.OnConnected(null);
+			if (IsConnected || IsConnecting) return;
+			IsConnecting = true;
+			Cocos2D.CCApplication.Posted.Enqueue(() =>
+			{
+				IsConnecting = false;
+				IsConnected = true;
+				callbacks.OnConnected(null);
+			});
 		}
 
-		public void Disconnect() { IsConnected = false; }
+		public void Disconnect() { IsConnected = false; IsConnecting = false; }
 
 		public void Reconnect()
 		{

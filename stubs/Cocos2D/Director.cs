@@ -341,6 +341,9 @@ namespace Cocos2D
         private Vector2 lastMousePosition;
         private bool launched;
 
+        // What Android hands to the main thread later (a Play Games connection): run at the start of the next frame
+        internal static readonly Queue<Action> Posted = new Queue<Action>();
+
         public delegate void OnGestureDelegate(CCGesture g);
 
         public event OnGestureDelegate OnGesture;
@@ -392,6 +395,10 @@ namespace Cocos2D
                 launched = true;
                 ApplicationDidFinishLaunching();
             }
+            while (Posted.Count > 0)
+            {
+                Posted.Dequeue()();
+            }
             ProcessTouches();
             ProcessGestures();
             CCDirector.SharedDirector.MainLoop((float)gameTime.ElapsedGameTime.TotalSeconds);
@@ -408,6 +415,7 @@ namespace Cocos2D
         {
             if (disposing)
             {
+                Posted.Clear();
                 CCDirector.SharedDirector.ResetSceneStack();
             }
             base.Dispose(disposing);

@@ -101,7 +101,7 @@ namespace Zenvodor.XQuest2Lite.MonoDroid
 				this.gameHelper.OnSignedIn += (sender, e) =>
 				{
 					this.isSignedIn = true;
-					if (XQContext.Settings != null && !XQContext.Settings.IsAchievementsSynched && AndAchievementsHelper.SyncAchievementsToGPlay(this.gameHelper))
+					if (!XQContext.Settings.IsAchievementsSynched && AndAchievementsHelper.SyncAchievementsToGPlay(this.gameHelper))
 						XQContext.Settings.SetAchievementsSynched();
 				};
 				this.gameHelper.OnSignInFailed += (sender, e) => { this.isSignedIn = false; };
