@@ -5,6 +5,7 @@ using Cocos2D;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using Zenvodor.XQuestRogueBase.Common;
+using Zenvodor.XQuestRogueBase.Domain.Cards;
 using Zenvodor.XQuestRogueBase.Engine;
 using Zenvodor.XQuestRogueBase.Res.Strings;
 using Zenvodor.XQuestRogueBase.Scenes.Common;
@@ -126,13 +127,25 @@ namespace Zenvodor.Tests
 			TapSquare(2, 2);
 			ConfirmToNextLevel();
 			Assert.Equal(XQConsts.QuestTypes.DungeonSide, XQContext.Slot.QuestStatus.QuestType);
+			SaveAndExit();
+			EditSave(save => editLevel(save["QuestStatus"]["LevelStatus"]["Level"]));
+			Launch();
+			Continue();
+		}
+
+		private static void SaveAndExit()
+		{
 			GameDriver.Tap(GameDriver.Find<GameLayer>().Children.OfType<CCControlButton>().First());
 			GameDriver.Frames(12);
 			TapButton(XRes.gameMenuSaveAndExit);
 			Assert.NotNull(GameDriver.WaitForScene<MainScene>());
-			EditSave(save => editLevel(save["QuestStatus"]["LevelStatus"]["Level"]));
-			Launch();
-			Continue();
+		}
+
+		// a chest left on the board with the card, as the level's DropItem leaves one
+		private static JToken SavedDrop(int row, int col, GameCardItem item, GameCardEquipment equipment)
+		{
+			return RogueGameTests.Saved(new LevelItem { ItemType = XQConsts.LevelItemTypes.chest, ImagePath = "chest_drop", Row = row, Col = col,
+				HeightRows = 1, WidthCols = 1, DroppedItem = item, DroppedEquipment = equipment, IsVisibleToHeroes = true });
 		}
 
 		// Confirms the dialog that a square opened (a portal, an exit) and waits for the next level.
@@ -229,7 +242,46 @@ namespace Zenvodor.Tests
 			Assert.Equal(row + 1, hero.Row);
 		}
 
+		[Fact]
+		public void WhatTheHeroPicksUpAfterContinueGoesWithItOutOfTheDungeon()
+		{
+			// the saved dungeon without its enemies, the hero next to the stairs and to a scroll left on the board; picked up, saved again
+			LaunchInSavedDungeon(save => { }, level =>
+			{
+				((JArray)level["Enemies"]).Clear();
+				level["Heroes"][0]["Row"] = 5;
+				level["Heroes"][0]["Col"] = 7;
+				level["Squares"][4][7]["Item"] = SavedDrop(4, 7, new GameCardItem(XQConsts.ItemCardTypes.ScrollTeleport, 0), null);
+			});
+			TapSquare(4, 7);
+			Assert.Contains(PlayerHero.Items, i => i.ItemType == XQConsts.ItemCardTypes.ScrollTeleport);
+			CloseDialog<GameItemDetailsDialog>();
+			SaveAndExit();
+			Continue();
+			TapSquare(5, 8);
+			Assert.True(GameDriver.Until(() => Button(XRes.gameResultReturnOutdoor) != null));
+			Level dungeon = XQGameContext.Lvl;
+			TapButton(XRes.gameResultReturnOutdoor);
+			Assert.True(GameDriver.Until(() => XQGameContext.Lvl != null && XQGameContext.Lvl != dungeon));
+			Assert.Contains(PlayerHero.Items, i => i.ItemType == XQConsts.ItemCardTypes.ScrollTeleport);
+		}
+
 		#region board
+		[Fact]
+		public void AnEquipmentDropRestoredFromTheSaveShowsItsDetailsWhenPickedUp()
+		{
+			// an enemy's equipment drop next to the hero
+			LaunchInSavedDungeon(save => { }, level =>
+			{
+				((JArray)level["Enemies"]).Clear();
+				level["Heroes"][0]["Row"] = 3;
+				level["Heroes"][0]["Col"] = 2;
+				level["Squares"][3][3]["Item"] = SavedDrop(3, 3, null, new GameCardEquipment(XQConsts.EquipCardTypes.WeaponDefWarrior, true));
+			});
+			TapSquare(3, 3);
+			Assert.NotNull(GameDriver.Find<GameEquipmentDetailsDialog>());
+		}
+
 		[Fact]
 		public void AnEnemyStoppedByATrapDoesNotAttackFromAfar()
 		{

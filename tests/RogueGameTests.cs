@@ -241,7 +241,7 @@ namespace Zenvodor.Tests
 		}
 
 		// a card as the game saves it
-		private static JToken Saved(object card)
+		internal static JToken Saved(object card)
 		{
 			return JToken.Parse(Encoding.UTF8.GetString(ObjectHelper<object>.JSonSerialize(card)));
 		}

@@ -162,6 +162,17 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Items
                 Hero exited = GetExitedHero();
                 PlaceParty(XQContext.Slot.LevelStatus.Heroes, exited.Row, exited.Col);
             }
+            else
+            {
+                // the party is the board's characters (saved twice, loaded as two copies), as in a new level
+                List<LevelCharacter> party = XQContext.Slot.LevelStatus.Heroes;
+                for (int i = 0; i < party.Count; i++)
+                {
+                    int onBoard = Heroes.IndexOf(party[i]);
+                    if (onBoard >= 0)
+                        party[i] = Heroes[onBoard];
+                }
+            }
             foreach (LevelCharacter c in AllCharacters)
             {
                 c.Init();

@@ -128,6 +128,10 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Items
 					Sprite.Position = new CCPoint(itemLocation.Origin.X, itemLocation.Origin.Y);
 					Sprite.Visible = false;
 				}
+				if (DroppedItem != null)
+					DroppedItem.Init();
+				if (DroppedEquipment != null)
+					DroppedEquipment.Init();
 				
 				UpdateVisibleToHeroes();
 			}
