@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Cocos2D;
 using Microsoft.Xna.Framework;
 using Xunit;
@@ -23,6 +24,10 @@ namespace Zenvodor.Tests
 		// Initialises the game (window, AppDelegate, first scene) with one MonoGame frame; later frames are ticked here.
 		public static void Start(Game game)
 		{
+			// MonoGame takes the first thread that used it for its UI thread, and xunit may run a later test class on another
+			// thread: the game's UI thread is the one that starts it
+			typeof(Game).Assembly.GetType("Microsoft.Xna.Framework.Threading").GetField("_mainThreadId", BindingFlags.NonPublic | BindingFlags.Static)
+				.SetValue(null, Environment.CurrentManagedThreadId);
 			game.RunOneFrame();
 			Frames(2);
 		}
