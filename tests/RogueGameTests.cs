@@ -64,9 +64,14 @@ namespace Zenvodor.Tests
 				TapMenuButton(XRes.mainReviewPromptLater);
 		}
 
+		private static CDControlButton MenuButton(string text)
+		{
+			return GameDriver.Find<CDControlButton>(b => b.Enabled && (b.TitleLabel as CCLabelBMFont)?.Text == text);
+		}
+
 		private static void TapMenuButton(string text)
 		{
-			CDControlButton button = GameDriver.Find<CDControlButton>(b => b.Enabled && (b.TitleLabel as CCLabelBMFont)?.Text == text);
+			CDControlButton button = MenuButton(text);
 			Assert.True(button != null, "no button " + text);
 			GameDriver.Tap(button);
 			GameDriver.Frames(12);
@@ -141,14 +146,20 @@ namespace Zenvodor.Tests
 			Tick(1);
 		}
 
-		// through portal 1 to its outdoor, then through the outdoor's exit at (row, col) into its dungeon
-		private static Level EnterDungeon(int row, int col)
+		// from the camp through portal 1 to its outdoor
+		private static void EnterOutdoor()
 		{
 			TapSquare(4, 2);
 			TapSquare(5, 1);
 			TapButton(Layer.Children.Last(), "Confirm");
 			Tick(5);
 			Assert.Equal(XQConsts.QuestTypes.Outdoor, XQContext.Slot.QuestStatus.QuestType);
+		}
+
+		// through portal 1 to its outdoor, then through the outdoor's exit at (row, col) into its dungeon
+		private static Level EnterDungeon(int row, int col)
+		{
+			EnterOutdoor();
 			TapSquare(row, col);
 			TapButton(Layer.Children.Last(), "Confirm");
 			Tick(5);
@@ -188,8 +199,7 @@ namespace Zenvodor.Tests
 				GameDriver.Tap(GameDriver.Find<CCControlSwitch>(sw => sw.Tag == 2));
 				TapMenuButton(XRes.stdConfirm);
 				Assert.False(XQContext.Settings.IsAutoEndTurn);
-				TapMenuButton(XRes.mainMenuContinueAdventure);
-				StartGame();
+				ContinueAdventure();
 			}
 		}
 
@@ -208,6 +218,11 @@ namespace Zenvodor.Tests
 			SaveAndExit();
 			ChangeSave(change);
 			Launch();
+			ContinueAdventure();
+		}
+
+		private static void ContinueAdventure()
+		{
 			TapMenuButton(XRes.mainMenuContinueAdventure);
 			StartGame();
 		}
