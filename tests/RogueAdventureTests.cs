@@ -66,9 +66,9 @@ namespace Zenvodor.Tests
 		private static void BackOutside()
 		{
 			TapSquare(5, 8);
-			Assert.True(GameDriver.Until(() => MenuButton(XRes.gameResultReturnOutdoor) != null));
+			Assert.True(GameDriver.Until(() => Button(XRes.gameResultReturnOutdoor) != null));
 			Level dungeon = XQGameContext.Lvl;
-			TapMenuButton(XRes.gameResultReturnOutdoor);
+			TapButton(XRes.gameResultReturnOutdoor);
 			Assert.True(GameDriver.Until(() => XQGameContext.Lvl != null && XQGameContext.Lvl != dungeon));
 		}
 
@@ -85,7 +85,7 @@ namespace Zenvodor.Tests
 			Assert.Equal(new[] { 3, 5 }, new[] { PlayerHero.Row, PlayerHero.Col });
 			TapSquare(3, 2);
 			TapSquare(3, 1);
-			TapMenuButton(XRes.gameMercsRecruit);
+			TapButton(XRes.gameMercsRecruit);
 			Assert.Equal(250, XQContext.Slot.LevelStatus.PlayerGold);
 			Assert.Single(XQGameContext.Lvl.Heroes.OfType<Enemy>(), c => c.IsMercenary && c.IsPlaying);
 			EndTurn();
@@ -104,7 +104,7 @@ namespace Zenvodor.Tests
 		public void FacebookGoldGoesToTheAdventureThatContinueLoads()
 		{
 			SaveNewAdventure(save => save["QuestStatus"]["LevelStatus"]["PlayerGold"] = 100);
-			TapMenuButton(XRes.mainMenuMarket);
+			TapButton(XRes.mainMenuMarket);
 			Assert.NotNull(GameDriver.WaitForScene<IAPScene>());
 			Assert.True(GameDriver.Until(() => GameDriver.Find<CCTableViewCell>() != null));
 			IAPItemDetailsPanel details = GameDriver.Find<IAPItemDetailsPanel>();
@@ -112,10 +112,10 @@ namespace Zenvodor.Tests
 				if (details.Product?.ProductId != IAPHelper.PRODUCT_FB_GOLD_PACK)
 					GameDriver.Tap(cell.Children[0]);
 			Assert.Equal(IAPHelper.PRODUCT_FB_GOLD_PACK, details.Product.ProductId);
-			TapMenuButton(XRes.iapPurchase);
+			TapButton(XRes.iapPurchase);
 			Assert.True(GameDriver.Until(() => GameDriver.Find<ConfirmDialog>(d => d.Text == XRes.iapComplete) != null));
-			TapMenuButton(XRes.stdConfirm);
-			TapMenuButton(XRes.stdBack);
+			TapButton(XRes.stdConfirm);
+			TapButton(XRes.stdBack);
 			Assert.NotNull(GameDriver.WaitForScene<MainScene>());
 			ContinueAdventure();
 			Assert.Equal(100 + IAPHelper.GetGoldAmountByProduct(IAPHelper.PRODUCT_FB_GOLD_PACK), XQContext.Slot.LevelStatus.PlayerGold);

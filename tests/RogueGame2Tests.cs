@@ -457,7 +457,7 @@ namespace Zenvodor.Tests
 			}, 60);
 			Assert.Equal(4, pictures.Count);
 			Assert.True(GameDriver.Until(() => GameDriver.Find<CDControlButton>(b => (b.TitleLabel as CCLabelBMFont)?.Text == XRes.stdBack) != null, 60));
-			TapMenuButton(XRes.stdBack);
+			TapButton(XRes.stdBack);
 			Assert.NotNull(GameDriver.WaitForScene<MainScene>());
 		}
 

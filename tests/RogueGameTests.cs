@@ -29,52 +29,18 @@ namespace Zenvodor.Tests
 	/// the camp (Q001_baseroom), a portal's outdoor and its side dungeon (Res/Levels).
 	/// </summary>
 	[Collection("Director")]
-	public partial class RogueGameTests : IDisposable
+	public partial class RogueGameTests : RogueApp
 	{
-		private readonly string dataDir;
-		private MainActivity activity;
-
-		static RogueGameTests()
-		{
-			// no game server: a closed local port (the online tests' harness may have set its own address already)
-			if (Environment.GetEnvironmentVariable("ZENVODOR_SERVER_ADDRESS") == null)
-				Environment.SetEnvironmentVariable("ZENVODOR_SERVER_ADDRESS", "http://127.0.0.1:1/");
-		}
-
 		public RogueGameTests()
 		{
-			dataDir = GameDriver.NewDataDir();
 			Launch();
 		}
 
-		public void Dispose()
+		protected override void Launch()
 		{
-			activity?.Game.Dispose();
-		}
-
-		// Starts (or restarts, on the same data folder) the app and waits for its main menu.
-		private void Launch()
-		{
-			activity?.Game.Dispose();
-			activity = new MainActivity();
-			activity.PerformCreate(null);
-			GameDriver.Start(activity.Game);
-			Assert.NotNull(GameDriver.WaitForScene<MainScene>());
+			base.Launch();
 			if (GameDriver.Find<ReviewPromptDialog>() != null) // every fifth start
-				TapMenuButton(XRes.mainReviewPromptLater);
-		}
-
-		private static CDControlButton MenuButton(string text)
-		{
-			return GameDriver.Find<CDControlButton>(b => b.Enabled && (b.TitleLabel as CCLabelBMFont)?.Text == text);
-		}
-
-		private static void TapMenuButton(string text)
-		{
-			CDControlButton button = MenuButton(text);
-			Assert.True(button != null, "no button " + text);
-			GameDriver.Tap(button);
-			GameDriver.Frames(12);
+				TapButton(XRes.mainReviewPromptLater);
 		}
 
 		private static void Tick(float seconds)
@@ -172,7 +138,7 @@ namespace Zenvodor.Tests
 		private void StartAdventure(XQConsts.HeroesTypes heroType = XQConsts.HeroesTypes.fighter)
 		{
 			int mode = XQContext.Settings.IsDiceLess ? 1 : 0;
-			TapMenuButton(XRes.mainMenuNewAdventure);
+			TapButton(XRes.mainMenuNewAdventure);
 			Assert.NotNull(GameDriver.WaitForScene<OptionsSelectionScene>());
 			GameDriver.Frames(10);
 			for (int i = 0; i < 10 && GameDriver.Find<GameHelpPanel>() != null; i++)
@@ -185,10 +151,10 @@ namespace Zenvodor.Tests
 			GameDriver.Frames(5);
 			int index = XQContext.GetAvailableHeroes().FindIndex(h => h.HeroType == heroType);
 			GameDriver.Tap(GameDriver.Nodes(GameDriver.Find<HeroesListPanel>()).OfType<CCTableViewCell>().First(c => c.Tag == index).Children[0]);
-			TapMenuButton(XRes.heroesSelectionConfirm);
+			TapButton(XRes.heroesSelectionConfirm);
 			GameDriver.Tap(GameDriver.Nodes(GameDriver.Find<HeroSelectionSkinDialog>()).OfType<CDControlButton>().First(b => b.Tag == 1));
 			Assert.True(GameDriver.Until(() => GameDriver.Find<CDControlButton>(b => (b.TitleLabel as CCLabelBMFont)?.Text == XRes.introBegin) != null, 1000));
-			TapMenuButton(XRes.introBegin);
+			TapButton(XRes.introBegin);
 			StartGame();
 			if (mode == 1)
 			{
@@ -197,7 +163,7 @@ namespace Zenvodor.Tests
 				GameDriver.Tap(bar.Children.OfType<CDControlButton>().First());
 				GameDriver.Frames(12);
 				GameDriver.Tap(GameDriver.Find<CCControlSwitch>(sw => sw.Tag == 2));
-				TapMenuButton(XRes.stdConfirm);
+				TapButton(XRes.stdConfirm);
 				Assert.False(XQContext.Settings.IsAutoEndTurn);
 				ContinueAdventure();
 			}
@@ -223,7 +189,7 @@ namespace Zenvodor.Tests
 
 		private static void ContinueAdventure()
 		{
-			TapMenuButton(XRes.mainMenuContinueAdventure);
+			TapButton(XRes.mainMenuContinueAdventure);
 			StartGame();
 		}
 

@@ -26,51 +26,8 @@ using Zenvodor.XQuestRogueLite.MonoDroid;
 namespace Zenvodor.Tests
 {
 	// XQuest Rogue's jobs outside the dungeon, from the program's start (MainActivity), tapping the real buttons.
-	public class RogueStartTests : IDisposable
+	public class RogueStartTests : RogueApp
 	{
-		private readonly string dataDir;
-		private MainActivity activity;
-
-		static RogueStartTests()
-		{
-			// no game server: a closed local port (the online tests' harness may have set its own address already)
-			if (Environment.GetEnvironmentVariable("ZENVODOR_SERVER_ADDRESS") == null)
-				Environment.SetEnvironmentVariable("ZENVODOR_SERVER_ADDRESS", "http://127.0.0.1:1/");
-		}
-
-		public RogueStartTests()
-		{
-			dataDir = GameDriver.NewDataDir();
-		}
-
-		public void Dispose()
-		{
-			activity?.Game.Dispose();
-		}
-
-		// Starts (or restarts, on the same data folder) the game and waits for its main menu.
-		private void Launch()
-		{
-			activity?.Game.Dispose();
-			activity = new MainActivity();
-			activity.PerformCreate(null);
-			GameDriver.Start(activity.Game);
-			Assert.NotNull(GameDriver.WaitForScene<MainScene>());
-		}
-
-		private static CDControlButton Button(string text)
-		{
-			return GameDriver.Find<CDControlButton>(b => b.Enabled && (b.TitleLabel as CCLabelBMFont)?.Text == text);
-		}
-
-		private static void TapButton(string text)
-		{
-			CDControlButton button = Button(text);
-			Assert.True(button != null, "no button " + text);
-			GameDriver.Tap(button);
-			GameDriver.Frames(12);
-		}
-
 		// The main menu's top bar, left to right as built: settings, help, then (from the right) language, info, Google Play.
 		private static void TapTopButton(int index)
 		{
