@@ -196,16 +196,21 @@ namespace Zenvodor.Tests
 		public void TheKeyFoundInASideDungeonOpensItsLockedChestAndTheArmoryHoldsEquipment()
 		{
 			// the first dungeon of portal 1 is the side dungeon with the key, its locked chest and the armory
-			ContinueInSavedDungeon(level => level["Enemies"] = new JArray(), save => save["PortalsQuests"][0]["DungeonsFileNames"][0] = "Q021_dungeonside1");
+			ContinueInSavedDungeon(level => HeroAloneAt(level, 1, 7), save => save["PortalsQuests"][0]["DungeonsFileNames"][0] = "Q021_dungeonside1");
 			Hero hero = PlayerHero;
-			TapSquare(2, 3);
+			LevelItem chest = XQGameContext.Lvl.Squares[1][8].Item;
+			// without its key, the locked chest next to the hero is not offered and a tap on it does nothing
+			Assert.Equal(LevelSquare.HighlightStatuses.None, XQGameContext.Lvl.Squares[1][8].HighlightStatus);
+			TapSquare(1, 8);
+			Assert.False(chest.HasBeenSearched);
+			Assert.Null(Find<BaseDialog>());
+			TapSquare(2, 5);
 			TapSquare(2, 4);
 			Assert.Contains(hero.Items, i => i.KeyType == 3);
 			Assert.NotNull(Find<GameItemDetailsDialog>());
 			CloseDialogs();
 			EndTurn();
 			TapSquare(1, 7);
-			LevelItem chest = XQGameContext.Lvl.Squares[1][8].Item;
 			Assert.Equal(3, chest.RequiredKeyType);
 			TapSquare(1, 8);
 			Assert.True(chest.HasBeenSearched);

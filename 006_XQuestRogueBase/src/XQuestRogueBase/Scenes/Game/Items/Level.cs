@@ -702,7 +702,7 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Items
                 LevelItem item = square.Item;
                 if (item == null || !item.IsVisibleToHeroes || square.Character != null)
                     continue;
-                if (character.IsSearchAllowed() && LevelHelper.IsSearchableItem(item))
+                if (character.IsSearchAllowed() && LevelHelper.IsSearchableItem(item) && (item.RequiredKeyType <= 0 || character.GetItemByRequiredKey(item.RequiredKeyType) != null))
                     square.HighlightStatus = LevelSquare.HighlightStatuses.Search;
                 else if (character.IsSearchAllowed() && LevelHelper.IsItemTrap(item))
                     square.HighlightStatus = LevelSquare.HighlightStatuses.Disarm;
