@@ -227,6 +227,10 @@ namespace Zenvodor.XQuest2Base.Scenes.Panels
                     this.couponValueLabel.Visible = true;
                     this.serverLabel.Visible = false;
                     this.btnGetCoupon.Visible = this.btnGetCoupon.Enabled = false;
+                } else {
+                    this.serverLabel.Text = XRes.aqaError;
+                    this.serverLabel.Visible = true;
+                    this.btnGetCoupon.Visible = this.btnGetCoupon.Enabled = true;
                 }
             } catch (Exception ex) {
                 try {
