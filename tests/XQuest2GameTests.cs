@@ -456,6 +456,11 @@ namespace Zenvodor.Tests
 			var retried = StartDungeon();
 			Assert.True(retried.IsPlayerTurn());
 			Assert.Equal(0, XQGameContext.Lvl.CurrentTurn);
+
+			// the retried dungeon runs its music check again: music that stops is started again
+			CocosDenshion.CCSimpleAudioEngine.SharedEngine.StopBackgroundMusic();
+			G.Frames(40);
+			Assert.True(CocosDenshion.CCSimpleAudioEngine.SharedEngine.IsBackgroundMusicPlaying());
 		}
 
 		// Plays each dungeon of the quest (on the drawn map) to its exit; the last one leads to the quest result screen.

@@ -905,6 +905,8 @@ namespace Zenvodor.XQuest2Base.Scenes.Game
             {
                 var slot = XQContext.Slots.GetSlotByIndex(XQContext.Slot.SlotIndex);
                 XQContext.LoadSavedSlot(slot);
+                Status = XQConsts.GameStatuses.PlayerTurn;
+                ResumeSchedulerAndActions();
                 CreateGameLayer();
             }
             else
@@ -913,6 +915,8 @@ namespace Zenvodor.XQuest2Base.Scenes.Game
                 if (slot != null)
                 {
                     MPContext.LoadSavedSlot(slot);
+                    Status = XQConsts.GameStatuses.PlayerTurn;
+                    ResumeSchedulerAndActions();
                     CreateGameLayer();
                 }
             }
@@ -1346,7 +1350,7 @@ namespace Zenvodor.XQuest2Base.Scenes.Game
             selectedSpell = null;
 
             // If is cpu turn, continue to the next cpu attack/movement after a delay
-            if (Status == XQConsts.GameStatuses.CpuTurn)
+            if (Status == XQConsts.GameStatuses.CpuTurn && spellDiceDlg == null)
                 RunAction(new CCSequence(
                     new CCDelayTime(1),
                     new CCCallFunc(ContinueCpuTurn)));
