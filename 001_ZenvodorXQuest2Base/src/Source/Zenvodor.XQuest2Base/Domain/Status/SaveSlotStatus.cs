@@ -69,8 +69,10 @@ namespace Zenvodor.XQuest2Base.Domain.Status
                 byte[] bytes = ObjectSerializer<SaveSlotStatus>.XmlSerialize(this);
                 StorageEngine.WriteFile(GameSlots.PREF_FOLDER, slotInfo.FileName, bytes);
             }
-            catch (Exception)
-            { }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debug.WriteLine("Saving slot " + slotInfo.FileName + " failed: " + ex);
+            }
         }
 
 		public void InitAfterLoad()

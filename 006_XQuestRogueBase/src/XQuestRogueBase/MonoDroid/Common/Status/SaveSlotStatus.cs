@@ -78,8 +78,9 @@ namespace Zenvodor.XQuestRogueBase.Domain.Status
                 byte[] data = ObjectHelper<SaveSlotStatus>.JSonSerialize(this);
                 Zenvodor.Common.Common.StorageEngine.WriteFile("saves", slotInfo.FileName, data);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                System.Diagnostics.Debug.WriteLine("Saving slot " + slotInfo.FileName + " failed: " + ex);
             }
         }
 

@@ -40,8 +40,9 @@ namespace Zenvodor.XQuest2Base.Domain.Status
 				var data = ObjectSerializer<OnlineSaveSlotStatus>.XmlSerialize(this);
 				StorageEngine.WriteFile(OnlineGameSlots.PREF_FOLDER, slotInfo.FileName, data);
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				System.Diagnostics.Debug.WriteLine("Saving slot " + slotInfo.FileName + " failed: " + ex);
 			}
 		}
 		
