@@ -86,6 +86,7 @@ namespace Zenvodor.XQuest2Base.Scenes.Controls
 
       this.upgradeSprite = new CCSprite("prgbar_upgrade");
       this.upgradeSprite.ScaleY = this.Height / this.upgradeSprite.ContentSize.Height;
+      this.upgradeSprite.ScaleX = this.Width / this.upgradeSprite.ContentSize.Width;
       this.upgradeSprite.AnchorPoint = new CCPoint(0, 1f);
       this.origUpgWidth = this.upgradeSprite.ContentSize.Width;
       this.AddChild(this.upgradeSprite);
