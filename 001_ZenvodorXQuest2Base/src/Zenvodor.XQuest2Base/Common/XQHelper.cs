@@ -48,7 +48,7 @@ namespace Zenvodor.XQuest2Base.Common
 
         public static float RoundValueUp(float value, float round)
         {
-            return value + (round-1) - (value + (round-1)) % round;
+            return (float)(Math.Ceiling(value / round) * round);
         }
 
         public static int RoundValueUp(int value, int round)
