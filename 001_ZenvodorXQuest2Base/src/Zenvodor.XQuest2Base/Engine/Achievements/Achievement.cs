@@ -34,5 +34,10 @@ namespace Zenvodor.XQuest2Base.Engine.Achievements
             }
             return false;
         }
+
+        public override int GetHashCode()
+        {
+            return this.Code == null ? 0 : this.Code.GetHashCode();
+        }
     }
 }
