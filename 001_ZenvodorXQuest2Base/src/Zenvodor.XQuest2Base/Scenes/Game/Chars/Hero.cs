@@ -307,7 +307,7 @@ namespace Zenvodor.XQuest2Base.Scenes.Game.Chars
             {
                 foreach(GameCardEquipment equip in Equipments)
                 {
-                    if(equip.Effect.IsForbidShield)
+                    if(equip.Effect != null && equip.Effect.IsForbidShield)
                         return true;
                 }
             }

@@ -318,7 +318,7 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Chars
             {
                 foreach (GameCardEquipment equip in Equipments)
                 {
-                    if (equip.Effect.IsForbidShield)
+                    if (equip.Effect != null && equip.Effect.IsForbidShield)
                         return true;
                 }
             }
