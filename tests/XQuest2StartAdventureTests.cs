@@ -135,6 +135,13 @@ namespace Zenvodor.Tests
 				XQuest2Start.TapCell(0);
 				XQuest2Start.Go<Zenvodor.XQuest2Base.Scenes.TeamSelection.TeamSelectionScene>("btnConfirm_OnButtonTap");
 				XQuest2Start.Tap("HeroIconPanel_OnButtonTap", b => b.Parent is Zenvodor.XQuest2Base.Scenes.Panels.HeroIconPanel p && p.HeroIndex == 2);
+				// a declined confirmation leaves the screen free to go back
+				XQuest2Start.Tap("btnContinue_OnButtonTap");
+				XQuest2Start.Tap("btnCancel_OnButtonTap");
+				XQuest2Start.Go<CityScene>("OnBackButtonTap");
+				XQuest2Start.TapCell(0);
+				XQuest2Start.Go<Zenvodor.XQuest2Base.Scenes.TeamSelection.TeamSelectionScene>("btnConfirm_OnButtonTap");
+				XQuest2Start.Tap("HeroIconPanel_OnButtonTap", b => b.Parent is Zenvodor.XQuest2Base.Scenes.Panels.HeroIconPanel p && p.HeroIndex == 2);
 				XQuest2Start.Tap("btnContinue_OnButtonTap");
 				XQuest2Start.Go<QuestHubScene>("btnConfirm_OnButtonTap");
 				Assert.Single(XQContext.Slot.CurrentQuestStatus.Heroes);

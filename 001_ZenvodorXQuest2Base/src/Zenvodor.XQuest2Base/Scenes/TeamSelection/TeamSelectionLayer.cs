@@ -187,6 +187,7 @@ namespace Zenvodor.XQuest2Base.Scenes.TeamSelection
 
 		private void confirmDlg_DialogClosed (bool result)
 		{
+			this.confirmDlg = null;
 			try
 			{
 				if (result)
