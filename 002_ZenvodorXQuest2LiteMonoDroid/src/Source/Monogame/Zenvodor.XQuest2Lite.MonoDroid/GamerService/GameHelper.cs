@@ -354,6 +354,7 @@ namespace Zenvodor.XQuest2Lite.MonoDroid.GamerService
                 else
                 {
                     //NOT resolved... sign-in failed or whatever..
+                    this.resolving = false;
                     if (this.OnSignInFailed != null)
                     {
                         this.OnSignInFailed(this, EventArgs.Empty);
