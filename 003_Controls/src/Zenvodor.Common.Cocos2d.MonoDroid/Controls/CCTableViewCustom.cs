@@ -20,7 +20,7 @@ namespace Zenvodor.Common.Cocos2d.Controls
                 return false;
 
             base.TouchBegan(pTouch);
-            return BoundingBox.ContainsPoint(ConvertTouchToNodeSpace(pTouch));
+            return BoundingBox.ContainsPoint(Parent.ConvertTouchToNodeSpace(pTouch));
         }
     }
 }
