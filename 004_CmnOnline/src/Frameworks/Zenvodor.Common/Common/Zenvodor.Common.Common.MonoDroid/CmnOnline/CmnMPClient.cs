@@ -104,7 +104,8 @@ namespace Zenvodor.Common.Common.Online
             {
                 RequestCouponResult result = RequestCouponParser.ParseResult(e);
 
-                this.RequestCouponCompleted(result);
+                if (this.RequestCouponCompleted != null)
+                    this.RequestCouponCompleted(result);
             }
             finally
             {
@@ -138,7 +139,8 @@ namespace Zenvodor.Common.Common.Online
             {
                 RedeemCouponResult result = RedeemCouponParser.ParseResult(e);
 
-                this.RedeemCouponCompleted(result);
+                if (this.RedeemCouponCompleted != null)
+                    this.RedeemCouponCompleted(result);
             }
             finally {
                 try
@@ -175,7 +177,8 @@ namespace Zenvodor.Common.Common.Online
             {
                 RestoreCouponResult result = RestoreCouponParser.ParseResult(e);
 
-                this.RestoreCouponCompleted(result);
+                if (this.RestoreCouponCompleted != null)
+                    this.RestoreCouponCompleted(result);
             }
             finally
             {
