@@ -47,7 +47,9 @@ namespace Zenvodor.XQuestRogueBase.Scenes.HeroSelection
 
 				if (this.Heroes.Count > 0) {
 					var cell = this.listPanel.CellAtIndex (0);
-					this.TableCellTouched (this.listPanel, cell);
+					if (cell != null) {
+						this.TableCellTouched (this.listPanel, cell);
+					}
 				}
 			}
 		}

@@ -76,7 +76,8 @@ namespace Zenvodor.XQuest2Base.Scenes.Panels
 				if (Heroes.Count > 0)
 				{
 					CCTableViewCell firstCell = listPanel.CellAtIndex(0);
-					TableCellTouched(listPanel, firstCell);
+					if (firstCell != null)
+						TableCellTouched(listPanel, firstCell);
 				}
 			}
 		}
