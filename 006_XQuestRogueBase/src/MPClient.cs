@@ -202,7 +202,8 @@ namespace Zenvodor.XQuestRogueBase.Online
             try
             {
                 UpdatePlayerResult result = UpdatePlayerParser.ParseResult(e);
-                _handlerUpdatePlayerCompleted(result);
+                if (_handlerUpdatePlayerCompleted != null)
+                    _handlerUpdatePlayerCompleted(result);
             }
             finally {
                 try {
@@ -233,7 +234,8 @@ namespace Zenvodor.XQuestRogueBase.Online
         {
             try {
                 ListLevelsResult result = ListLevelsParser.ParseResult(e);
-                _handlerListLevelsCompleted(result);
+                if (_handlerListLevelsCompleted != null)
+                    _handlerListLevelsCompleted(result);
             }
             finally {
                 try {
@@ -266,7 +268,8 @@ namespace Zenvodor.XQuestRogueBase.Online
             try
             {
                 GetLevelResult result = GetLevelParser.ParseResult(e);
-                _handlerGetLevelCompleted(result);
+                if (_handlerGetLevelCompleted != null)
+                    _handlerGetLevelCompleted(result);
             }
             finally {
                 try {
@@ -301,7 +304,8 @@ namespace Zenvodor.XQuestRogueBase.Online
             try
             {
                 RateLevelResult result = RateLevelParser.ParseResult(e);
-                _handlerRateLevelCompleted(result);
+                if (_handlerRateLevelCompleted != null)
+                    _handlerRateLevelCompleted(result);
             }
             finally {
                 try {

@@ -146,7 +146,8 @@ namespace Zenvodor.XQuest2Base.Online
 		{
 			try {
 				UpdatePlayerResult result = UpdatePlayerParser.ParseResult (e);
-				UpdatePlayerCompleted (result);
+				if (UpdatePlayerCompleted != null)
+					UpdatePlayerCompleted (result);
 			} finally {
 				try {
 					webClient.DownloadStringCompleted -= updatePlayer_DownloadStringCompleted;
@@ -172,7 +173,8 @@ namespace Zenvodor.XQuest2Base.Online
 		{
 			try {
 				ListLevelsResult result = ListLevelsParser.ParseResult (e);
-				ListLevelsCompleted (result);
+				if (ListLevelsCompleted != null)
+					ListLevelsCompleted (result);
 			} finally {
 				try {
 					webClient.DownloadStringCompleted -= getListLevels_DownloadStringCompleted;
@@ -201,7 +203,8 @@ namespace Zenvodor.XQuest2Base.Online
 		{
 			try {
 				GetLevelResult result = GetLevelParser.ParseResult (e);
-				GetLevelCompleted (result);
+				if (GetLevelCompleted != null)
+					GetLevelCompleted (result);
 			} finally {
 				try {
 					webClient.DownloadStringCompleted -= getGetLevel_DownloadStringCompleted;
@@ -232,7 +235,8 @@ namespace Zenvodor.XQuest2Base.Online
 		{
 			try {
 				RateLevelResult result = RateLevelParser.ParseResult (e);
-				RateLevelCompleted (result);
+				if (RateLevelCompleted != null)
+					RateLevelCompleted (result);
 			} finally {
 				try {
 					webClient.DownloadStringCompleted -= rateLevel_DownloadStringCompleted;
