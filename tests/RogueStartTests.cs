@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Cocos2D;
 using Xunit;
 using Zenvodor.XQuestRogueBase.Common;
 using Zenvodor.XQuestRogueBase.Engine;
+using Zenvodor.XQuestRogueBase.Engine.Achievements;
 using Zenvodor.XQuestRogueBase.Res.Strings;
 using Zenvodor.XQuestRogueBase.Scenes.Achievements;
 using Zenvodor.XQuestRogueBase.Scenes.CloudSaves;
@@ -166,9 +169,13 @@ namespace Zenvodor.Tests
 		public void AchievementsListGooglePlayAndShare()
 		{
 			Launch();
+			foreach (string code in new[] { "aqarcherolvl5", "aqarcherolvl10", "aqakilledgoblow" })
+				AchievementContext.UnlockedAchievements.Add(new Achievement(code));
 			TapButton(XRes.mainMenuAchievements);
 			Assert.NotNull(GameDriver.WaitForScene<AchievementsScene>());
-			Assert.NotNull(GameDriver.Find<AchievementsListPanel>());
+			// the unlocked achievements come first, in the list's own order, then the locked ones
+			var items = (List<AchievementListItem>)typeof(AchievementsListPanel).GetField("items", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameDriver.Find<AchievementsListPanel>());
+			Assert.Equal(new[] { "aqarcherolvl5", "aqarcherolvl10", "aqakilledgoblow", "aqarcherolvl20" }, items.Take(4).Select(i => i.Code));
 			Assert.NotNull(GameDriver.Find<AchievementsTrophiesPanel>());
 			var gplay = GameDriver.Nodes(CCDirector.SharedDirector.RunningScene).OfType<CDControlButton>().First(b => (b.TitleLabel as CCLabelBMFont)?.Text == " ");
 			Assert.Contains("StartActivity", ConsoleOf(() => GameDriver.Tap(gplay)));

@@ -55,7 +55,7 @@ namespace Zenvodor.XQuestRogueBase.Engine.Achievements
 			achievements.Add(GetAchievementListItem("aqadungeonside"));
 
 			int ind = 0;
-			for (int i = 1; i < achievements.Count; i++)
+			for (int i = 0; i < achievements.Count; i++)
 			{
 				if (achievements[i].IsAchieved)
 				{
@@ -63,7 +63,6 @@ namespace Zenvodor.XQuestRogueBase.Engine.Achievements
 					achievements.RemoveAt(i);
 
 					achievements.Insert(ind, aitem);
-					i--;
 					ind++;
 
 					if (ind >= achievements.Count)
