@@ -117,6 +117,20 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Common
 				topbarPanel.AddChild (btnBackTitlebar, ordinal--);
 				currX += wideButton+(winSize.Width*header_btnsgap_x_pct); //adding buttons space
 			}
+
+			if (toolbarButtons != null)
+			{
+				for (int i = 0; i < toolbarButtons.Length; i++)
+				{
+					var btn = UIHelper.CreateFixedSizeButton("controls/button-std",
+						wideButton, hih_button, currX, currY, toolbarButtons[i].Text, 0, false, titleLabelsScale);
+					btn.Tag = i;
+					btn.OnButtonTap += btn_OnButtonTap;
+
+					topbarPanel.AddChild (btn, ordinal--);
+					currX += wideButton+(winSize.Width*header_btnsgap_x_pct); //adding buttons space
+				}
+			}
 		}
 
 		protected void SetToolbarButtonSelected(int idx)
