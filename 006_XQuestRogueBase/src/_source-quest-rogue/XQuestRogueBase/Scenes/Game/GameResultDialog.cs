@@ -106,7 +106,7 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Panels
             h = ContentRect.Size.Height * 0.06f;
 
             y = ContentRect.MaxY * 0.7f;
-            w = ContentRect.Size.Width * FADE_APPEAR_TIME_SEC;
+            w = ContentRect.Size.Width * 0.4f;
 
             CCLabelBMFontFit lblEnemiesKilled = new CCLabelBMFontFit(XRes.gameResultKills + ": " + GetEnemiesKilled(), "fonts/std-main-font-export.fnt", w, h);
             lblEnemiesKilled.AnchorPoint = new CCPoint(0, 1f);
