@@ -161,7 +161,7 @@ namespace Zenvodor.XQuestRogueLite.MonoDroid.GamerService
 		public void SignOut()
 		{
 			this.SignedOut = true;
-			if(this.client.IsConnected)
+			if(this.client != null && this.client.IsConnected)
 			{
 				GamesClass.SignOut(this.client);
 				Stop();
@@ -439,6 +439,7 @@ namespace Zenvodor.XQuestRogueLite.MonoDroid.GamerService
         {
             if (requestCode == RC_RESOLVE)
             {
+                this.resolving = false;
                 if (resultCode == Result.Ok)
                 {
                     this.Start();
@@ -551,7 +552,7 @@ namespace Zenvodor.XQuestRogueLite.MonoDroid.GamerService
 			{
 				ILeaderboardsLoadScoresResult res = result.JavaCast<ILeaderboardsLoadScoresResult>();
 
-				if(res != null)
+				if(res != null && res.Leaderboard != null)
 				{
 					string id = res.Leaderboard.LeaderboardId;
 					if (!this.helper.scores.ContainsKey(id))
