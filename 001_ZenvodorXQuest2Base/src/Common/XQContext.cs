@@ -447,8 +447,8 @@ namespace Zenvodor.XQuest2Base.Common
                 totalXP += levelQuestXP;
 
                 // 3) Share of the XP earned by the whole party from killing enemies
-                int XPBF = (int)(totalXPFromEnemies * charXpPerEnemyKill / heroes.Count);         
-                totalXP += XPBF;
+                int xpShareFromEnemies = (int)(totalXPFromEnemies * charXpPerEnemyKill / heroes.Count);         
+                totalXP += xpShareFromEnemies;
 
                 // 4) Collect XP per Enemies Killed
                 if (h.Status != Hero.CharStatuses.Dead)

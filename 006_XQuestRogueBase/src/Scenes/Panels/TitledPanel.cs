@@ -27,12 +27,12 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Panels
             string bgframe = UIHelper.CI("controls/dlg-container");
             if (this.ContentSize.Height > this.ContentSize.Width)
                 bgframe = UIHelper.CI("controls/dlg-container-vertical");
-            var bghenf = new CCSprite(bgframe);
-            bghenf.ScaleX = this.ContentSize.Width / bghenf.ContentSize.Width;
-            bghenf.ScaleY = this.ContentSize.Height / bghenf.ContentSize.Height;
-            bghenf.AnchorPoint = new CCPoint(0f, 0f);
-            bghenf.Position = new CCPoint(0f, 0f);
-            this.AddChild(bghenf);
+            var bgSprite = new CCSprite(bgframe);
+            bgSprite.ScaleX = this.ContentSize.Width / bgSprite.ContentSize.Width;
+            bgSprite.ScaleY = this.ContentSize.Height / bgSprite.ContentSize.Height;
+            bgSprite.AnchorPoint = new CCPoint(0f, 0f);
+            bgSprite.Position = new CCPoint(0f, 0f);
+            this.AddChild(bgSprite);
 
             float lblH = this.ContentSize.Height * 0.045f;
             float lblW = this.ContentSize.Width * 0.8f;

@@ -285,14 +285,14 @@ namespace Zenvodor.XQuest2Base.Scenes.Game.Panels
             cad.Position = new CCPoint(defX, defY - (atkCharSize * 0.1f));
             DialogPanel.AddChild(cad);
 
-            var basecd = new CCLabelBMFontFit(this.CharDefense.GetCurrentDefenseFixed().ToString(),
+            var defFixValue = new CCLabelBMFontFit(this.CharDefense.GetCurrentDefenseFixed().ToString(),
                                                             "fonts/std-main-font-export.fnt",
                                                             cadSize * 0.5f,
                                                             cadSize * 0.5f);
-            basecd.AnchorPoint = new CCPoint(0.5f, 0.5f);
-            basecd.Position = new CCPoint(defX + cadSize / 2, defY - (atkCharSize * 0.1f) - (cadSize / 2));
-            basecd.Color = new CCColor3B(250, 200, 60);
-            DialogPanel.AddChild(basecd);
+            defFixValue.AnchorPoint = new CCPoint(0.5f, 0.5f);
+            defFixValue.Position = new CCPoint(defX + cadSize / 2, defY - (atkCharSize * 0.1f) - (cadSize / 2));
+            defFixValue.Color = new CCColor3B(250, 200, 60);
+            DialogPanel.AddChild(defFixValue);
 
             // panel
             defX = dialogSize.Width - xmargin - (panelWidth / 2);

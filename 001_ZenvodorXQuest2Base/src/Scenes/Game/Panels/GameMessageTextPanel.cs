@@ -17,29 +17,29 @@ namespace Zenvodor.XQuest2Base.Scenes.Game.Panels
 		}
 		
 		private void CreateContents() {
-			var iwSize = CCDirector.SharedDirector.WinSize;
+			var winSize = CCDirector.SharedDirector.WinSize;
 			
-			float nodematiw = iwSize.Width;
-			float nodematih = iwSize.Height * 0.06f;
-			ContentSize = new CCSize(nodematiw, nodematih);
+			float contentWidth = winSize.Width;
+			float contentHeight = winSize.Height * 0.06f;
+			ContentSize = new CCSize(contentWidth, contentHeight);
 			AnchorPoint = new CCPoint(0.5f, 1f);
-			Position = new CCPoint(iwSize.Width / 2, iwSize.Height);
+			Position = new CCPoint(winSize.Width / 2, winSize.Height);
 			
-			var textlblw = ContentSize.Width;
-			var textlblh = ContentSize.Height * 0.90f;
-			var line1lbl = new CCLabelBMFontFit(this.message, "fonts/std-main-font-export.fnt", textlblw, textlblh);
-			line1lbl.AnchorPoint = new CCPoint(0.5f, 0.5f);
-			line1lbl.Position = new CCPoint(ContentSize.Width / 2, ContentSize.Height / 2);						
-			line1lbl.Color = new CCColor3B(247, 184, 14);
-			AddChild(line1lbl);
+			var textWidth = ContentSize.Width;
+			var textHeight = ContentSize.Height * 0.90f;
+			var messageLbl = new CCLabelBMFontFit(this.message, "fonts/std-main-font-export.fnt", textWidth, textHeight);
+			messageLbl.AnchorPoint = new CCPoint(0.5f, 0.5f);
+			messageLbl.Position = new CCPoint(ContentSize.Width / 2, ContentSize.Height / 2);						
+			messageLbl.Color = new CCColor3B(247, 184, 14);
+			AddChild(messageLbl);
 			
 			CreateOpeningEffect();
 		}
 		
 		private void CreateOpeningEffect() {
-			var iwSize = CCDirector.SharedDirector.WinSize;
-			var posStart = new CCPoint(iwSize.Width / 2, iwSize.Height + ContentSize.Height);
-			var posFinish = new CCPoint(iwSize.Width / 2, iwSize.Height);
+			var winSize = CCDirector.SharedDirector.WinSize;
+			var posStart = new CCPoint(winSize.Width / 2, winSize.Height + ContentSize.Height);
+			var posFinish = new CCPoint(winSize.Width / 2, winSize.Height);
 			Position = posStart;			
 			var moveAction1 = new CCMoveTo(0.5f, posFinish);
 			var delayAction = new CCDelayTime(SHOW_TIME_SEC);
