@@ -164,7 +164,7 @@ namespace Zenvodor.XQuest2Base.Scenes.Panels
 
                 UIHelper.NormalizeScales(new CCNode[] { this.btnGetCoupon.TitleLabel, this.btnGetGame.TitleLabel });
             } else {
-                w = size.Width * FADE_APPEAR_TIME_SEC;
+                w = size.Width * 0.4f;
                 x = size.Width * 0.5f;
                 this.btnGetGame = UIHelper.CreateFixedSizeButton(
                     "controls/button-std", w, h, x, y, XRes.aqaDownload);

@@ -102,7 +102,7 @@ namespace Zenvodor.XQuestRogueBase.Scenes.EndGame
             {
                 CCSize winSize = CCDirector.SharedDirector.WinSize;
 
-                float w = winSize.Width * TIME_INITIAL_DELAY_TITLE;
+                float w = winSize.Width * 0.6f;
                 float h = winSize.Height;
                 float x = 0;
                 float y = winSize.Width * 0.03f;
@@ -239,7 +239,7 @@ namespace Zenvodor.XQuestRogueBase.Scenes.EndGame
 
                 CreateTitle(@"controls/game-title2", w, h, x, y, 2);
 
-                w = winSize.Width * TIME_FADE_IN;
+                w = winSize.Width * 0.7f;
                 h = winSize.Height * 0.2f;
                 y = winSize.Height * 0.04f + h;
 

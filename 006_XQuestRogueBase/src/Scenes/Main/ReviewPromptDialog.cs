@@ -41,7 +41,7 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Main
 		protected override void CreateContent () {
 			#region Buttons
 			//OK button
-			float wButton=DialogPanel.ContentSize.Width*FADE_APPEAR_TIME_SEC;
+			float wButton=DialogPanel.ContentSize.Width*0.4f;
 			float hButton=DialogPanel.ContentSize.Height*0.2f;
 			float wBtnNo=wButton*0.7f;
 			float hBtnNo=hButton*0.7f;

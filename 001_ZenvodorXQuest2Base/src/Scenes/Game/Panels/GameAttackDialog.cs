@@ -265,7 +265,7 @@ namespace Zenvodor.XQuest2Base.Scenes.Game.Panels
 
 
             // Def character
-            var defX = dialogSize.Width - xmargin - (panelWidth / 2) - atkCharSize * FADE_APPEAR_TIME_SEC;
+            var defX = dialogSize.Width - xmargin - (panelWidth / 2) - atkCharSize * 0.4f;
             var defY = dialogSize.Height - ymargin;
 
             // Defense.....

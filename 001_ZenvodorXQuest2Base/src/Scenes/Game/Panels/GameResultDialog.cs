@@ -113,7 +113,7 @@ namespace Zenvodor.XQuest2Base.Scenes.Game.Panels
 				}
 				if (this.isNewGame)
 				{
-					width = contentSize.Width * FADE_APPEAR_TIME_SEC;
+					width = contentSize.Width * 0.4f;
 					height = contentSize.Height * 0.19f;
 					y = contentSize.Height * 0.22f;
 					x = contentSize.Width * 0.5f;
@@ -122,7 +122,7 @@ namespace Zenvodor.XQuest2Base.Scenes.Game.Panels
 					base.DialogPanel.AddChild(this.btnClose);
 					return;
 				}
-				width = contentSize.Width * FADE_APPEAR_TIME_SEC;
+				width = contentSize.Width * 0.4f;
 				height = contentSize.Height * 0.19f;
 				y = contentSize.Height * 0.22f;
 				x = contentSize.Width * 0.49f - width / 2f;

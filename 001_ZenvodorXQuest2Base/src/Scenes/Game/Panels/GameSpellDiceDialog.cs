@@ -82,7 +82,7 @@ namespace Zenvodor.XQuest2Base.Scenes.Game.Panels
 			this.dicePanel = new GameDicePanel(width, height, x, y, true, XQConsts.DiceTypes.Spell, this.spellHandler.SpellDices, this.diceResults, false, false);
 			this.dicePanel.AnchorPoint = new CCPoint(0.5f, 0.5f);
 			base.DialogPanel.AddChild(this.dicePanel);
-			width = contentSize.Width * FADE_APPEAR_TIME_SEC;
+			width = contentSize.Width * 0.4f;
 			height = contentSize.Height * 0.16f;
 			y = contentSize.Height * 0.18f;
 			x = contentSize.Width / 2f;

@@ -94,8 +94,7 @@ namespace Zenvodor.XQuest2Base.Scenes.Game.Panels
             AddChild(new Background(UIHelper.CI("backgrounds/bg-opacity")));
 
             // Game Start title
-            const float LABEL_PADDING = 0.7f;
-            float labelWidth = winSize.Width * LABEL_PADDING;
+            float labelWidth = winSize.Width * 0.7f;
             float labelHeight = winSize.Height * 0.28f;
             CCLabelBMFontFit xGameLabel = new CCLabelBMFontFit(
                 XRes.gameStartEnter + "\n\n" + XRes.gameStartTap,

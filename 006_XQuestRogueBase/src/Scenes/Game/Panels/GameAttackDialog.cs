@@ -244,7 +244,7 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Panels
             #endregion
             #region Right panel
             // Char
-            middlePanelX = (contentSize.Width - panelX - panelSeparatorX / 2 - middlePanelCharSize * FADE_APPEAR_TIME_SEC);
+            middlePanelX = (contentSize.Width - panelX - panelSeparatorX / 2 - middlePanelCharSize * 0.4f);
             middlePanelY = contentSize.Height - panelBottomY;
             var defLef = new CharIconPanel(this.CharDefense, 0, false, true, false, false, false,
                 new CCSize(middlePanelCharSize, middlePanelCharSize), false);

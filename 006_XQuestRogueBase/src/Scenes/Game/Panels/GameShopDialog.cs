@@ -189,7 +189,7 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Panels
             isBuying = true;
             UpdateTopButtons();
 
-            float playerNameWidth = panelWidth * FADE_APPEAR_TIME_SEC;
+            float playerNameWidth = panelWidth * 0.4f;
             float playerNameHeight = topButtonHeight * 0.6f;
             x = ContentRect.MaxX;
 

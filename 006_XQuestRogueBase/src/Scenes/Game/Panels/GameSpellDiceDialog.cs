@@ -77,7 +77,7 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Game.Panels
             dicePanel.AnchorPoint = new CCPoint(0.5f, 0.5f);
             DialogPanel.AddChild(dicePanel);
 
-            width = csize.Width * FADE_APPEAR_TIME_SEC;
+            width = csize.Width * 0.4f;
             height = csize.Height * 0.16f;
             ypos = csize.Height * 0.15f;
             xpos = csize.Width / 2;
