@@ -134,8 +134,7 @@ namespace Zenvodor.XQuest2Base.Engine
 					{
 						while (enumerator.MoveNext()) {
 							GameCardEquipment slotEquip = enumerator.Current;
-							bool flag2 = slotEquip.EquipmentType == item.EquipmentType;
-							if (flag2) {
+							if (slotEquip.EquipmentType == item.EquipmentType) {
 								equalsOther = false;
 								return equalsOther;
 							}
@@ -166,12 +165,10 @@ namespace Zenvodor.XQuest2Base.Engine
 		public static List<GameCardEquipment> GetSellableEquipments()
 		{
 			List<GameCardEquipment> result = new List<GameCardEquipment>();
-			bool flag = XQContext.Slot.Equipments != null && XQContext.Slot.Equipments.Count > 0;
-			if (flag) {
+			if (XQContext.Slot.Equipments != null && XQContext.Slot.Equipments.Count > 0) {
 				result.AddRange(XQContext.Slot.Equipments);
 				for (int i = result.Count - 1; i >= 0; i--) {
-					bool flag2 = !CardsHelper.IsEquipmentSellable(result[i]);
-					if (flag2) {
+					if (!CardsHelper.IsEquipmentSellable(result[i])) {
 						result.RemoveAt(i);
 					}
 				}
@@ -183,8 +180,7 @@ namespace Zenvodor.XQuest2Base.Engine
 		{
 			List<GameCardEquipment> result = CardsHelper.GetAllEquipmentCards(equipCategory);
 			for (int i = result.Count - 1; i >= 0; i--) {
-				bool flag = !CardsHelper.IsEquipmentPurchasable(result[i]);
-				if (flag) {
+				if (!CardsHelper.IsEquipmentPurchasable(result[i])) {
 					result.RemoveAt(i);
 				}
 			}
@@ -194,8 +190,7 @@ namespace Zenvodor.XQuest2Base.Engine
 		public static List<GameCardEquipment> GetEquippableEquipments(Hero targetHero, XQConsts.EquipCategories equipCategory, bool checkQuestHeroes)
 		{
 			List<GameCardEquipment> result = XQContext.Slot.Equipments;
-			bool flag = result == null;
-			if (flag) {
+			if (result == null) {
 				result = new List<GameCardEquipment>();
 			}
 			result = (from x in result
@@ -208,29 +203,24 @@ namespace Zenvodor.XQuest2Base.Engine
 						Hero hero = enumerator.Current;
 						List<GameCardEquipment> exstingEquipments = hero.Equipments;
 						
-						bool flag2 = checkQuestHeroes && XQContext.Slot.CurrentQuestStatus != null && XQContext.Slot.CurrentQuestStatus.Heroes != null;
-						if (flag2) {
+						if (checkQuestHeroes && XQContext.Slot.CurrentQuestStatus != null && XQContext.Slot.CurrentQuestStatus.Heroes != null) {
 							IEnumerable<Hero> questHeroes = XQContext.Slot.CurrentQuestStatus.Heroes;
 							Hero questHero = questHeroes.Where((Hero x) => x.CharId == hero.CharId).FirstOrDefault<Hero>();
-							bool flag3 = questHero != null;
-							if (flag3) {
+							if (questHero != null) {
 								exstingEquipments = questHero.Equipments;
 							}
 						}
 						
-						bool flag4 = exstingEquipments != null;
-						if (flag4) {
+						if (exstingEquipments != null) {
 							bool found = false;
 							foreach (GameCardEquipment existingEquip in exstingEquipments) {
-								bool flag5 = result[i].AssignedCardId == existingEquip.AssignedCardId;
-								if (flag5) {
+								if (result[i].AssignedCardId == existingEquip.AssignedCardId) {
 									found = true;
 									result.RemoveAt(i);
 									break;
 								}
 							}
-							bool flag6 = found;
-							if (flag6) {
+							if (found) {
 								break;
 							}
 						}
@@ -243,8 +233,7 @@ namespace Zenvodor.XQuest2Base.Engine
 		public static List<GameCardEquipment> GetAllEquipmentCards(XQConsts.EquipCategories equipCategory)
 		{
 			List<GameCardEquipment> result = new List<GameCardEquipment>();
-			bool flag = equipCategory == XQConsts.EquipCategories.Weapon;
-			if (flag) {
+			if (equipCategory == XQConsts.EquipCategories.Weapon) {
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Axe1));
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Axe2));
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Axe3));
@@ -280,8 +269,7 @@ namespace Zenvodor.XQuest2Base.Engine
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Wand8));
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Wand9));
 			}
-			bool flag2 = equipCategory == XQConsts.EquipCategories.Armor;
-			if (flag2) {
+			if (equipCategory == XQConsts.EquipCategories.Armor) {
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Armor1));
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Armor2));
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Armor3));
@@ -297,8 +285,7 @@ namespace Zenvodor.XQuest2Base.Engine
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Armor13));
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Armor14));
 			}
-			bool flag3 = equipCategory == XQConsts.EquipCategories.Gloves;
-			if (flag3) {
+			if (equipCategory == XQConsts.EquipCategories.Gloves) {
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Gloves1));
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Gloves2));
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Gloves3));
@@ -309,8 +296,7 @@ namespace Zenvodor.XQuest2Base.Engine
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Gloves8));
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Gloves9));
 			}
-			bool flag4 = equipCategory == XQConsts.EquipCategories.Shield;
-			if (flag4) {
+			if (equipCategory == XQConsts.EquipCategories.Shield) {
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Shield1));
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Shield2));
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Shield3));
@@ -318,8 +304,7 @@ namespace Zenvodor.XQuest2Base.Engine
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Shield5));
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Shield6));
 			}
-			bool flag5 = equipCategory == XQConsts.EquipCategories.Helmet;
-			if (flag5) {
+			if (equipCategory == XQConsts.EquipCategories.Helmet) {
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Helmet1));
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Helmet2));
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Helmet3));
@@ -330,8 +315,7 @@ namespace Zenvodor.XQuest2Base.Engine
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Helmet8));
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Helmet9));
 			}
-			bool flag6 = equipCategory == XQConsts.EquipCategories.Boots;
-			if (flag6) {
+			if (equipCategory == XQConsts.EquipCategories.Boots) {
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Boots1));
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Boots2));
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Boots3));
@@ -342,8 +326,7 @@ namespace Zenvodor.XQuest2Base.Engine
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Boots8));
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Boots9));
 			}
-			bool flag7 = equipCategory == XQConsts.EquipCategories.Belt;
-			if (flag7) {
+			if (equipCategory == XQConsts.EquipCategories.Belt) {
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Belt1));
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Belt2));
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Belt3));
@@ -352,8 +335,7 @@ namespace Zenvodor.XQuest2Base.Engine
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Belt6));
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Belt7));
 			}
-			bool flag8 = equipCategory == XQConsts.EquipCategories.Accessories;
-			if (flag8) {
+			if (equipCategory == XQConsts.EquipCategories.Accessories) {
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Accessories1));
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Accessories2));
 				result.Add(new GameCardEquipment(XQConsts.EquipCardTypes.Accessories3));
@@ -370,19 +352,16 @@ namespace Zenvodor.XQuest2Base.Engine
 
 		public static XQConsts.ItemCardTypes GetSpecialCardType(int specialCardId)
 		{
-			bool flag = specialCardId == 700;
-			if (flag) {
+			if (specialCardId == 700) {
 				try {
 					List<int> runesIndexes = new List<int>();
 					for (int i = 1; i <= 15; i++) {
 						GameCardItem item = XQContext.Slot.CurrentQuestStatus.PlayingDungeonStatus.Runes.GetRuneByIndex(i);
-						bool flag2 = item == null;
-						if (flag2) {
+						if (item == null) {
 							runesIndexes.Add(i);
 						}
 					}
-					bool flag3 = runesIndexes.Count > 0;
-					if (flag3) {
+					if (runesIndexes.Count > 0) {
 						int runeIndex = runesIndexes[XQGameContext.Rnd.Next(0, runesIndexes.Count)];
 						return (XQConsts.ItemCardTypes)Enum.Parse(typeof(XQConsts.ItemCardTypes), "Rune" + runeIndex, true);
 					}
@@ -393,16 +372,13 @@ namespace Zenvodor.XQuest2Base.Engine
 			}
 			else
 			{
-				bool flag4 = specialCardId == 701;
-				if (flag4) {
+				if (specialCardId == 701) {
 					return XQConsts.ItemCardTypes.SpecialEnvelope;
 				}
-				bool flag5 = specialCardId == 702;
-				if (flag5) {
+				if (specialCardId == 702) {
 					return XQConsts.ItemCardTypes.SpecialJournal;
 				}
-				bool flag6 = specialCardId == 703;
-				if (flag6) {
+				if (specialCardId == 703) {
 					return XQConsts.ItemCardTypes.SpecialKey;
 				}
 			}
@@ -419,8 +395,7 @@ namespace Zenvodor.XQuest2Base.Engine
 				{
 					while (enumerator.MoveNext()) {
 						GameCardSpell slotSpell = enumerator.Current;
-						bool flag2 = slotSpell.SpellType == spell.SpellType;
-						if (flag2) {
+						if (slotSpell.SpellType == spell.SpellType) {
 							equalsOther = false;
 							return equalsOther;
 						}
@@ -446,12 +421,10 @@ namespace Zenvodor.XQuest2Base.Engine
 		public static List<GameCardSpell> GetSellableSpells()
 		{
 			List<GameCardSpell> result = new List<GameCardSpell>();
-			bool flag = XQContext.Slot.Spells != null && XQContext.Slot.Spells.Count > 0;
-			if (flag) {
+			if (XQContext.Slot.Spells != null && XQContext.Slot.Spells.Count > 0) {
 				result.AddRange(XQContext.Slot.Spells);
 				for (int i = result.Count - 1; i >= 0; i--) {
-					bool flag2 = !CardsHelper.IsSpellSellable(result[i]);
-					if (flag2) {
+					if (!CardsHelper.IsSpellSellable(result[i])) {
 						result.RemoveAt(i);
 					}
 				}
@@ -464,29 +437,24 @@ namespace Zenvodor.XQuest2Base.Engine
 			List<GameCardSpell> result = CardsHelper.GetAllSpellsCards();
 			int i;
 			for (i = result.Count - 1; i >= 0; i--) {
-				bool flag = !CardsHelper.IsSpellPurchasable(result[i]);
-				if (flag) {
+				if (!CardsHelper.IsSpellPurchasable(result[i])) {
 					result.RemoveAt(i);
 				}
 			}
 			List<GameCardSpell> cardSpell = XQContext.Slot.Spells;
 			for (int i2 = result.Count - 1; i2 >= 0; i2--) {
-				bool flag2 = result[i2].SpellLevel > 1;
-				if (flag2) {
+				if (result[i2].SpellLevel > 1) {
 					bool found = false;
 					string spellTypeGroup = result[i2].GetSpellTypeGroup();
-					bool flag3 = cardSpell != null && cardSpell.Count > 0;
-					if (flag3) {
+					if (cardSpell != null && cardSpell.Count > 0) {
 						foreach (GameCardSpell spell in cardSpell) {
-							bool flag4 = spell.GetSpellTypeGroup() == spellTypeGroup && spell.SpellLevel == result[i2].SpellLevel - 1;
-							if (flag4) {
+							if (spell.GetSpellTypeGroup() == spellTypeGroup && spell.SpellLevel == result[i2].SpellLevel - 1) {
 								found = true;
 								break;
 							}
 						}
 					}
-					bool flag5 = !found;
-					if (flag5) {
+					if (!found) {
 						result.RemoveAt(i2);
 					}
 				}
@@ -497,16 +465,14 @@ namespace Zenvodor.XQuest2Base.Engine
 		public static List<GameCardSpell> GetEquippableSpells(Hero targetHero, bool checkQuestHeroes)
 		{
 			List<GameCardSpell> result = XQContext.Slot.Spells;
-			bool flag = result == null;
-			if (flag) {
+			if (result == null) {
 				result = new List<GameCardSpell>();
 			}
 			result = (from x in result
 			where x.IsHeroAllowed(targetHero.HeroType)
 			select x).ToList<GameCardSpell>();
 			for (int i = result.Count - 1; i >= 0; i--) {
-				bool flag2 = result[i].IsHeroAbility;
-				if (flag2) {
+				if (result[i].IsHeroAbility) {
 					result.RemoveAt(i);
 				}
 				else
@@ -516,17 +482,14 @@ namespace Zenvodor.XQuest2Base.Engine
 						while (enumerator.MoveNext()) {
 							Hero hero = enumerator.Current;
 							List<GameCardSpell> existingSpells = hero.Spells;
-							bool flag3 = checkQuestHeroes && XQContext.Slot.CurrentQuestStatus != null && XQContext.Slot.CurrentQuestStatus.Heroes != null;
-							if (flag3) {
+							if (checkQuestHeroes && XQContext.Slot.CurrentQuestStatus != null && XQContext.Slot.CurrentQuestStatus.Heroes != null) {
 								IEnumerable<Hero> questHeroes = XQContext.Slot.CurrentQuestStatus.Heroes;
 								Hero questHero = questHeroes.Where((Hero x) => x.CharId == hero.CharId).FirstOrDefault<Hero>();
-								bool flag4 = questHero != null;
-								if (flag4) {
+								if (questHero != null) {
 									existingSpells = questHero.Spells;
 								}
 							}
-							bool flag5 = existingSpells.Contains(result[i]);
-							if (flag5) {
+							if (existingSpells.Contains(result[i])) {
 								result.RemoveAt(i);
 								break;
 							}
@@ -579,80 +542,67 @@ namespace Zenvodor.XQuest2Base.Engine
 		{
 			try {
 				StringBuilder desc = new StringBuilder();
-				bool flag = specialEffect.IncreaseResult > 0;
-				if (flag) {
+				if (specialEffect.IncreaseResult > 0) {
 					desc.Append(CardsHelper.FormatString(XCardsRes.equipSpecialIncreaseResult, new object[]
 					{
 						specialEffect.IncreaseResult
 					})).Append("\n");
 				}
-				bool flag2 = specialEffect.IncreaseLifeEqualToDamagePct > 0f;
-				if (flag2) {
+				if (specialEffect.IncreaseLifeEqualToDamagePct > 0f) {
 					desc.Append(CardsHelper.FormatString(XCardsRes.equipSpecialIncreaseLifeEqualToDamagePct, new object[]
 					{
 						specialEffect.IncreaseLifeEqualToDamagePct
 					})).Append("\n");
 				}
-				bool flag3 = specialEffect.IncreaseMagicEqualToDamagePct > 0f;
-				if (flag3) {
+				if (specialEffect.IncreaseMagicEqualToDamagePct > 0f) {
 					desc.Append(CardsHelper.FormatString(XCardsRes.equipSpecialIncreaseMagicEqualToDamagePct, new object[]
 					{
 						specialEffect.IncreaseMagicEqualToDamagePct
 					})).Append("\n");
 				}
-				bool flag4 = specialEffect.IncreaseLifeAmount > 0;
-				if (flag4) {
+				if (specialEffect.IncreaseLifeAmount > 0) {
 					desc.Append(CardsHelper.FormatString(XCardsRes.equipSpecialIncreaseLifeAmount, new object[]
 					{
 						specialEffect.IncreaseLifeAmount
 					})).Append("\n");
 				}
-				bool flag5 = specialEffect.IncreaseMagicAmount > 0;
-				if (flag5) {
+				if (specialEffect.IncreaseMagicAmount > 0) {
 					desc.Append(CardsHelper.FormatString(XCardsRes.equipSpecialIncreaseMagicAmount, new object[]
 					{
 						specialEffect.IncreaseMagicAmount
 					})).Append("\n");
 				}
-				bool flag6 = specialEffect.IsIgnoreTargetBaseDefense;
-				if (flag6) {
+				if (specialEffect.IsIgnoreTargetBaseDefense) {
 					desc.Append(XCardsRes.equipSpecialIsIgnoreTargetBaseDefense).Append("\n");
 				}
-				bool flag7 = specialEffect.IsDoubleResult;
-				if (flag7) {
+				if (specialEffect.IsDoubleResult) {
 					desc.Append(XCardsRes.equipSpecialIsDoubleResult).Append("\n");
 				}
-				bool flag8 = specialEffect.IsTargetSkipTurn;
-				if (flag8) {
+				if (specialEffect.IsTargetSkipTurn) {
 					desc.Append(XCardsRes.equipSpecialIsTargetSkipTurn).Append("\n");
 				}
-				bool flag9 = specialEffect.IncreaseActions > 0;
-				if (flag9) {
+				if (specialEffect.IncreaseActions > 0) {
 					desc.Append(CardsHelper.FormatString(XCardsRes.equipSpecialIncreaseActions, new object[]
 					{
 						specialEffect.IncreaseActions
 					})).Append("\n");
 				}
-				bool flag10 = specialEffect.IsCancelResult;
-				if (flag10) {
+				if (specialEffect.IsCancelResult) {
 					desc.Append(XCardsRes.equipSpecialIsCancelResult).Append("\n");
 				}
-				bool flag11 = specialEffect.DecreaseLifeAmount > 0;
-				if (flag11) {
+				if (specialEffect.DecreaseLifeAmount > 0) {
 					desc.Append(CardsHelper.FormatString(XCardsRes.equipSpecialDecreaseLifeAmount, new object[]
 					{
 						specialEffect.DecreaseLifeAmount
 					})).Append("\n");
 				}
-				bool flag12 = specialEffect.DecreaseMagicAmount > 0;
-				if (flag12) {
+				if (specialEffect.DecreaseMagicAmount > 0) {
 					desc.Append(CardsHelper.FormatString(XCardsRes.equipSpecialDecreaseMagicAmount, new object[]
 					{
 						specialEffect.DecreaseMagicAmount
 					})).Append("\n");
 				}
-				bool flag13 = string.IsNullOrEmpty(desc.ToString());
-				if (flag13) {
+				if (string.IsNullOrEmpty(desc.ToString())) {
 					desc.Append(" ");
 				}
 				return desc.ToString();
@@ -667,34 +617,29 @@ namespace Zenvodor.XQuest2Base.Engine
 		{
 			StringBuilder desc = new StringBuilder();
 			foreach (XQConsts.DiceColors dice in dices) {
-				bool flag = dice == XQConsts.DiceColors.Yellow;
-				if (flag) {
+				if (dice == XQConsts.DiceColors.Yellow) {
 					desc.Append("1 " + XCardsRes.dieTypeA + ",");
 				}
 				else
 				{
-					bool flag2 = dice == XQConsts.DiceColors.Green;
-					if (flag2) {
+					if (dice == XQConsts.DiceColors.Green) {
 						desc.Append("1 " + XCardsRes.dieTypeB + ",");
 					}
 					else
 					{
-						bool flag3 = dice == XQConsts.DiceColors.Red;
-						if (flag3) {
+						if (dice == XQConsts.DiceColors.Red) {
 							desc.Append("1 " + XCardsRes.dieTypeC + ",");
 						}
 						else
 						{
-							bool flag4 = dice == XQConsts.DiceColors.Violet;
-							if (flag4) {
+							if (dice == XQConsts.DiceColors.Violet) {
 								desc.Append("1 " + XCardsRes.dieTypeD + ",");
 							}
 						}
 					}
 				}
 			}
-			bool flag5 = desc.Length > 0;
-			if (flag5) {
+			if (desc.Length > 0) {
 				desc.Remove(desc.Length - 1, 1);
 			}
 			return desc.ToString();
@@ -706,8 +651,7 @@ namespace Zenvodor.XQuest2Base.Engine
 			foreach (XQConsts.EnemiesTypes enemy in enemies) {
 				desc.Append(EnemyStatsHelper.GetEnemyName(enemy) + ",");
 			}
-			bool flag = desc.Length > 0;
-			if (flag) {
+			if (desc.Length > 0) {
 				desc.Remove(desc.Length - 1, 1);
 			}
 			return desc.ToString();
@@ -729,13 +673,11 @@ namespace Zenvodor.XQuest2Base.Engine
 		public static string GetAllowedHeroesString(GameCardEquipment equipment)
 		{
 			StringBuilder allowedHeroes = new StringBuilder();
-			bool flag = equipment.AllowedCharTypes != null && equipment.AllowedCharTypes.Count > 0;
-			if (flag) {
+			if (equipment.AllowedCharTypes != null && equipment.AllowedCharTypes.Count > 0) {
 				foreach (XQConsts.HeroesTypes heroType in equipment.AllowedCharTypes) {
 					allowedHeroes.Append(HeroStatsHelper.GetHeroRaceName(heroType) + ",");
 				}
-				bool flag2 = allowedHeroes.Length > 0;
-				if (flag2) {
+				if (allowedHeroes.Length > 0) {
 					allowedHeroes.Remove(allowedHeroes.Length - 1, 1);
 				}
 			}
@@ -743,8 +685,7 @@ namespace Zenvodor.XQuest2Base.Engine
 			{
 				allowedHeroes.Append(XRes.itemAllowAll);
 			}
-			bool flag3 = string.IsNullOrEmpty(allowedHeroes.ToString());
-			if (flag3) {
+			if (string.IsNullOrEmpty(allowedHeroes.ToString())) {
 				allowedHeroes.Append(" ");
 			}
 			return allowedHeroes.ToString();
@@ -753,13 +694,11 @@ namespace Zenvodor.XQuest2Base.Engine
 		public static string GetAllowedHeroesString(GameCardSpell spell)
 		{
 			StringBuilder allowedHeroes = new StringBuilder();
-			bool flag = spell.AllowedCharTypes != null && spell.AllowedCharTypes.Count > 0;
-			if (flag) {
+			if (spell.AllowedCharTypes != null && spell.AllowedCharTypes.Count > 0) {
 				foreach (XQConsts.HeroesTypes heroType in spell.AllowedCharTypes) {
 					allowedHeroes.Append(HeroStatsHelper.GetHeroRaceName(heroType) + ",");
 				}
-				bool flag2 = allowedHeroes.Length > 0;
-				if (flag2) {
+				if (allowedHeroes.Length > 0) {
 					allowedHeroes.Remove(allowedHeroes.Length - 1, 1);
 				}
 			}
@@ -767,8 +706,7 @@ namespace Zenvodor.XQuest2Base.Engine
 			{
 				allowedHeroes.Append(XRes.itemAllowAll);
 			}
-			bool flag3 = string.IsNullOrEmpty(allowedHeroes.ToString());
-			if (flag3) {
+			if (string.IsNullOrEmpty(allowedHeroes.ToString())) {
 				allowedHeroes.Append(" ");
 			}
 			return allowedHeroes.ToString();
@@ -776,14 +714,11 @@ namespace Zenvodor.XQuest2Base.Engine
 
 		public static string GetEquippedHeroesString(GameCardEquipment equipment)
 		{
-			bool flag = XQContext.Slot != null && XQContext.Slot.Heroes != null;
-			if (flag) {
+			if (XQContext.Slot != null && XQContext.Slot.Heroes != null) {
 				foreach (Hero hero in XQContext.Slot.Heroes) {
-					bool flag2 = hero.Equipments != null;
-					if (flag2) {
+					if (hero.Equipments != null) {
 						foreach (GameCardEquipment heroEquip in hero.Equipments) {
-							bool flag3 = equipment.AssignedCardId == heroEquip.AssignedCardId;
-							if (flag3) {
+							if (equipment.AssignedCardId == heroEquip.AssignedCardId) {
 								string result = HeroStatsHelper.GetHeroRaceName(hero.HeroType);
 								return result;
 							}
@@ -796,14 +731,11 @@ namespace Zenvodor.XQuest2Base.Engine
 
 		public static string GetEquippedHeroesString(GameCardSpell spell)
 		{
-			bool flag = XQContext.Slot != null && XQContext.Slot.Heroes != null;
-			if (flag) {
+			if (XQContext.Slot != null && XQContext.Slot.Heroes != null) {
 				foreach (Hero hero in XQContext.Slot.Heroes) {
-					bool flag2 = hero.Spells != null;
-					if (flag2) {
+					if (hero.Spells != null) {
 						foreach (GameCardSpell heroSpell in hero.Spells) {
-							bool flag3 = spell.AssignedCardId == heroSpell.AssignedCardId;
-							if (flag3) {
+							if (spell.AssignedCardId == heroSpell.AssignedCardId) {
 								string result = HeroStatsHelper.GetHeroRaceName(hero.HeroType);
 								return result;
 							}
