@@ -48,8 +48,8 @@ namespace Zenvodor.XQuest2Base.Scenes.Panels
 		private void CreatePanels()
 		{
 			CCSprite backPanel = new CCSprite(UIHelper.CI("backgrounds/bg-scroll-big"));
-			backPanel.ScaleX = (float)ContentSize.Width / (float)backPanel.ContentSize.Width;
-			backPanel.ScaleY = (float)ContentSize.Height / (float)backPanel.ContentSize.Height;
+			backPanel.ScaleX = ContentSize.Width / backPanel.ContentSize.Width;
+			backPanel.ScaleY = ContentSize.Height / backPanel.ContentSize.Height;
 			backPanel.AnchorPoint = new CCPoint(0f, 0f);
 			AddChild(backPanel);
 

@@ -440,7 +440,7 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Common
                 {
                     helpPanel = new GameHelpPanel(helpCode, 10.0f, 90.0f, 80.0f, 84.0f);
                     helpPanel.PanelClosed += new Action<string>(helpPanel_PanelClosed);
-                    this.AddChild(helpPanel, (int)90010);
+                    this.AddChild(helpPanel, 90010);
 
                     UIHelper.PlayEffect("sounds/sfx/sfx_game_help");
 

@@ -86,7 +86,7 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Controls
 			if (MaxValue != 0f)
 			{
 				if (_value > MaxValue) { _value = MaxValue; }
-				newWidth = (origFillWidth * _value) / (float)MaxValue;
+				newWidth = (origFillWidth * _value) / MaxValue;
 			}
 			fillSprite.SetTextureRect(new CCRect(0f, 0f, newWidth, fillSprite.ContentSize.Height));
 			if (labelValue != null) { labelValue.Text = Value + "/" + MaxValue; }

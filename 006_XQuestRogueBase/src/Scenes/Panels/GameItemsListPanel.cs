@@ -174,8 +174,8 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Panels
 
       // Background
       CCSprite bgGradient = new CCSprite("controls/pnl-large");
-      bgGradient.ScaleX = (float)totalWidth / bgGradient.ContentSize.Width;
-      bgGradient.ScaleY = (float)totalHeight / bgGradient.ContentSize.Height;
+      bgGradient.ScaleX = totalWidth / bgGradient.ContentSize.Width;
+      bgGradient.ScaleY = totalHeight / bgGradient.ContentSize.Height;
       bgGradient.AnchorPoint = new CCPoint(0, 0);
       bgGradient.Position = new CCPoint(0, 0);
       this.AddChild(bgGradient);
@@ -245,7 +245,7 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Panels
 
         int firstIdx = idx * ITEMS_PER_ROW;
         int lastIdx = Math.Min(firstIdx + ITEMS_PER_ROW, items.Count);
-        for (int i = (int) firstIdx; i < lastIdx; i++)
+        for (int i = firstIdx; i < lastIdx; i++)
         {
           bool isGrayed = false;
 

@@ -68,8 +68,8 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Panels
         {
           float iconSelectedSize = itemSize.Width * 1.4f;
           this.iconSelected = new CCSprite(UIHelper.CI("controls/icon-highlight"));
-          this.iconSelected.ScaleX = (float)iconSelectedSize / this.iconSelected.ContentSize.Width;
-          this.iconSelected.ScaleY = (float)iconSelectedSize / this.iconSelected.ContentSize.Height;
+          this.iconSelected.ScaleX = iconSelectedSize / this.iconSelected.ContentSize.Width;
+          this.iconSelected.ScaleY = iconSelectedSize / this.iconSelected.ContentSize.Height;
           this.iconSelected.AnchorPoint = new CCPoint(0.5f, 0.5f);
           this.iconSelected.Position = new CCPoint(posX, posY);
           this.iconSelected.Visible = false;
@@ -100,8 +100,8 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Panels
           if (isGrayed)
           {
             CCSprite otherItem = new CCSprite(UIHelper.CI("backgrounds/bg-black"));
-            otherItem.ScaleX = (float)itemSize.Width / otherItem.ContentSize.Width;
-            otherItem.ScaleY = (float)itemSize.Height / otherItem.ContentSize.Height;
+            otherItem.ScaleX = itemSize.Width / otherItem.ContentSize.Width;
+            otherItem.ScaleY = itemSize.Height / otherItem.ContentSize.Height;
             otherItem.AnchorPoint = new CCPoint(0.5f, 0.5f);
             otherItem.Position = new CCPoint(posX, posY);
             otherItem.Opacity = 150;
@@ -111,8 +111,8 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Panels
 
         // Holder
         CCSprite holderItem = new CCSprite("controls/icon-holder");
-        holderItem.ScaleX = (float)itemSize.Width / holderItem.ContentSize.Width;
-        holderItem.ScaleY = (float)itemSize.Height / holderItem.ContentSize.Height;
+        holderItem.ScaleX = itemSize.Width / holderItem.ContentSize.Width;
+        holderItem.ScaleY = itemSize.Height / holderItem.ContentSize.Height;
         holderItem.AnchorPoint = new CCPoint(0.5f, 0.5f);
         holderItem.Position = new CCPoint(posX, posY);
         this.AddChild(holderItem);
@@ -130,7 +130,7 @@ namespace Zenvodor.XQuestRogueBase.Scenes.Panels
                 posX = itemSize.Width * 0.6f;
                 posY = -itemSize.Height * 0.6f;
                 CCSprite equippedItem = new CCSprite("controls/icon-equipped");
-                equippedItem.Scale = (float)width / equippedItem.ContentSize.Width;
+                equippedItem.Scale = width / equippedItem.ContentSize.Width;
 
                 equippedItem.AnchorPoint = new CCPoint(1f, 0f);
                 equippedItem.Position = new CCPoint(posX, posY);

@@ -389,15 +389,15 @@ namespace Zenvodor.XQuest2Base.Scenes.Game.Panels
                 this.defenseDicePanel.Visible = false;
                 this.attackDicePanel.Visible = false;
 
-                RunAction(new CCSequence(new CCDelayTime((float)0.7f),
+                RunAction(new CCSequence(new CCDelayTime(0.7f),
                                          new CCCallFunc(ShowResults)));
             }
             else
             {
-                RunAction(new CCSequence(new CCDelayTime((float)0.22f),
+                RunAction(new CCSequence(new CCDelayTime(0.22f),
                                             new CCCallFunc(StartAnimation)));
 
-                RunAction(new CCSequence(new CCDelayTime((float)1.5f),
+                RunAction(new CCSequence(new CCDelayTime(1.5f),
                                             new CCCallFunc(ShowResults)));
             }
         }
@@ -472,14 +472,14 @@ namespace Zenvodor.XQuest2Base.Scenes.Game.Panels
             {
                 if (XQContext.Settings.IsFastCombats)
                 {
-                    var seq = new CCSequence(new CCDelayTime((float)1.7f),
+                    var seq = new CCSequence(new CCDelayTime(1.7f),
                                             new CCCallFunc(AutoCloseDialog));
                     seq.Tag = 100;
                     base.RunAction(seq);
                 }
                 else
                 {
-                    var seq = new CCSequence(new CCDelayTime((float)1.8f),
+                    var seq = new CCSequence(new CCDelayTime(1.8f),
                                             new CCCallFunc(AutoCloseDialog));
                     seq.Tag = 100;
                     base.RunAction(seq);
