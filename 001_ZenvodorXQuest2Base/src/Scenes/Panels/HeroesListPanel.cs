@@ -150,8 +150,7 @@ namespace Zenvodor.XQuest2Base.Scenes.Panels
 			if (Heroes == null)
 				return 0;
 
-			int numberOfCells = Heroes.Count;
-			return numberOfCells;
+			return Heroes.Count;
 		}
 		
 		#endregion
